@@ -1,0 +1,83 @@
+using System.Drawing;
+using Newtonsoft.Json.Linq;
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using System.Globalization;
+
+namespace TellaVio.Drawing
+{
+    /// <summary>
+    /// Represents simple line between two points
+    /// </summary>
+    public class TrendLine : DrawingComponentBase
+    {
+        int sx, sy, ex, ey;
+
+        public float startValue;
+        public float endValue;
+
+        public TrendLine(float startValue, float endValue, int startIndex, int endIndex)
+            : base()
+        {
+            this.startValue = startValue;
+            this.endValue = endValue;
+            this.startIndex = startIndex;
+            this.endIndex = endIndex;
+        }
+
+        public TrendLine(JObject item)
+            : base(item)
+        {
+            startValue = (float)item["startValue"];
+            endValue = (float)item["endValue"];
+        }
+
+        public override JObject ToJObject()
+        {
+            JObject item = base.ToJObject();
+            item["startValue"] = startValue;
+            item["endValue"] = endValue;
+            return item;
+        }
+
+        public Point StartPoint
+        {
+            get { return new Point(sx, sy); }
+        }
+
+        public Point EndPoint
+        {
+            get { return new Point(ex, ey); }
+        }
+
+        public override void OnPaint(PaintEventArgs e, int startX, int startY, int width, int height, float div, float max, int candleWidth, int scroll)
+        {
+            sx = startX + width - candleWidth * (startIndex + scroll + 1) + candleWidth / 2;
+            ex = startX + width - candleWidth * (endIndex + scroll + 1) + candleWidth / 2;
+            sy = (int)((max - startValue) / div * height + startY);
+            ey = (int)((max - endValue) / div * height + startY);
+            e.Graphics.DrawLine(Pen, sx, sy, ex, ey);
+            string value = endValue.ToString("#,##0.000", CultureInfo.InvariantCulture);
+            if (ex - startX > width / 2)
+            {
+                value += "-->";
+                SizeF size = e.Graphics.MeasureString(value, parent.parent.FontUse);
+                e.Graphics.DrawString(value, parent.parent.FontUse, Brush, ex - size.Width, (max - endValue) / div * height + startY - parent.parent.FontUse.Height / 2);
+            }
+            else
+            {
+                value = "<--" + value;
+                e.Graphics.DrawString(value, parent.parent.FontUse, Brush, ex, (max - endValue) / div * height + startY - parent.parent.FontUse.Height / 2);
+            }
+        }
+
+        public override bool IsVisible(Point point)
+        {
+            GraphicsPath path = new GraphicsPath();
+            path.AddPolygon(new PointF[] { new PointF(sx, sy - 3), new PointF(ex, ey - 3), new PointF(ex, ey + 3), new PointF(sx, sy + 3) });
+            bool result = path.IsVisible(point);
+            path.Dispose();
+            return result;
+        }
+    }
+}
