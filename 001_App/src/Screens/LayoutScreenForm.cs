@@ -7,13 +7,13 @@ using System.Globalization;
 using System.Windows.Forms;
 using App.Sockets;
 using App.Strings;
-using Controls;
+using App.Controls2;
 using idstockcore.widget;
 using dravirex.widget;
 using MotionTrade.com.mncsecurities.widget;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using AppContext = Controls.AppContext;
+using AppContext = App.Controls2.AppContext;
 
 namespace Screens
 {

@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 
 using App.Sockets;
 using App.Strings;
-using Controls;
+using App.Controls2;
 using ixvadex.widget;
 
 using System;

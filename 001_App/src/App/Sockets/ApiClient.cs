@@ -26,12 +26,12 @@ namespace App.Sockets
             catch (System.Net.WebException e)
             {
                 String text = ReadErrorBody(e);
-                Controls.MessageDialog success = new Controls.MessageDialog(text, App.Strings.StringTable.GetString229());
+                App.Controls2.MessageDialog success = new App.Controls2.MessageDialog(text, App.Strings.StringTable.GetString229());
                 success.ShowDialog();
             }
             catch (System.Exception)
             {
-                Controls.MessageDialog success = new Controls.MessageDialog(App.Strings.StringTable.StringAt860(), App.Strings.StringTable.GetString229());
+                App.Controls2.MessageDialog success = new App.Controls2.MessageDialog(App.Strings.StringTable.StringAt860(), App.Strings.StringTable.GetString229());
                 success.ShowDialog();
 
             }
@@ -124,7 +124,7 @@ namespace App.Sockets
             }
             catch (System.Exception)
             {
-                Controls.MessageDialog success = new Controls.MessageDialog(App.Strings.StringTable.StringAt860(), App.Strings.StringTable.GetString229());
+                App.Controls2.MessageDialog success = new App.Controls2.MessageDialog(App.Strings.StringTable.StringAt860(), App.Strings.StringTable.GetString229());
                 success.ShowDialog();
             }
             return null;

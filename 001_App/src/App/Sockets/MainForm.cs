@@ -13,10 +13,10 @@ using System.Windows.Forms;
 using System.Xml;
 using Newtonsoft.Json.Linq;
 using App.Strings;
-using Controls;
+using App.Controls2;
 using Screens;
 using dravirex.widget.inter;
-using AppContext = Controls.AppContext;
+using AppContext = App.Controls2.AppContext;
 
 namespace App.Sockets
 {

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using App.Strings;
-using Controls;
+using App.Controls2;
 
 namespace App.Sockets
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using dravirex.widget;
 using mpeservice;
 using App.Strings;
-using Controls;
+using App.Controls2;
 using System.Drawing;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
 using App.Strings;
-using Controls;
+using App.Controls2;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

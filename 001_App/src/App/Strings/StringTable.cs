@@ -5,9 +5,11 @@ namespace App.Strings
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     internal partial class StringTable
     {
-        internal static byte[] EncodedBytes;
+        // The table's bytes are not part of the source: EncodedBytes is a blank,
+        // zero-filled placeholder of the table's length, so every accessor gives blank text.
+        internal static byte[] EncodedBytes = new byte[24617];
 
-        internal static string[] Cache;
+        internal static string[] Cache = new string[1493];
 
         private static string DecodeString(int index, int offset, int count)
         {

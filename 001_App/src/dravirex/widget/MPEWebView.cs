@@ -11,7 +11,8 @@ using System.Threading;
 using System.Xml;
 
 using App.Controls2;
-using dravirex.widget.inner;
+using AppContext = App.Controls2.AppContext;
+using dravirex.widget.inter;
 
 namespace dravirex.widget
 {
