@@ -11,7 +11,6 @@ using System.IO;
 using System.Reflection;
 using System.Timers;
 using System.Windows.Forms;
-using Screen = TellaVio.Component.Screen;
 
 namespace TellaVio
 {
@@ -139,6 +138,14 @@ namespace TellaVio
                     {
                         visibleSize = 105;
                     }
+                    JObject color = (JObject)obj["color"];
+                    if (color != null)
+                    {
+                        base.BackColor = LoadColor(color["background"]);
+                        textBrush.Color = LoadColor(color["defaultText"]);
+                        bgBrush.Color = LoadColor(color["dataBackground"]);
+                        textDataBrush.Color = penCrossLine.Color = LoadColor(color["dataText"]);
+                    }
                     foreach (JObject o in (JArray)obj["chart"])
                     {
                         ChartComponentBase c = AddChart((String)o["name"]);
@@ -197,6 +204,14 @@ namespace TellaVio
             }
             Save();
         }
+        /// <summary>
+        /// A colour saved by Color.Name: a known name, or the ARGB hex that Name gives for other colours.
+        /// </summary>
+        private static Color LoadColor(JToken name)
+        {
+            Color color = Color.FromName((string)name);
+            return color.IsKnownColor ? color : Color.FromArgb(int.Parse((string)name, System.Globalization.NumberStyles.HexNumber));
+        }
         public void Save()
         {
             if (isSave)
@@ -214,6 +229,7 @@ namespace TellaVio
                 colorObj["dataBackground"] = bgBrush.Color.Name;
                 colorObj["dataText"] = textDataBrush.Color.Name;
                 obj["color"] = colorObj;
+                obj["visibleSize"] = visibleSize;
                 JArray drawJArray = new JArray();
                 for (int i = 0; i < draws.Count; i++)
                 {

@@ -48,8 +48,7 @@ namespace TellaVio
                             drawingMode == (int)DrawingType.REGRESSIONCHANNEL ||
                             drawingMode == (int)DrawingType.SUPPORTRESISTANCE ||
                             drawingMode == (int)DrawingType.STANDARDCYCLE ||
-                            drawingMode == (int)DrawingType.GANNANGLE ||
-                            drawingMode == (int)DrawingType.FIXEDPERCENTAGE)
+                            drawingMode == (int)DrawingType.GANNANGLE)
                         {
                             drawingChart = eventChart;
 
@@ -59,7 +58,7 @@ namespace TellaVio
                             drawingPoint2.Y = e.Y;
                         }
                         else if (drawingMode == (int)DrawingType.ANDREWSPITCHFORK ||
-                            drawingMode == (int)DrawingType.ELLIOTWAVE)
+                            drawingMode == (int)DrawingType.ELLIOTWAVE || drawingMode == (int)DrawingType.FIXEDPERCENTAGE)
                         {
                             if (drawingStep == 0)
                             {

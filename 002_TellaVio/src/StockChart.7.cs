@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TellaVio.Dialog;
 using TellaVio.Drawing;
-using TellaVio.Indicator;
 
 namespace TellaVio
 {
@@ -568,7 +567,7 @@ namespace TellaVio
                                     AddDrawingStack(line);
                                 }
                             }
-                            else
+                            else if (data.Count == 1)
                             {
                                 TrizoneLine line = new TrizoneLine(i1, i2,
                                     (string)data[0]["key"]);
@@ -606,7 +605,7 @@ namespace TellaVio
                                     AddDrawingStack(line);
                                 }
                             }
-                            else
+                            else if (data.Count == 1)
                             {
                                 QuadrantLine line = new QuadrantLine(i1, i2,
                                     (string)data[0]["key"]);
@@ -644,7 +643,7 @@ namespace TellaVio
                                     AddDrawingStack(line);
                                 }
                             }
-                            else
+                            else if (data.Count == 1)
                             {
                                 RegressionLine line = new RegressionLine(i1, i2,
                                     (string)data[0]["key"]);
@@ -682,7 +681,7 @@ namespace TellaVio
                                     AddDrawingStack(line);
                                 }
                             }
-                            else
+                            else if (data.Count == 1)
                             {
                                 RegressionChannel line = new RegressionChannel(i1, i2,
                                     (string)data[0]["key"]);
@@ -789,7 +788,7 @@ namespace TellaVio
                                             return;
                                         }
                                     }
-                                    else
+                                    else if (data.Count == 1)
                                     {
                                         FixedPercentage line = new FixedPercentage(i1, i2, i3, (string)data[0]["key"]);
                                         line.Pen = penDrawing;
@@ -850,7 +849,7 @@ namespace TellaVio
                         {
                             drawingStep++;
 
-                            if (drawingStep >= 2)
+                            if (drawingStep >= 6)
                             {
                                 int x1 = Size.Width - paddingRight - paddingFuture - drawingPoint1.X;
                                 int x2 = Size.Width - paddingRight - paddingFuture - drawingPoint2.X;

@@ -253,7 +253,7 @@ namespace TellaVio
 
             if (index >= 0 && index < cnt)
             {
-                if (TimeFormat < 4)
+                if (TimeFormat < 3)
                 {
                     isTime = true;
                     valueTextToolDate = ConvTime((string)items[index]["time"]);
@@ -271,7 +271,7 @@ namespace TellaVio
             else if (index < 0 && cnt > 0)
             {
                 DateTime datetime;
-                if (TimeFormat < 4)
+                if (TimeFormat < 3)
                     datetime = DateTime.ParseExact((string)items[0]["time"], "HHmmss", CultureInfo.InvariantCulture);
                 else
                     datetime = DateTime.ParseExact((string)items[0]["date"], "yyyyMMdd", CultureInfo.InvariantCulture);
@@ -303,7 +303,7 @@ namespace TellaVio
                         break;
                 }
 
-                if (TimeFormat < 4)
+                if (TimeFormat < 3)
                     text += "Time\t" + ConvTime(datetime.ToString("HHmmss", CultureInfo.InvariantCulture)) + "\n";
                 else
                     text += "Date\t" + ConvDayOfWeek(datetime.DayOfWeek) + ConvDate(datetime.ToString("yyyyMMdd", CultureInfo.InvariantCulture)) + "\n";
@@ -356,7 +356,7 @@ namespace TellaVio
             int maxCountFuture = 0;
             foreach (ChartComponentBase chart in charts)
             {
-                chart.Set(items);
+                chart.Set(this.items);
                 maxCountFuture = Math.Max(maxCountFuture, chart.getCountFuture());
             }
 
@@ -366,7 +366,7 @@ namespace TellaVio
             {
                 if (items.Count > 0)
                 {
-                    this.VisibleSize = items.Count;
+                    this.VisibleSize = this.items.Count;
 
                 }
             }
@@ -392,7 +392,7 @@ namespace TellaVio
             {
                 if (items.Count > 0)
                 {
-                    VisibleSize = items.Count;
+                    VisibleSize = this.items.Count;
                 }
             }
 
@@ -416,7 +416,7 @@ namespace TellaVio
             {
                 if (items.Count > 0)
                 {
-                    this.VisibleSize = items.Count;
+                    this.VisibleSize = this.items.Count;
                 }
             }
 

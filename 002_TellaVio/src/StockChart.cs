@@ -5,7 +5,6 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 
-using TellaVio.Indicator;
 using TellaVio.Dialog;
 using TellaVio.Component;
 using Newtonsoft.Json;

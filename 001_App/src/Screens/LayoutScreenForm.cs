@@ -97,7 +97,7 @@ namespace Screens
         {
             InitialSize = e;
 
-            if (LauncherWindow.apt)
+            if (LauncherWindow.IsExclusive)
             {
                 Icon = new System.Drawing.Icon(StringTable.GetString332());
             }
@@ -227,29 +227,29 @@ namespace Screens
                 this.titleBar.bfe(Color.White);
             }
 
-            if (((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1144()) != null)
+            if (((DataContext) session).GetValue(StringTable.CachedText1144()) != null)
             {
-                session.jw(StringTable.StringAt450(), (String) ((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1144()));
+                session.SetResource(StringTable.StringAt450(), (String) ((DataContext) session).GetValue(StringTable.CachedText1144()));
             }
 
-            if (((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1145()) != null)
+            if (((DataContext) session).GetValue(StringTable.CachedText1145()) != null)
             {
-                session.jw(StringTable.StringAt451(), (String) ((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1145()));
+                session.SetResource(StringTable.StringAt451(), (String) ((DataContext) session).GetValue(StringTable.CachedText1145()));
             }
 
-            if (((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1146()) != null)
+            if (((DataContext) session).GetValue(StringTable.CachedText1146()) != null)
             {
-                session.jw(StringTable.StringAt452(), (String) ((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1146()));
+                session.SetResource(StringTable.StringAt452(), (String) ((DataContext) session).GetValue(StringTable.CachedText1146()));
             }
 
-            if (((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1148()) != null)
+            if (((DataContext) session).GetValue(StringTable.CachedText1148()) != null)
             {
-                session.jw(StringTable.CachedText1143(), (String) ((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1148()));
+                session.SetResource(StringTable.CachedText1143(), (String) ((DataContext) session).GetValue(StringTable.CachedText1148()));
             }
 
-            if (((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1147()) != null)
+            if (((DataContext) session).GetValue(StringTable.CachedText1147()) != null)
             {
-                session.jw(StringTable.CachedText1141(), (String) ((DataContext) session).__n537257adfe56263f50e0da3d(StringTable.CachedText1147()));
+                session.SetResource(StringTable.CachedText1141(), (String) ((DataContext) session).GetValue(StringTable.CachedText1147()));
             }
         }
 
@@ -310,13 +310,13 @@ namespace Screens
                 loadStage = 2;
             }
 
-            formMain.awz(this);
+            formMain.AddTab(this);
         }
 
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);
-            formMain.axo(this);
+            formMain.SelectTab(this);
         }
 
         protected override void OnLayout(LayoutEventArgs levent)
@@ -448,7 +448,7 @@ namespace Screens
 
                 if (MdiParent != null)
                 {
-                    formMain.awz(this, FormWindowState.Normal);
+                    formMain.SetScreenWindowState(this, FormWindowState.Normal);
                 }
             }
             else
@@ -457,7 +457,7 @@ namespace Screens
 
                 if (MdiParent != null)
                 {
-                    formMain.awz(this, FormWindowState.Maximized);
+                    formMain.SetScreenWindowState(this, FormWindowState.Maximized);
                 }
             }
         }
@@ -502,7 +502,7 @@ namespace Screens
 
             if (Parent is MainForm)
             {
-                ((MainForm) Parent).awz(this, FormWindowState.Minimized);
+                ((MainForm) Parent).SetScreenWindowState(this, FormWindowState.Minimized);
             }
         }
 
@@ -595,7 +595,7 @@ namespace Screens
 
                         if (MdiParent != null)
                         {
-                            formMain.awz(this, FormWindowState.Normal);
+                            formMain.SetScreenWindowState(this, FormWindowState.Normal);
                         }
                     }
                     else
@@ -604,7 +604,7 @@ namespace Screens
 
                         if (MdiParent != null)
                         {
-                            formMain.awz(this, FormWindowState.Maximized);
+                            formMain.SetScreenWindowState(this, FormWindowState.Maximized);
                         }
                     }
 
@@ -671,7 +671,7 @@ namespace Screens
         {
             if (el)
             {
-                List<Form> forms = formMain.aup;
+                List<Form> forms = formMain.dockableForms;
                 foreach (Form mForm in forms)
                 {
                     if (mForm is LayoutScreenForm)
@@ -703,19 +703,19 @@ namespace Screens
             }
             else
             {
-                if (formMain.atz[ScreenNo])
+                if (formMain.screenCount[ScreenNo])
                 {
                     Maximize();
                 }
             }
 
-            formMain.aup.Add(ema_var);
+            formMain.dockableForms.Add(ema_var);
             ema_var.Show();
         }
 
         public void closeScreenLayout(String d)
         {
-            List<Form> forms = formMain.aup;
+            List<Form> forms = formMain.dockableForms;
             foreach (Form mForm in forms)
             {
                 if (mForm is LayoutScreenForm)
@@ -764,12 +764,12 @@ namespace Screens
 
         public void AddToPushScreens()
         {
-            formMain.awz(this.pushIds, (Form) this);
+            formMain.Subscribe(this.pushIds, (Form) this);
         }
 
         public void RemoveFromPushScreens()
         {
-            formMain.awz(this.pushIds, this);
+            formMain.Unsubscribe(this.pushIds, this);
         }
 
         protected override void OnClosing(CancelEventArgs b)
@@ -791,7 +791,7 @@ namespace Screens
                     parentScreen.SendResult(resultData);
                 }
 
-                List<Form> forms = formMain.aup;
+                List<Form> forms = formMain.dockableForms;
                 foreach (Form mForm in forms)
                 {
                     if (mForm is LayoutScreenForm)
@@ -814,8 +814,8 @@ namespace Screens
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
-            formMain.aup.Remove(this);
-            formMain.axq(this);
+            formMain.dockableForms.Remove(this);
+            formMain.CloseTab(this);
 
             if (hostContext is TerminalSession)
             {
@@ -1411,12 +1411,12 @@ namespace Screens
 
         public void registerPushScreen(MPEViewRoot b, List<String> d)
         {
-            pushIds.AddRange(formMain.awz(d, (Form) this));
+            pushIds.AddRange(formMain.Subscribe(d, (Form) this));
         }
 
         public void unregisterPushScreen(MPEViewRoot b, List<String> d)
         {
-            List<String> unmatchsID = formMain.awz(d, this);
+            List<String> unmatchsID = formMain.Unsubscribe(d, this);
             foreach (String s in unmatchsID)
             {
                 pushIds.Remove(s);
@@ -1430,7 +1430,7 @@ namespace Screens
 
         public void ApplyFontScale(MPEViewRoot b, float w)
         {
-            formMain.awz(w);
+            formMain.ApplyScale(w);
         }
 
         public void onRealtimeChanged(MPEViewRoot b, bool e)
@@ -1450,32 +1450,32 @@ namespace Screens
 
         public JObject getClientSize()
         {
-            return formMain.axu();
+            return formMain.GetLocationInfo();
         }
 
         public JArray getQuickMenu()
         {
-            return formMain.axv();
+            return formMain.GetScreens();
         }
 
         public void onDeleteQuickMenu(int pIndex)
         {
-            formMain.awz(pIndex);
+            formMain.DeleteQuickMenu(pIndex);
         }
 
         public void onAddQuickMenu(String pContent)
         {
-            formMain.axw(pContent);
+            formMain.AddQuickMenu(pContent);
         }
 
         public void onUpQuickMenu(int pIndex)
         {
-            formMain.axo(pIndex);
+            formMain.MoveQuickMenuUp(pIndex);
         }
 
         public void onDownQuickMenu(int pIndex)
         {
-            formMain.axp(pIndex);
+            formMain.MoveQuickMenuDown(pIndex);
         }
 
         public void UpdateQuickMenu()
@@ -1501,7 +1501,7 @@ namespace Screens
             if (hostContext is DataContext)
             {
                 DataContext handler = (DataContext) hostContext;
-                handler.jv(StringTable.CachedText1279(), f);
+                handler.SetValue(StringTable.CachedText1279(), f);
             }
 
             viewRoot.setScale(scale);
@@ -1535,13 +1535,13 @@ namespace Screens
 
             if (MdiParent is MainForm)
             {
-                if (formMain.atz[ScreenNo])
+                if (formMain.screenCount[ScreenNo])
                 {
                     Maximize();
                 }
             }
 
-            formMain.aup.Add(ema);
+            formMain.dockableForms.Add(ema);
             ema.Show();
         }
 
@@ -1646,7 +1646,7 @@ namespace Screens
 
         public void onMessageBoxError(String pM)
         {
-            formMain.__n6754f903db2cbd6d16f962a7(pM);
+            formMain.ShowThrottledMessage(pM);
         }
 
         public void onMessageBoxClose(String pLayoutName)
@@ -1677,13 +1677,13 @@ namespace Screens
                 {
                     Location = new Point(20, 20);
                     Size = this.Parent.ClientSize;
-                    formMain.awz(this, FormWindowState.Maximized);
+                    formMain.SetScreenWindowState(this, FormWindowState.Maximized);
                 }
                 else
                 {
                     Location = normalPoint;
                     Size = normalSize;
-                    formMain.awz(this, FormWindowState.Normal);
+                    formMain.SetScreenWindowState(this, FormWindowState.Normal);
                 }
             }
             else

@@ -85,8 +85,8 @@ namespace Screens
         public void SaveContent(string group)
         {
             groupName = group;
-            ((DataContext)this).__n6754f903db2cbd6d16f962a7(StringTable.dyz());
-            ((DataContext)this).__n6754f903db2cbd6d16f962a7(StringTable.CachedText930());
+            ((DataContext)this).RemoveValue(StringTable.dyz());
+            ((DataContext)this).RemoveValue(StringTable.CachedText930());
             RebuildSelection();
 
             if (!Directory.Exists(StringTable.StringAt627())) Directory.CreateDirectory(StringTable.StringAt627());
@@ -100,8 +100,8 @@ namespace Screens
 
             if (StringTable.GetString360().Equals(groupName))
             {
-                var cd = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.GetString366());
-                var cdnm = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.GetString367());
+                var cd = (string) ((DataContext)this).GetValue(StringTable.GetString366());
+                var cdnm = (string) ((DataContext)this).GetValue(StringTable.GetString367());
                 if (cd != null && cdnm != null)
                 {
                     groupCodes.Add(cd);
@@ -218,7 +218,7 @@ namespace Screens
             return null;
         }
 
-        public string __n537257adfe56263f50e0da3d(string key)
+        public string get(string key)
         {
             return tokenCodes[key];
         }
@@ -451,7 +451,7 @@ namespace Screens
             req_1090[StringTable.CachedText984()] = jw();
             req_1090[StringTable.CachedText985()] = GetStartupPage();
             req_1090[StringTable.CachedText986()] = __n2c40b6fe0743c77103277e46();
-            req_1090[StringTable.GetString194()] = __n5b09f1760f9afd982528ff0e();
+            req_1090[StringTable.GetString194()] = GetVersion();
             req_1090[StringTable.StringAt606()] = bi;
             req_1090[StringTable.GetString352()] = jn;
             args[StringTable.StringAt862()] = req_1090;
@@ -507,7 +507,7 @@ namespace Screens
         public void SetSelectedIndex(int v)
         {
             selectedIndex = v;
-            jv(StringTable.CachedText930(),groupNames[selectedIndex]);
+            SetValue(StringTable.CachedText930(),groupNames[selectedIndex]);
         }
 
         public string JoinSelectedNamesTrailing()
@@ -800,7 +800,7 @@ namespace Screens
 
         public override string GetStartupPage()
         {
-            if (LauncherWindow.apt)
+            if (LauncherWindow.IsExclusive)
             {
                 return StringTable.ead();
             }
@@ -932,7 +932,7 @@ namespace Screens
 
         public bool IsPrimaryFlagOn()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eaf());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eaf());
 
             if (ret == null)
             {
@@ -943,12 +943,12 @@ namespace Screens
 
         public void SetPrimaryFlag(bool b)
         {
-            jv(StringTable.eaf(), b ? StringTable.StringAt602() : StringTable.StringAt633());
+            SetValue(StringTable.eaf(), b ? StringTable.StringAt602() : StringTable.StringAt633());
         }
 
         public bool IsDefaultFlagOn()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.CachedText1136());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.CachedText1136());
 
             if (ret == null)
             {
@@ -967,13 +967,13 @@ namespace Screens
                 ret = true;
             }
 
-            jv(StringTable.CachedText1136(), b ? StringTable.StringAt602() : StringTable.StringAt633());
+            SetValue(StringTable.CachedText1136(), b ? StringTable.StringAt602() : StringTable.StringAt633());
             return ret;
         }
 
         public bool IsSecondaryFlagOn()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eag());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eag());
 
             if (ret == null)
             {
@@ -984,12 +984,12 @@ namespace Screens
 
         public void SetSecondaryFlag(bool b)
         {
-            jv(StringTable.eag(), b ? StringTable.StringAt602() : StringTable.StringAt633());
+            SetValue(StringTable.eag(), b ? StringTable.StringAt602() : StringTable.StringAt633());
         }
 
         public bool IsTertiaryFlagOn()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eah());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eah());
 
             if (ret == null)
             {
@@ -1008,13 +1008,13 @@ namespace Screens
                 ret = true;
             }
 
-            jv(StringTable.eah(), b ? StringTable.StringAt602() : StringTable.StringAt633());
+            SetValue(StringTable.eah(), b ? StringTable.StringAt602() : StringTable.StringAt633());
             return ret;
         }
 
         public string GetPreferredView()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eai());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eai());
 
             if (ret == null)
             {
@@ -1025,12 +1025,12 @@ namespace Screens
 
         public void SetPreferredView(string s)
         {
-            jv(StringTable.eai(), s);
+            SetValue(StringTable.eai(), s);
         }
 
         public string GetStartPage()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eaj());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eaj());
 
             if (ret == null)
             {
@@ -1041,12 +1041,12 @@ namespace Screens
 
         public void SetStartPage(string s)
         {
-            jv(StringTable.eaj(), s);
+            SetValue(StringTable.eaj(), s);
         }
 
         public string GetLastOpenedPage()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.CachedText981());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.CachedText981());
 
             if (ret == null)
             {
@@ -1057,12 +1057,12 @@ namespace Screens
 
         public void SetLastOpenedPage(string s)
         {
-            jv(StringTable.CachedText981(), s);
+            SetValue(StringTable.CachedText981(), s);
         }
 
         public string GetHomePage()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eak());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eak());
 
             if (ret == null)
             {
@@ -1073,12 +1073,12 @@ namespace Screens
 
         public void SetHomePage(string s)
         {
-            jv(StringTable.eak(), s);
+            SetValue(StringTable.eak(), s);
         }
 
         public string GetLayoutName()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eal());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eal());
 
             if (ret == null)
             {
@@ -1089,12 +1089,12 @@ namespace Screens
 
         public void SetLayoutName(string s)
         {
-            jv(StringTable.eal(), s);
+            SetValue(StringTable.eal(), s);
         }
 
         public bool IsAutoRefreshOn()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.eam());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.eam());
 
             if (ret == null)
             {
@@ -1105,12 +1105,12 @@ namespace Screens
 
         public void SetAutoRefresh(bool b)
         {
-            jv(StringTable.eam(), b ? StringTable.StringAt602() : StringTable.StringAt633());
+            SetValue(StringTable.eam(), b ? StringTable.StringAt602() : StringTable.StringAt633());
         }
 
         public string GetThemeName()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.ean());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.ean());
 
             if (ret == null)
             {
@@ -1125,7 +1125,7 @@ namespace Screens
 
         public void SetThemeName(string s)
         {
-            jv(StringTable.ean(), s);
+            SetValue(StringTable.ean(), s);
         }
 
         private Dictionary<string, long> fileHashes = new Dictionary<string, long>();
@@ -1159,7 +1159,7 @@ namespace Screens
         /// </summary>
         public override void OnValueChanged(SocketClient em, string val)
         {
-            jv(StringTable.dyz(), val);
+            SetValue(StringTable.dyz(), val);
         }
 
 
@@ -1276,7 +1276,7 @@ namespace Screens
 
         public string GetPrimaryCode()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.GetString366());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.GetString366());
 
             if (ret == null)
             {
@@ -1291,7 +1291,7 @@ namespace Screens
 
         public string GetPrimaryName()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.GetString367());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.GetString367());
 
             if (ret == null)
             {
@@ -1311,7 +1311,7 @@ namespace Screens
             {
                 var fTlog = new StreamWriter(StringTable.GetString219(), true);
 
-                var f = string.Format(StringTable.eap(), DateTime.Now, AppHost.bmk.__n4fca306d2534da963832af3a(), recvdata);
+                var f = string.Format(StringTable.eap(), DateTime.Now, AppHost.bmk.GetAccountCode(), recvdata);
 
                 fTlog.WriteLine(UrlEncoder.bwe(f));
                 fTlog.Flush();
@@ -1330,7 +1330,7 @@ namespace Screens
 
         public byte[] GetTokenBytes()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.CachedText939());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.CachedText939());
 
             if (ret == null)
             {
@@ -1342,7 +1342,7 @@ namespace Screens
 
         public byte[] GetSecondaryTokenBytes()
         {
-            var ret = (string) ((DataContext)this).__n537257adfe56263f50e0da3d(StringTable.CachedText938());
+            var ret = (string) ((DataContext)this).GetValue(StringTable.CachedText938());
 
             if (ret == null)
             {

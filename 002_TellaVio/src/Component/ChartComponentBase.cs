@@ -61,6 +61,10 @@ namespace TellaVio.Component
             {
                 return max;
             }
+            set
+            {
+                max = value;
+            }
         }
         public float Min
         {
@@ -68,7 +72,15 @@ namespace TellaVio.Component
             {
                 return min;
             }
+            set
+            {
+                min = value;
+            }
         }
+        public float Unit { get { return unit; } set { unit = value; } }
+        public float UnitMax { get { return unitMax; } set { unitMax = value; } }
+        public float UnitMin { get { return unitMin; } set { unitMin = value; } }
+        public bool Small { get { return small; } }
         public int PaddingTop
         {
             get

@@ -1,6 +1,5 @@
 using TellaVio.Dialog;
 using TellaVio.Drawing;
-using TellaVio.Helper;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using TellaVio.Dialog;
-using TellaVio.Util;
 using Newtonsoft.Json.Linq;
 
 using System;

@@ -420,7 +420,7 @@ namespace TellaVio.Component
                 end = Math.Min(parent.Items.Count - 1, end);
                 for (int j = start; j < end; ++j)
                 {
-                    JObject item = parent.Items[j];
+                    JObject item = items[j];
                     for (int i = countNet; i <= countNet + lengthNet; i += durationNet)
                     {
                         string keyname = "net" + i;

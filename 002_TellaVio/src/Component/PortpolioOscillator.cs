@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using TellaVio.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
-using TellaVio.Connection;
 using TellaVio.Dialog;
 
 namespace TellaVio.Component

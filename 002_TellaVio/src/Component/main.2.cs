@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using System.Drawing;
-using TellaVio.Styling;
 using System.Drawing.Text;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -155,13 +154,13 @@ namespace TellaVio.Component
                         if (maxMain == high)
                         {
                             maxPointX = x_pos;
-                            dateOfMaxMain = TimeFormat < 4 ? (string)item["time"] : (string)item["date"];
+                            dateOfMaxMain = TimeFormat < 3 ? (string)item["time"] : (string)item["date"];
                         }
 
                         if (minMain == low)
                         {
                             minPointX = x_pos;
-                            dateOfMinMain = TimeFormat < 4 ? (string)item["time"] : (string)item["date"];
+                            dateOfMinMain = TimeFormat < 3 ? (string)item["time"] : (string)item["date"];
                         }
 
                         isFirstDot = true;
@@ -936,14 +935,14 @@ namespace TellaVio.Component
 
                 if (maxPointX < Size.Width / 2)
                 {
-                    string text = "<--" + maxValue + "(" + (TimeFormat < 4 ? parent.ConvTime(dateOfMaxMain) : parent.ConvDate(dateOfMaxMain)) + ")";
+                    string text = "<--" + maxValue + "(" + (TimeFormat < 3 ? parent.ConvTime(dateOfMaxMain) : parent.ConvDate(dateOfMaxMain)) + ")";
                     SizeF size = e.Graphics.MeasureString(text, parent.FontUse);
 
                     e.Graphics.DrawString(text, parent.FontUse, brushColorUp, maxPointX + x / 2, (max - maxMain) / diff * height + top - size.Height / 2);
                 }
                 else
                 {
-                    string text = maxValue + "(" + (TimeFormat < 4 ? parent.ConvTime(dateOfMaxMain) : parent.ConvDate(dateOfMaxMain)) + ")-->";
+                    string text = maxValue + "(" + (TimeFormat < 3 ? parent.ConvTime(dateOfMaxMain) : parent.ConvDate(dateOfMaxMain)) + ")-->";
                     SizeF size = e.Graphics.MeasureString(text, parent.FontUse);
 
                     e.Graphics.DrawString(text, parent.FontUse, brushColorUp, maxPointX + x / 2 - size.Width, (max - maxMain) / diff * height + top - size.Height / 2);
@@ -951,14 +950,14 @@ namespace TellaVio.Component
 
                 if (minPointX < Size.Width / 2)
                 {
-                    string text = "<--" + minValue + "(" + (TimeFormat < 4 ? parent.ConvTime(dateOfMinMain) : parent.ConvDate(dateOfMinMain)) + ")";
+                    string text = "<--" + minValue + "(" + (TimeFormat < 3 ? parent.ConvTime(dateOfMinMain) : parent.ConvDate(dateOfMinMain)) + ")";
                     SizeF size = e.Graphics.MeasureString(text, parent.FontUse);
 
                     e.Graphics.DrawString(text, parent.FontUse, brushColorDown, minPointX + x / 2, (max - minMain) / diff * height + top - size.Height / 2);
                 }
                 else
                 {
-                    string text = minValue + "(" + (TimeFormat < 4 ? parent.ConvTime(dateOfMinMain) : parent.ConvDate(dateOfMinMain)) + ")-->";
+                    string text = minValue + "(" + (TimeFormat < 3 ? parent.ConvTime(dateOfMinMain) : parent.ConvDate(dateOfMinMain)) + ")-->";
                     SizeF size = e.Graphics.MeasureString(text, parent.FontUse);
 
                     e.Graphics.DrawString(text, parent.FontUse, brushColorDown, minPointX + x / 2 - size.Width, (max - minMain) / diff * height + top - size.Height / 2);

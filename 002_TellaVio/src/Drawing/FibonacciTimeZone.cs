@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using Newtonsoft.Json.Linq;
 
 namespace TellaVio.Drawing
 {
@@ -9,6 +10,9 @@ namespace TellaVio.Drawing
         public FibonacciTimeZone(int startIndex)
         {
             base.startIndex = startIndex;
+        }
+        public FibonacciTimeZone(JObject item) : base(item)
+        {
         }
         int sx;
         int candleWidth;

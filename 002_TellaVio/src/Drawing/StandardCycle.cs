@@ -23,6 +23,11 @@ namespace TellaVio.Drawing
             this.endIndex = endIndex;
         }
 
+        public StandardCycle(JObject item)
+            : base(item)
+        {
+        }
+
         public override void OnPaint(PaintEventArgs e, int startX, int startY, int width, int height, float div, float max, int candleWidth, int scroll)
         {
             sx = startX + width - candleWidth * (startIndex + scroll + 1) + candleWidth / 2;

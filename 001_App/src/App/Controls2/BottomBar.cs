@@ -25,6 +25,7 @@ namespace App.Controls2
         private const int HTTRANSPARENT = -1;
 
         private IQuoteActionListener _row;
+        private TerminalSession _data;
         private ClickThroughLabel lNum;
         private ClickThroughLabel lResult;
         private System.Windows.Forms.PictureBox pbLine;

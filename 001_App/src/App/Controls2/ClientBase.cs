@@ -7,7 +7,7 @@ namespace App.Controls2
     /// </summary>
     public abstract class ClientBase
     {
-        public abstract void Initialize(IMessage message);
+        public abstract void Post(IMessage message);
 
         public abstract void Reset();
 
@@ -34,8 +34,8 @@ namespace App.Controls2
             if (protoInstance is IMessage)
             {
                 IMessage protoInst = (IMessage)protoInstance;
-                protoInst.Deserialize(bytes);
-                protoInst.SetParent(message);
+                protoInst.Decode(bytes);
+                protoInst.SetRequest(message);
                 return (IMessage)protoInstance;
             }
             else return null;

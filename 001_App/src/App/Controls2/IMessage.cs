@@ -37,15 +37,15 @@ namespace App.Controls2
         /// 이 프로토콜의 바이트를 리턴합니다.
         /// </summary>
         /// <returns></returns>
-        public abstract byte[] Serialize();
+        public abstract byte[] Encode();
 
         /// <summary>
         /// 이 프로토콜을 바이트로부터 설정합니다.
         /// </summary>
         /// <param name="bytes"></param>
-        public abstract void Deserialize(byte[] bytes);
+        public abstract void Decode(byte[] bytes);
 
-        public abstract void DeserializeRange(byte[] bytes, int offset, int count);
+        public abstract void Decode(byte[] bytes, int offset, int count);
 
         /// <summary>
         /// UUID
@@ -65,6 +65,11 @@ namespace App.Controls2
         protected bool acknowledged = false;
 
         protected IMessage parent = null;
+
+        /// <summary>
+        /// 접속할 서버 주소 ("host:port|host:port")
+        /// </summary>
+        protected string address;
 
         public IMessage()
         {
@@ -92,7 +97,7 @@ namespace App.Controls2
         /// 이 프로토콜을 처리하는 객체를 리턴합니다.
         /// </summary>
         /// <returns>처리 객체</returns>
-        public IRequestHandler GetTarget()
+        public IRequestHandler GetHandler()
         {
             return target;
         }
@@ -101,7 +106,7 @@ namespace App.Controls2
         /// 이 프로토콜을 처리하는 객체를 설정합니다.
         /// </summary>
         /// <param name="target"></param>
-        public void SetTarget(IRequestHandler target)
+        public void SetHandler(IRequestHandler target)
         {
             this.target = target;
         }
@@ -124,6 +129,16 @@ namespace App.Controls2
             this.route = route;
         }
 
+        public string GetAddress()
+        {
+            return address;
+        }
+
+        public void SetAddress(string address)
+        {
+            this.address = address;
+        }
+
         /// <summary>
         /// 이 프로토콜의 타임 아웃을 시간(ms) 단위로 리턴합니다.
         /// </summary>
@@ -136,7 +151,7 @@ namespace App.Controls2
         /// <summary>
         /// 타임 아웃이 나서 호출하면 타임 아웃을 갱신합니다.
         /// </summary>
-        public void Touch()
+        public void MarkSent()
         {
             lastTouched = AttributeReader.pz();
         }
@@ -145,7 +160,7 @@ namespace App.Controls2
         /// 타임 아웃이 나서 통신을 중단해도 되는지를 확인합니다
         /// </summary>
         /// <returns>타임아웃 유무</returns>
-        public bool IsExpired()
+        public bool IsTimedOut()
         {
             return (lastTouched + timeoutMs) < AttributeReader.pz();
         }
@@ -154,7 +169,7 @@ namespace App.Controls2
         /// UUID를 리턴합니다
         /// </summary>
         /// <returns></returns>
-        public string GetId()
+        public string GetTransactionId()
         {
             return id;
         }
@@ -180,7 +195,7 @@ namespace App.Controls2
         /// 이 프로토콜이 확인됨으로 표시되었는지를 리턴합니다
         /// </summary>
         /// <returns></returns>
-        public bool IsAcknowledged()
+        public bool IsSilent()
         {
             return acknowledged;
         }
@@ -213,7 +228,7 @@ namespace App.Controls2
         /// 이 프로토콜의 상대방 프로토콜을 설정
         /// </summary>
         /// <param name="parent"></param>
-        public void SetParent(IMessage parent)
+        public void SetRequest(IMessage parent)
         {
             this.parent = parent;
         }
@@ -321,7 +336,7 @@ namespace App.Controls2
         /// 중단을 나타내는 명레이터를 true/false로 리턴합니다
         /// </summary>
         /// <returns>중단 명레이터</returns>
-        public bool IsFatal()
+        public bool IsShowResult()
         {
             return m_flag;
         }
@@ -339,7 +354,7 @@ namespace App.Controls2
         /// 상대 프로토콜을 리턴합니다. 서버에서만 사용됩니다
         /// </summary>
         /// <returns>상대 프로토콜</returns>
-        public IMessage GetPayload()
+        public IMessage GetRequest()
         {
             return m_protocol;
         }
@@ -347,7 +362,7 @@ namespace App.Controls2
         /// <summary>
         /// 상대 프로토콜을 설정합니다. 서버에서만 사용됩니다
         /// </summary>
-        public void SetPayload(IMessage protocol)
+        public void SetTransaction(IMessage protocol)
         {
             m_protocol=protocol;
         }

@@ -2,8 +2,8 @@
  * A 150 by 25 tab standing for one LayoutScreenForm that shows the form's title, closes the form
  * from its button and asks the main form, drakeRaccoon, to select it on clicks. Mouse input from
  * both the panel and its title label flows into the same down, move and up handlers. These turn a
- * press into a select, or, past a horizontal threshold, into BeginWindowDrag, DragWindow and
- * DropWindow calls. Setting TargetLocation starts a 10 ms timer that walks Location toward the
+ * press into a select, or, past a horizontal threshold, into BeginTabDrag, MoveTabDrag and
+ * EndTabDrag calls. Setting TargetLocation starts a 10 ms timer that walks Location toward the
  * target in steps of at most 65 pixels per axis.
  */
 using System;
@@ -25,6 +25,11 @@ namespace App.Sockets
         /// 이 탭이 나타내는 창
         /// </summary>
         private LayoutScreenForm plugin;
+
+        /// <summary>
+        /// 이 탭이 속한 메인 폼
+        /// </summary>
+        private MainForm drakeRaccoon;
 
         /// <summary>
         /// 드래그할 때 잡은 위치
@@ -163,7 +168,7 @@ namespace App.Sockets
         /// </summary>
         private void mouseClickEvent(object sender, MouseEventArgs e)
         {
-            this.drakeRaccoon.SelectWindow(this.plugin);
+            this.drakeRaccoon.SelectTab(this.plugin);
         }
 
         /// <summary>
@@ -171,7 +176,7 @@ namespace App.Sockets
         /// </summary>
         private void EvtClick(object sender, EventArgs e)
         {
-            this.drakeRaccoon.SelectWindow(this.plugin);
+            this.drakeRaccoon.SelectTab(this.plugin);
         }
 
         /// <summary>
@@ -226,14 +231,14 @@ namespace App.Sockets
                     // SystemBox가 이동 중임을 명시한다.
                     this.dragging = true;
                     // 메인 폼에 드래그 시작을 알린다.
-                    this.drakeRaccoon.BeginWindowDrag(this.plugin, e);
+                    this.drakeRaccoon.BeginTabDrag(this.plugin, e);
                 }
                 // This also runs on the move that started the drag, so the main form gets
                 // BeginWindowDrag immediately followed by DragWindow.
                 if (this.dragging)
                 {
                     // 마우스 위치를 메인 폼에 전달한다.
-                    this.drakeRaccoon.DragWindow(this.plugin, e);
+                    this.drakeRaccoon.MoveTabDrag(this.plugin, e);
                 }
             }
         }
@@ -250,12 +255,12 @@ namespace App.Sockets
                 if (this.dragging) // SystemBox가 이동 중이라면
                 {
                     // 드래그를 끝낸 위치를 메인 폼에 알린다.
-                    this.drakeRaccoon.DropWindow(this.plugin, e);
+                    this.drakeRaccoon.EndTabDrag(this.plugin, e);
                 }
                 else
                 {
                     // 창을 선택한다.
-                    this.drakeRaccoon.SelectWindow(this.plugin);
+                    this.drakeRaccoon.SelectTab(this.plugin);
                 }
                 this.leftButtonDown = false;
                 this.dragging = false;
@@ -263,7 +268,7 @@ namespace App.Sockets
             else if (e.Button == MouseButtons.Right) // 오른쪽 버튼으로 클릭 시
             {
                 // 창을 선택한다.
-                this.drakeRaccoon.SelectWindow(this.plugin);
+                this.drakeRaccoon.SelectTab(this.plugin);
             }
         }
 

@@ -17,10 +17,11 @@ using App.Controls2;
 using Screens;
 using dravirex.widget.inter;
 using AppContext = App.Controls2.AppContext;
+using WindowTab = App.Sockets.AnimatedDragPanel;
 
 namespace App.Sockets
 {
-    public class MainForm : Form, TopBar.IActionListener, IRequestHandler, BottomBar.IActionListener, IPopupListener
+    public class MainForm : Form, TopBar.IActionListener, IRequestHandler, BottomBar.IQuoteActionListener, IPopupListener, SocketClient.IConnectionListener
     {
         private const int WM_SYSCOMMAND = 0x0112;
         private const int SC_MOVE = 0xF010;
@@ -66,7 +67,7 @@ namespace App.Sockets
         private bool isMaximized = true;
         private Point normalLocation;
         private Size normalSize;
-        private readonly Dictionary<int, bool> screenCount = new Dictionary<int, bool>();
+        internal readonly Dictionary<int, bool> screenCount = new Dictionary<int, bool>();
         private Rectangle lastBounds;
         private long heartbeatStart = 0L;
         private bool isTimeSynced = false;
@@ -79,7 +80,7 @@ namespace App.Sockets
         private readonly ConcurrentDictionary<string, TransactionItem> latestOrders = new ConcurrentDictionary<string, TransactionItem>();
         private readonly ConcurrentQueue<TransactionItem> tradeQueue = new ConcurrentQueue<TransactionItem>();
         private readonly ConcurrentDictionary<string, TransactionItem> latestTrades = new ConcurrentDictionary<string, TransactionItem>();
-        private readonly List<Form> dockableForms = new List<Form>();
+        internal readonly List<Form> dockableForms = new List<Form>();
         private TerminalSession context;
         private int currentScreenNo;
         private Padding paddingForm;
@@ -190,12 +191,12 @@ namespace App.Sockets
                 titleBar.VersionText = string.Concat(titleBar.VersionText, StringTable.CachedText1134(), serverName.ToUpper(), StringTable.CachedText1128());
             }
 
-            bottomBar.Setup(context);
+            bottomBar.BindSource(context);
             bottomBar.ActionDelegate = this;
             try {
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(context.GetResourcePath(StringTable.CachedText905(), StringTable.CachedText1135()));
+                doc.Load(context.getResourcePath(StringTable.CachedText905(), StringTable.CachedText1135()));
                 XmlNode nodes = doc.DocumentElement;
                 if (!StringTable.CachedText1136().Equals(nodes.Name)) {
                     throw new ArgumentException(string.Concat(StringTable.StringAt601(), nodes.Name));
@@ -276,36 +277,36 @@ namespace App.Sockets
                 titleBar.SetButtonColor(Color.FromArgb(26, 141, 35));
                 titleBar.SetColors(Color.FromArgb(255, 255, 255), Color.FromArgb(50, 178, 60), Color.FromArgb(74, 202, 84), Color.FromArgb(0, 0, 0));
                 titleBar.SetWindowMax(false);
-                bottomBar.SetColors(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
-                bottomBar.SetTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
+                bottomBar.ApplyTheme(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
+                bottomBar.ApplyTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
             } else if (context.GetThemeName().Equals(StringTable.GetString8())) {
                 titleBar.SetBackground(Color.FromArgb(60, 80, 113));
                 titleBar.SetButtonColor(Color.FromArgb(127, 127, 127));
                 titleBar.SetColors(Color.FromArgb(255, 255, 255), Color.FromArgb(110, 130, 163), Color.FromArgb(134, 154, 187), Color.FromArgb(0, 0, 0));
                 titleBar.SetWindowMax(true);
-                bottomBar.SetColors(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
-                bottomBar.SetTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
+                bottomBar.ApplyTheme(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
+                bottomBar.ApplyTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
             } else if (context.GetThemeName().Equals(StringTable.GetString9())) {
                 titleBar.SetBackground(Color.FromArgb(217, 47, 44));
                 titleBar.SetButtonColor(Color.FromArgb(255, 80, 80));
                 titleBar.SetColors(Color.FromArgb(255, 255, 255), Color.FromArgb(255, 97, 94), Color.FromArgb(255, 121, 115), Color.FromArgb(0, 0, 0));
                 titleBar.SetWindowMax(true);
-                bottomBar.SetColors(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
-                bottomBar.SetTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
+                bottomBar.ApplyTheme(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
+                bottomBar.ApplyTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
             } else if (context.GetThemeName().Equals(StringTable.GetString10())) {
                 titleBar.SetBackground(Color.FromArgb(150, 150, 150));
                 titleBar.SetButtonColor(Color.FromArgb(216, 216, 216));
                 titleBar.SetColors(Color.FromArgb(255, 255, 255), Color.FromArgb(180, 180, 180), Color.FromArgb(204, 204, 204), Color.FromArgb(0, 0, 0));
                 titleBar.SetWindowMax(true);
-                bottomBar.SetColors(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
-                bottomBar.SetTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
+                bottomBar.ApplyTheme(Color.FromArgb(216, 216, 216), Color.FromArgb(231, 231, 231), Color.FromArgb(255, 255, 255));
+                bottomBar.ApplyTextColors(Color.FromArgb(32, 32, 32), Color.FromArgb(0, 0, 0));
             } else {
                 titleBar.SetBackground(Color.Black);
                 titleBar.SetButtonColor(Color.FromArgb(44, 44, 44));
                 titleBar.SetColors(Color.FromArgb(0, 0, 0), Color.FromArgb(100, 100, 100), Color.FromArgb(128, 128, 128), Color.FromArgb(255, 255, 255));
                 titleBar.SetWindowMax(true);
-                bottomBar.SetColors(Color.FromArgb(32, 34, 39), Color.FromArgb(55, 58, 64), Color.FromArgb(85, 91, 102));
-                bottomBar.SetTextColors(Color.FromArgb(187, 187, 187), Color.FromArgb(255, 255, 255));
+                bottomBar.ApplyTheme(Color.FromArgb(32, 34, 39), Color.FromArgb(55, 58, 64), Color.FromArgb(85, 91, 102));
+                bottomBar.ApplyTextColors(Color.FromArgb(187, 187, 187), Color.FromArgb(255, 255, 255));
                 if (resetImages) {
                     context.SetResource(StringTable.StringAt450(), StringTable.CachedText1149());
                     context.SetResource(StringTable.StringAt451(), StringTable.CachedText1150());
@@ -453,7 +454,7 @@ namespace App.Sockets
                 string time = dt.ToString(StringTable.CachedText1155());
                 currentTime = int.Parse(time, CultureInfo.InvariantCulture);
                 currentDay = dt.DayOfWeek;
-                bottomBar.SetTimeOffset(timeSlip);
+                bottomBar.ShowTime(timeSlip);
             }
 
             if (indexData != null) {
@@ -464,13 +465,13 @@ namespace App.Sockets
                     }
                     switch (loopCount % 3) {
                         case 0:
-                            bottomBar.ShowMainIndex((long)indexData[StringTable.CachedText1156()][StringTable.CachedText1157()]);
+                            bottomBar.ShowVolumeDelta((long)indexData[StringTable.CachedText1156()][StringTable.CachedText1157()]);
                             break;
                         case 1:
-                            bottomBar.ShowSecondIndex((long)indexData[StringTable.CachedText1158()][StringTable.CachedText1157()]);
+                            bottomBar.ShowNetDelta((long)indexData[StringTable.CachedText1158()][StringTable.CachedText1157()]);
                             break;
                         case 2:
-                            bottomBar.ShowThirdIndex((long)indexData[StringTable.CachedText1159()][StringTable.CachedText1157()]);
+                            bottomBar.ShowFlowDelta((long)indexData[StringTable.CachedText1159()][StringTable.CachedText1157()]);
                             break;
                     }
                     loopCount++;
@@ -484,7 +485,7 @@ namespace App.Sockets
                     if (patchCount5 == 0) {
                         announceIndex %= announcements.Count;
                         JObject joAnnounceRow = announcements[announceIndex];
-                        bottomBar.ShowAnnouncement((string)joAnnounceRow[StringTable.StringAt607()], (float)joAnnounceRow[StringTable.CachedText994()], (int)joAnnounceRow[StringTable.CachedText1160()]);
+                        bottomBar.ShowTrade((string)joAnnounceRow[StringTable.StringAt607()], (float)joAnnounceRow[StringTable.CachedText994()], (int)joAnnounceRow[StringTable.CachedText1160()]);
                         announceIndex++;
                     }
                     patchCount5++;
@@ -497,7 +498,7 @@ namespace App.Sockets
                     if (patchCount6 == 0) {
                         classIndex %= classRooms.Count;
                         JObject joClassRow = classRooms[classIndex];
-                        bottomBar.ShowEvent((string)joClassRow[StringTable.GetString200()], (long)joClassRow[StringTable.CachedText1161()]);
+                        bottomBar.SetMessage((string)joClassRow[StringTable.GetString200()], (long)joClassRow[StringTable.CachedText1161()]);
                         classIndex++;
                     }
                     patchCount6++;
@@ -575,7 +576,7 @@ namespace App.Sockets
             try {
                 delayMin = int.Parse(context.GetStartPage(), CultureInfo.InvariantCulture);
             } catch (Exception) { }
-            Delayer.Run(delayMin);
+            Delayer.ShowSingle(delayMin);
         }
 
         private void ClearPasswordFields(Control parent) {
@@ -668,7 +669,7 @@ namespace App.Sockets
 
         private List<string> ExpandByPrimary(List<string> keys) {
             List<string> result = new List<string>();
-            List<JObject> records = context.SearchPrimary(StringTable.GetString3());
+            List<JObject> records = context.FindAll(StringTable.GetString3());
             foreach (string key in keys) {
                 foreach (JObject record in records) {
                     result.Add(string.Concat(key, StringTable.GetString59(), (string)record[StringTable.StringAt606()]));
@@ -1301,6 +1302,35 @@ namespace App.Sockets
                     }
                 }
             }
+        }
+
+        public void AddQuickMenu(string content) {
+            titleBar.GetScreens().Add(JObject.Parse(content));
+            titleBar.SaveScreens();
+        }
+
+        public void DeleteQuickMenu(int index) {
+            titleBar.GetScreens().RemoveAt(index);
+            titleBar.SaveScreens();
+        }
+
+        public void MoveQuickMenuUp(int index) {
+            SwapQuickMenus(index - 1, index);
+        }
+
+        public void MoveQuickMenuDown(int index) {
+            SwapQuickMenus(index, index + 1);
+        }
+
+        private void SwapQuickMenus(int upper, int lower) {
+            List<JObject> menus = titleBar.GetScreens();
+            if (upper < 0 || lower >= menus.Count) {
+                return;
+            }
+            JObject menu = menus[upper];
+            menus[upper] = menus[lower];
+            menus[lower] = menu;
+            titleBar.SaveScreens();
         }
 
         public void OnSocketOpened(SocketClient client, Socket socket) {
@@ -2042,7 +2072,7 @@ namespace App.Sockets
             JObject body = (JObject)o[StringTable.StringAt639()];
             string kind = (string)body[StringTable.CachedText1168()];
             if (StringTable.CachedText1265().Equals(kind)) {
-                bottomBar.ShowQuote((float)body[StringTable.CachedText994()], (int)body[StringTable.CachedText1160()], (float)body[StringTable.CachedText1269()], (float)body[StringTable.CachedText1270()]);
+                bottomBar.UpdateQuote((float)body[StringTable.CachedText994()], (int)body[StringTable.CachedText1160()], (float)body[StringTable.CachedText1269()], (float)body[StringTable.CachedText1270()]);
             }
         }
 
@@ -2051,7 +2081,7 @@ namespace App.Sockets
             JObject body = (JObject)o[StringTable.StringAt639()];
             string kind = (string)body[StringTable.CachedText1168()];
             if (StringTable.CachedText1265().Equals(kind)) {
-                bottomBar.ShowQuote((float)body[StringTable.CachedText994()], (int)body[StringTable.CachedText1160()], (float)body[StringTable.CachedText1269()], (float)body[StringTable.CachedText1270()]);
+                bottomBar.UpdateQuote((float)body[StringTable.CachedText994()], (int)body[StringTable.CachedText1160()], (float)body[StringTable.CachedText1269()], (float)body[StringTable.CachedText1270()]);
             }
         }
 
@@ -2066,7 +2096,7 @@ namespace App.Sockets
                 int volume = int.Parse(parts[2], CultureInfo.InvariantCulture);
                 float change = float.Parse(parts[3], CultureInfo.InvariantCulture);
                 float percent = float.Parse(parts[4], CultureInfo.InvariantCulture);
-                bottomBar.ShowQuote(price, volume, change, percent);
+                bottomBar.UpdateQuote(price, volume, change, percent);
             }
         }
 
@@ -2077,7 +2107,7 @@ namespace App.Sockets
             JObject o = message.GetJson();
             JObject body = (JObject)o[StringTable.StringAt639()];
             indexData = body;
-            bottomBar.ShowMainIndex((long)indexData[StringTable.CachedText1156()][StringTable.CachedText1157()]);
+            bottomBar.ShowVolumeDelta((long)indexData[StringTable.CachedText1156()][StringTable.CachedText1157()]);
         }
 
         private void ApplyIndexUpdate(JsonMessage message) {
@@ -2094,7 +2124,7 @@ namespace App.Sockets
             }
             if (announcements.Count > 0) {
                 JObject first = announcements[0];
-                bottomBar.ShowAnnouncement((string)first[StringTable.StringAt607()], (float)first[StringTable.CachedText994()], (int)first[StringTable.CachedText1160()]);
+                bottomBar.ShowTrade((string)first[StringTable.StringAt607()], (float)first[StringTable.CachedText994()], (int)first[StringTable.CachedText1160()]);
             }
         }
 
@@ -2154,7 +2184,7 @@ namespace App.Sockets
             }
             if (classRooms.Count > 0) {
                 JObject first = classRooms[0];
-                bottomBar.ShowEvent((string)first[StringTable.GetString200()], (long)first[StringTable.CachedText1161()]);
+                bottomBar.SetMessage((string)first[StringTable.GetString200()], (long)first[StringTable.CachedText1161()]);
             }
             List<string> channels = new List<string>();
             channels.Add(StringTable.CachedText1197());
@@ -2172,7 +2202,7 @@ namespace App.Sockets
                 classRooms.Insert(0, body);
                 if (classRooms.Count > 0) {
                     JObject first = classRooms[0];
-                    bottomBar.ShowEvent((string)first[StringTable.GetString200()], (long)first[StringTable.CachedText1161()]);
+                    bottomBar.SetMessage((string)first[StringTable.GetString200()], (long)first[StringTable.CachedText1161()]);
                     classIndex = 0;
                     patchCount6 = 0;
                 }
@@ -2350,7 +2380,7 @@ namespace App.Sockets
             foreach (Control x in titleBar.TabPanel.Controls) {
                 if (x is WindowTab) {
                     int right = x.Location.X + x.Size.Width;
-                    ((WindowTab)x).SetHighlight(Color.Transparent);
+                    ((WindowTab)x).ApplyBackColor(Color.Transparent);
                     if (boundLocation < right) {
                         boundLocation = right;
                     }
@@ -2358,7 +2388,7 @@ namespace App.Sockets
                 }
             }
             WindowTab hButton = new WindowTab(this, formScreen);
-            hButton.SetHighlight(Color.FromArgb(184, 185, 189));
+            hButton.ApplyBackColor(Color.FromArgb(184, 185, 189));
             hButton.Location = new Point(boundLocation, 0);
             titleBar.TabPanel.Controls.Add(hButton);
             if (scrollOffset < boundTotal + 150 - titleBar.TabPanel.Size.Width + 1) {
@@ -2397,11 +2427,11 @@ namespace App.Sockets
             foreach (Control x in titleBar.TabPanel.Controls) {
                 if (x is WindowTab) {
                     WindowTab y = (WindowTab)x;
-                    if (y.GetScreen() == formScreen) {
-                        y.SetHighlight(Color.FromArgb(184, 185, 189));
+                    if (y.GetWindow() == formScreen) {
+                        y.ApplyBackColor(Color.FromArgb(184, 185, 189));
                         resultButton = y;
                     } else {
-                        y.SetHighlight(Color.Transparent);
+                        y.ApplyBackColor(Color.Transparent);
                     }
                     boundTotal += 150;
                 }
@@ -2442,9 +2472,9 @@ namespace App.Sockets
             foreach (Control x in titleBar.TabPanel.Controls) {
                 if (x is WindowTab) {
                     WindowTab y = (WindowTab)x;
-                    if (y.GetScreen() == formScreen) {
-                        y.SetHighlight(Color.FromArgb(184, 185, 189));
-                        y.SetDragStart(e.Location);
+                    if (y.GetWindow() == formScreen) {
+                        y.ApplyBackColor(Color.FromArgb(184, 185, 189));
+                        y.SetGrabPoint(e.Location);
                         y.SetDragging(true);
                         y.BringToFront();
                     }
@@ -2455,7 +2485,7 @@ namespace App.Sockets
         public void EndTabDrag(LayoutScreenForm formScreen, MouseEventArgs e) {
             WindowTab dragged = null;
             foreach (Control x in titleBar.TabPanel.Controls) {
-                if (x is WindowTab && ((WindowTab)x).GetScreen() == formScreen) {
+                if (x is WindowTab && ((WindowTab)x).GetWindow() == formScreen) {
                     dragged = (WindowTab)x;
                     break;
                 }
@@ -2483,7 +2513,7 @@ namespace App.Sockets
             foreach (Control x in titleBar.TabPanel.Controls) {
                 WindowTab tab = x as WindowTab;
                 if (tab != null) {
-                    LayoutScreenForm screen = tab.GetScreen();
+                    LayoutScreenForm screen = tab.GetWindow();
                     if (screen != null && screen.ParentScreen == null && screen.ScreenNo == currentScreenNo) {
                         ordered.Add(screen);
                     }
@@ -2510,13 +2540,13 @@ namespace App.Sockets
                 WindowTab tab = x as WindowTab;
                 if (tab != null) {
                     selectedContentDisplayArray[ii++] = tab;
-                    if (tab.GetScreen() == selectedContent) hButton = tab;
+                    if (tab.GetWindow() == selectedContent) hButton = tab;
                 }
             }
 
             if (hButton == null) return;
 
-            hButton.Left = e.X + hButton.Left - hButton.GetDragStart().X;
+            hButton.Left = e.X + hButton.Left - hButton.GetGrabPoint().X;
 
             // Find the order of new layout.
             double threshold = 0.75;
@@ -2548,7 +2578,7 @@ namespace App.Sockets
         public void RemoveTab(LayoutScreenForm formScreen) {
             foreach (Control x in titleBar.TabPanel.Controls) {
                 if (x is WindowTab) {
-                    if (((WindowTab)x).GetScreen() == formScreen) {
+                    if (((WindowTab)x).GetWindow() == formScreen) {
                         titleBar.TabPanel.Controls.Remove(x);
                         break;
                     }
@@ -2558,7 +2588,7 @@ namespace App.Sockets
             int boundLocation = 1;
             foreach (Control x in titleBar.TabPanel.Controls) {
                 if (x is WindowTab) {
-                    if (!(((WindowTab)x).GetScreen() == formScreen)) {
+                    if (!(((WindowTab)x).GetWindow() == formScreen)) {
                         ((WindowTab)x).Location = new Point(boundLocation - scrollOffset, 0);
                         boundLocation += 150;
                         boundTotal += 150;
@@ -2594,7 +2624,7 @@ namespace App.Sockets
             }
             for (int i = 0; i < selectedContentDisplayArray.Count; i++) {
                 WindowTab scButton = selectedContentDisplayArray[i];
-                if (scButton.GetScreen() == selectedContent) {
+                if (scButton.GetWindow() == selectedContent) {
                     indexCurrentTitle = i;
                     titleBar.TabPanel.Controls.Remove(scButton);
                     scButton.Dispose();
@@ -2605,7 +2635,7 @@ namespace App.Sockets
             int boundLocation1 = 1;
             foreach (Control x in titleBar.TabPanel.Controls) {
                 if (x is WindowTab) {
-                    if (!(((WindowTab)x).GetScreen() == selectedContent)) {
+                    if (!(((WindowTab)x).GetWindow() == selectedContent)) {
                         ((WindowTab)x).Location = new Point(boundLocation1 - scrollOffset, 0);
                         boundLocation1 += 150;
                         boundTotal += 150;
@@ -2646,19 +2676,19 @@ namespace App.Sockets
                     return;
                 }
 
-                if (topMostScreen != null && selectedContent != topMostScreen.GetScreen()) {
-                    SelectTab(topMostScreen.GetScreen());
+                if (topMostScreen != null && selectedContent != topMostScreen.GetWindow()) {
+                    SelectTab(topMostScreen.GetWindow());
                 } else {
                     if (indexCurrentTitle != -1) {
                         int leftNeighborIndex = indexCurrentTitle - 1;
                         WindowTab leftNeighbor;
                         if (leftNeighborIndex >= 0 && (leftNeighbor = titleBar.TabPanel.Controls[leftNeighborIndex] as WindowTab) != null) {
-                            SelectTab(leftNeighbor.GetScreen());
+                            SelectTab(leftNeighbor.GetWindow());
                             return;
                         }
                         WindowTab rightNeighbor;
                         if (indexCurrentTitle < titleBar.TabPanel.Controls.Count && (rightNeighbor = titleBar.TabPanel.Controls[indexCurrentTitle] as WindowTab) != null) {
-                            SelectTab(rightNeighbor.GetScreen());
+                            SelectTab(rightNeighbor.GetWindow());
                             return;
                         }
                     }
@@ -2667,7 +2697,7 @@ namespace App.Sockets
                         foreach (Control x in titleBar.TabPanel.Controls) {
                             WindowTab sb = x as WindowTab;
                             if (sb != null) {
-                                SelectTab(sb.GetScreen());
+                                SelectTab(sb.GetWindow());
                                 return;
                             }
                         }
@@ -2853,7 +2883,7 @@ namespace App.Sockets
 
         public void ReloadScreen(TopBar bar, string t, bool x) {
             if (x) {
-                context.Reload(t);
+                context.ApplyTheme(t);
             }
         }
 
@@ -2993,7 +3023,7 @@ namespace App.Sockets
             }
         }
 
-        public void OpenScreen(BottomBar bar, string symbol) {
+        public void ActionRequested(BottomBar bar, string symbol) {
             ShowScreen(symbol);
         }
 

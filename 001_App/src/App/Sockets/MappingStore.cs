@@ -48,7 +48,7 @@ namespace App.Sockets
                 this.nameByCode.Clear();
                 this.codeByName.Clear();
                 XmlDocument xdoc = new XmlDocument();
-                xdoc.Load(jv(StringTable.CachedText905(), xmlPath));
+                xdoc.Load(getResourcePath(StringTable.CachedText905(), xmlPath));
                 XmlNode root = xdoc.DocumentElement;
                 if (StringTable.CachedText905().Equals(root.Name) == false)
                 {
@@ -782,7 +782,7 @@ namespace App.Sockets
         /// 合成指標のコードと名称リストを取得
         /// </summary>
         /// <returns>name jarray</returns>
-        public JArray ExportPairs()
+        public JArray getStockCodeNames()
         {
             JArray array = new JArray();
             foreach (JObject jo in primaryEntries.Values)
@@ -806,7 +806,7 @@ namespace App.Sockets
         /// nType=13/23/33:情報リスト(合成指標/貸借/制度信用)
         /// </param>
         /// <returns>jarray</returns>
-        public JArray ExportByKind(int nType)
+        public JArray getMasterData(int nType)
         {
             JArray array = new JArray();
             if ((nType == 11) || (nType == 12) || (nType == 13))
@@ -992,9 +992,15 @@ namespace App.Sockets
             {
                 s = s + str + StringTable.StringAt595();
             }
-            if (!System.IO.Directory.Exists(StringTable.StringAt627()))
-                System.IO.Directory.CreateDirectory(StringTable.StringAt627());
-            System.IO.File.WriteAllText(StringTable.dyi(), s);
+            try
+            {
+                if (!System.IO.Directory.Exists(StringTable.StringAt627()))
+                    System.IO.Directory.CreateDirectory(StringTable.StringAt627());
+                System.IO.File.WriteAllText(StringTable.dyi(), s);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -1033,9 +1039,15 @@ namespace App.Sockets
             {
                 s = s + str + StringTable.StringAt595();
             }
-            if (!System.IO.Directory.Exists(StringTable.StringAt627()))
-                System.IO.Directory.CreateDirectory(StringTable.StringAt627());
-            System.IO.File.WriteAllText(StringTable.dyj(), s);
+            try
+            {
+                if (!System.IO.Directory.Exists(StringTable.StringAt627()))
+                    System.IO.Directory.CreateDirectory(StringTable.StringAt627());
+                System.IO.File.WriteAllText(StringTable.dyj(), s);
+            }
+            catch (Exception)
+            {
+            }
         }
         #endregion
         #region 制度信用銘柄名称のヒストリを取得
@@ -1075,9 +1087,15 @@ namespace App.Sockets
             {
                 s = s + str + StringTable.StringAt595();
             }
-            if (!System.IO.Directory.Exists(StringTable.StringAt627()))
-                System.IO.Directory.CreateDirectory(StringTable.StringAt627());
-            System.IO.File.WriteAllText(StringTable.dyk(), s);
+            try
+            {
+                if (!System.IO.Directory.Exists(StringTable.StringAt627()))
+                    System.IO.Directory.CreateDirectory(StringTable.StringAt627());
+                System.IO.File.WriteAllText(StringTable.dyk(), s);
+            }
+            catch (Exception)
+            {
+            }
         }
         #endregion
         /***********************************************************

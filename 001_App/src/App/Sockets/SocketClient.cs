@@ -12,6 +12,15 @@ namespace App.Sockets
 {
 	public partial class SocketClient : ClientBase
 	{
+		public interface IConnectionListener
+		{
+			void Resubscribe(SocketClient client);
+			void OnSocketOpened(SocketClient client, Socket socket);
+			void OnStatus(SocketClient client, string status);
+			void OnSocketClosed(SocketClient client, Socket socket);
+			void OnDisconnected(SocketClient client);
+			void OnReceived(SocketClient client, IMessage message);
+		}
 		internal string endpoints;
 		internal Socket socket;
 		internal ManualResetEvent connectDone;
@@ -47,11 +56,11 @@ namespace App.Sockets
 		{
 			idleTimeout = timeout;
 		}
-		public override string DescribeTransaction(IMessage message, byte[] data)
+		public override string GetTypeSuffix(IMessage message, byte[] data)
 		{
 			return StringTable.StringAt869();
 		}
-		public override void SendTransaction(IMessage message)
+		public override void Post(IMessage message)
 		{
 			string address = message.GetAddress();
 			if (endpoints == null)
@@ -351,15 +360,15 @@ namespace App.Sockets
 						snapshot.AddRange(listeners);
 						foreach (SocketClient.IConnectionListener item in snapshot)
 						{
-							item.OnConnected(this);
+							item.Resubscribe(this);
 						}
 						foreach (SocketClient.IConnectionListener item2 in snapshot)
 						{
-							item2.OnConnected(this, socket);
+							item2.OnSocketOpened(this, socket);
 						}
 						foreach (SocketClient.IConnectionListener item3 in snapshot)
 						{
-							item3.OnConnected(this, endpoint);
+							item3.OnStatus(this, endpoint);
 						}
 						established = true;
 						socket.NoDelay = true;
@@ -402,7 +411,7 @@ namespace App.Sockets
 					{
 						try
 						{
-							listener.OnIdle(this, socket);
+							listener.OnSocketClosed(this, socket);
 						}
 						catch (Exception)
 						{

@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using CefSharp;
-using CefSharp.WinForms;
 using Newtonsoft.Json.Linq;
 using dravirex.widget;
 using System.Windows.Forms;

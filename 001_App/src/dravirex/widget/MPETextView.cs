@@ -35,7 +35,7 @@ namespace dravirex.widget {
         /// </summary>
         protected float textSize;
         protected float textSizeDP;
-        protected FontStyle textStyle;
+        public FontStyle textStyle;
         protected string textStyleString;
         protected Font font;
         protected string fontString;

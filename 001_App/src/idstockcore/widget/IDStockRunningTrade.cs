@@ -234,6 +234,7 @@ namespace idstockcore.widget {
             rightFormat.FormatFlags |= StringFormatFlags.LineLimit;
             // Set again so a view that was disposed and initialized anew can run doRun once more.
             isRun = true;
+            new Thread(doRun) { IsBackground = true }.Start();
         }
 
         /// <summary>

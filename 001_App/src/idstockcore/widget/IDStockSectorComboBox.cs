@@ -1,11 +1,11 @@
 /*
  * Provides an editable stock-code combo box whose dropdown is filled from
- * EntryStoreBase.SearchSecondary and whose linked label, found by the nameTextView id, shows the
+ * MappingStore.FindSecondary and whose linked label, found by the nameTextView id, shows the
  * chosen security's name. Typing rebuilds and attaches the dropdown, Enter picks the highlighted
  * or first match, a row click goes through set_selectIndex, and a separate history button lists
- * GetRecentSecondary2 entries newest first. Before each programmatic text change the code sets
+ * GetRecentSecondary entries newest first. Before each programmatic text change the code sets
  * noApplyTextChangeEvent, so the next TextChanged skips the list rebuild. Selections run the
- * onSelect script with the control id and record the code through RecordSecondary.
+ * onSelect script with the control id and record the code through TouchRecentSecondary.
  */
 using Newtonsoft.Json.Linq;
 using System;
@@ -88,10 +88,10 @@ namespace idstockcore.widget
             // 초기값 세팅
             this.loadItems("");
 
-            EntryStoreBase ctx = context as EntryStoreBase;
+            App.Sockets.MappingStore ctx = context as App.Sockets.MappingStore;
             if (ctx != null)
             {
-                List<JObject> historyList = ctx.GetRecentSecondary2();
+                List<JObject> historyList = ctx.GetRecentSecondary();
                 if (historyList.Count > 0)
                 {
                     // Example: a history of [A, B, C] starts the box at C.
@@ -99,7 +99,7 @@ namespace idstockcore.widget
                 }
                 else
                 {
-                    List<JObject> secList = ctx.SearchSecondary("");
+                    List<JObject> secList = ctx.FindSecondary("");
                     if (secList.Count > 0)
                     {
                         set_text((String)secList[0]["code"]);
@@ -145,13 +145,13 @@ namespace idstockcore.widget
         /// Records the code in history first, then sets it without rebuilding the dropdown. The
         /// flag is set only when the text differs, because an unchanged text raises no TextChanged
         /// and a left-over flag would swallow the user's next edit. Unlike the other methods, this
-        /// one casts context directly, so a context that is not an EntryStoreBase throws
+        /// one casts context directly, so a context that is not a MappingStore throws
         /// InvalidCastException.
         /// </summary>
         public void set_textWithoutChangeEvent(String text)
         {
-            EntryStoreBase ctx = (EntryStoreBase)this.context;
-            ctx.RecordSecondary(text);
+            App.Sockets.MappingStore ctx = (App.Sockets.MappingStore)this.context;
+            ctx.TouchRecentSecondary(text);
 
             if (!text.Equals(this.textField.get_text()))
             {
@@ -182,7 +182,7 @@ namespace idstockcore.widget
 
         /// <summary>
         /// Searches the uppercased text and shows the first match's name in the label; with no
-        /// match, no EntryStoreBase context or any exception, the label is left unchanged. Example:
+        /// match, no MappingStore context or any exception, the label is left unchanged. Example:
         /// typed "abc" is searched as "ABC".
         /// </summary>
         private void updateNameText()
@@ -192,10 +192,10 @@ namespace idstockcore.widget
                 String text = this.textField.get_text();
                 text = text.ToUpper();
 
-                EntryStoreBase ctx = this.context as EntryStoreBase;
+                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
                 if (ctx != null)
                 {
-                    List<JObject> secList = ctx.SearchSecondary(text);
+                    List<JObject> secList = ctx.FindSecondary(text);
                     if (secList.Count > 0)
                     {
                         // 이름 텍스트를 세팅한다
@@ -215,16 +215,16 @@ namespace idstockcore.widget
 
 
         /// <summary>
-        /// Rebuilds the dropdown rows from SearchSecondary(text), one makeItem row stored under the
-        /// "textview" key per match, without selecting any row; with no EntryStoreBase context the
+        /// Rebuilds the dropdown rows from FindSecondary(text), one makeItem row stored under the
+        /// "textview" key per match, without selecting any row; with no MappingStore context the
         /// list stays as it was.
         /// </summary>
         private void loadItems(String text)
         {
-            EntryStoreBase ctx = this.context as EntryStoreBase;
+            App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
             if (ctx != null)
             {
-                List<JObject> secList = ctx.SearchSecondary(text);
+                List<JObject> secList = ctx.FindSecondary(text);
 
                 JArray items = new JArray();
                 foreach (JObject p in secList)
@@ -281,10 +281,10 @@ namespace idstockcore.widget
         {
             try
             {
-                EntryStoreBase ctx = this.context as EntryStoreBase;
+                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
                 if (ctx != null)
                 {
-                    List<JObject> historyList = ctx.GetRecentSecondary2();
+                    List<JObject> historyList = ctx.GetRecentSecondary();
 
                     JArray items = new JArray();
                     for (int i = historyList.Count - 1; i >= 0; i--)
@@ -320,10 +320,10 @@ namespace idstockcore.widget
                 String input = this.textField.get_text();
                 input = input.ToUpper();
 
-                EntryStoreBase ctx = this.context as EntryStoreBase;
+                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
                 if (ctx != null)
                 {
-                    List<JObject> secList = ctx.SearchSecondary(input);
+                    List<JObject> secList = ctx.FindSecondary(input);
 
                     if (secList.Count > 0)
                     {
@@ -363,7 +363,7 @@ namespace idstockcore.widget
                         if (this.onSelect != null)
                         {
                             this.executeScript(this.onSelect + "(\"" + this.get_id() + "\")");
-                            ctx.RecordSecondary(text);
+                            ctx.TouchRecentSecondary(text);
                         }
                     }
 
@@ -445,10 +445,10 @@ namespace idstockcore.widget
             String text = this.textField.get_text();
             text = text.ToUpper();
 
-            EntryStoreBase ctx = this.context as EntryStoreBase;
+            App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
             if (ctx != null)
             {
-                List<JObject> secList = ctx.SearchSecondary(text);
+                List<JObject> secList = ctx.FindSecondary(text);
                 if (secList.Count > 0)
                 {
                     // Example: text "abc" whose first search result has code "ABC" becomes "ABC",
@@ -480,12 +480,12 @@ namespace idstockcore.widget
         }
 
         /// <summary>
-        /// Returns true only when the context is an EntryStoreBase, the text is non-empty and a
+        /// Returns true only when the context is a MappingStore, the text is non-empty and a
         /// search on its uppercased form returns at least one entry.
         /// </summary>
         public Boolean get_isValidCode()
         {
-            EntryStoreBase ctx = this.context as EntryStoreBase;
+            App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
             if (ctx != null)
             {
                 String text = this.textField.get_text();
@@ -495,7 +495,7 @@ namespace idstockcore.widget
                 }
 
                 text = text.ToUpper();
-                List<JObject> secList = ctx.SearchSecondary(text);
+                List<JObject> secList = ctx.FindSecondary(text);
                 if (secList.Count > 0)
                 {
                     return true;
@@ -589,11 +589,11 @@ namespace idstockcore.widget
             {
                 this.executeScript(this.onSelect + "(\"" + this.get_id() + "\")");
 
-                EntryStoreBase ctx = this.context as EntryStoreBase;
+                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
                 if (ctx != null)
                 {
                     // Records this.text, the inherited field that set_text just updated.
-                    ctx.RecordSecondary(this.text);
+                    ctx.TouchRecentSecondary(this.text);
                 }
             }
         }

@@ -545,9 +545,9 @@ namespace dravirex.widget.inter
                         }
                     }
 
-                    // Width 0 keeps horizontal scrolling off; the scrollable height equals the
-                    // stacked rows.
-                    this.AutoScrollMinSize = new Size(0, totalHeight);
+                    // Width 1 keeps horizontal scrolling off (width 0 with a height makes Mono
+                    // fail on the next resize); the scrollable height equals the stacked rows.
+                    this.AutoScrollMinSize = new Size(1, totalHeight);
 
                     if (shouldInvalidateHeader)
                     {

@@ -1,0 +1,6 @@
+namespace App.Sockets
+{
+    class RequestBuffer
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace TellaVio.Dialog
+{
+    public class LineSettingDialog : LineDialogBase
+    {
+        public LineSettingDialogDelegate Delegate { get; set; }
+
+        public LineSettingDialog() : base("Line Settings")
+        {
+        }
+
+        public int Value1 { get { return (int)(decimal)GetValue("Period 1"); } set { SetNumber("Period 1", value, 0); } }
+        public int Value2 { get { return (int)(decimal)GetValue("Period 2"); } set { SetNumber("Period 2", value, 0); } }
+        public int DefaultValue1 { set { SetNumberDefault("Period 1", value, 0); } }
+        public int DefaultValue2 { set { SetNumberDefault("Period 2", value, 0); } }
+
+        protected override void OnApply()
+        {
+            Delegate?.OnApplyLineSetting(this);
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using App.Controls2;
+using App.Sockets;
+using dravirex.widget;
+using Xunit;
+using AppContext = App.Controls2.AppContext;
+
+namespace Tests.App
+{
+    public class ScriptTests
+    {
+        [Fact]
+        public void SessionRunsScriptAndCallsItsFunctions()
+        {
+            ScriptSession session = new ScriptSession();
+            session.Execute("function answer() { return 42; } function name() { return 'mpe'; } function quote() { return { code: 'BBCA', price: 9.5, open: true }; }");
+
+            Assert.Equal(42.0, session.CallFunction("answer"));
+            Assert.Equal("mpe", session.CallFunction("name"));
+            Assert.Equal(JObject.Parse("{code: 'BBCA', price: 9.5, open: true}"), (JObject)session.CallFunction("quote"), JToken.EqualityComparer);
+            // CallFunction picks each argument's conversion by its CLR type name, and those names are hidden
+            // strings: with them blank no argument converts, the engine refuses the call and CallFunction returns null.
+            Assert.Null(session.CallFunction("answer", 1.0));
+        }
+
+        [Fact]
+        public void JsonValuesGoIntoScriptAndComeBack()
+        {
+            ScriptSession session = new ScriptSession();
+            session.Execute("function total(order, lots) { return { value: order.price * (lots[0] + lots[1]), label: order.code + lots.length, buy: !order.sell }; }");
+
+            using (new JsContext.ContextScope(session.GetRuntime()))
+            {
+                JsValue global = JsValue.GlobalObject;
+                JsValue function = global.GetPropertyValue(JsPropertyId.FromName("total"));
+                JsValue result = function.CallFunction(global,
+                    ScriptSession.ObjectToScriptValue(JObject.Parse("{code: 'BBCA', price: 2.5, sell: false}")),
+                    ScriptSession.ArrayToScriptValue(new JArray(3, 5)));
+
+                Assert.Equal(JObject.Parse("{value: 20.0, label: 'BBCA2', buy: true}"), (JObject)ScriptSession.ToNative(result), JToken.EqualityComparer);
+            }
+        }
+
+        [Fact]
+        public void ScriptErrorsCarryTheThrownValue()
+        {
+            ScriptSession session = new ScriptSession();
+            using (new JsContext.ContextScope(session.GetRuntime()))
+            {
+                EngineException error = Assert.Throws<EngineException>(() => JsContext.RunScript("throw new Error('no quote')"));
+                Assert.Equal(JsErrorCode.ScriptException, error.ErrorCode);
+                Assert.Equal("no quote", error.Error.GetPropertyValue(JsPropertyId.FromName("message")).GetString());
+            }
+
+            // Execute catches the EngineException and reads the error's message under a hidden property name;
+            // with that name blank the read fails and its JsArgumentException leaves Execute.
+            Assert.Throws<JsArgumentException>(() => session.Execute("syntax error here"));
+            session.Execute("function after() { return 1; }");
+            Assert.Equal(1.0, session.CallFunction("after"));
+        }
+
+        static JsValue twice(JsValue callee, bool isConstructCall, JsValue[] arguments, ushort argumentCount, IntPtr callbackState)
+        {
+            if (arguments[1].GetDouble() < 0)
+            {
+                throw new InvalidOperationException("negative");
+            }
+            return JsValue.FromDouble(arguments[1].GetDouble() * 2);
+        }
+
+        [Fact]
+        public void ScriptCallsBoundCallback()
+        {
+            ScriptSession session = new ScriptSession();
+            session.BindCallback(twice);
+            session.Execute("function run(n) { try { return twice(n); } catch (e) { return e.message; } } function a() { return run(21); } function b() { return run(-1); }");
+
+            Assert.Equal(42.0, session.CallFunction("a"));
+            Assert.Equal("negative", session.CallFunction("b"));
+        }
+
+        class Screen : MPEViewRoot.OnLayoutParseListener
+        {
+            public string title;
+            public void onParseSize(MPEViewRoot root, int width, int height, bool enableRealtime, bool checkHeight, bool repaint) { }
+            public void onParseTitle(MPEViewRoot root, string title) { this.title = title; }
+        }
+
+        [Fact]
+        public void ClickRunsLayoutScriptThatCallsBackIntoTheRoot()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "scripttests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "layout"));
+            Directory.CreateDirectory(Path.Combine(dir, "script"));
+            File.WriteAllText(Path.Combine(dir, "layout", "order.xml"), "<MPEView xmlns:mpe='urn:mpe' mpe:id='buy' mpe:onClick='onSelect' mpe:script='order.js'/>");
+            File.WriteAllText(Path.Combine(dir, "script", "order.js"), "function onSelect(id) { setTitle('picked ' + id + ' ' + JSON.parse(get(id, 'id')).value); }");
+            try
+            {
+                // As LayoutScreenForm does: context, engine, listener, content, then initJS and loadJS.
+                Screen screen = new Screen();
+                MPEViewRoot root = new MPEViewRoot();
+                root.setMPEContext(new AppContext { ResourceRoot = dir });
+                root.activateJSEngine();
+                root.setOnLayoutParseListener(screen);
+                root.setContent("order");
+                root.initJS();
+                root.loadJS();
+
+                root.findViewById("buy").OnClick(EventArgs.Empty);
+
+                Assert.Equal("picked buy buy", screen.title);
+                Assert.Equal("3", root.executeCommand("1 + 2"));
+                root.Dispose();
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}

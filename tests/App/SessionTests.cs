@@ -1,0 +1,80 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Screens;
+using App.Sockets;
+using Xunit;
+
+namespace Tests.App
+{
+    public class SessionTests
+    {
+        // The keys the program reads its data under come from its (blank) string table.
+        static string S(string accessor) =>
+            (string)typeof(TerminalSession).Assembly.GetType("App.Strings.StringTable").GetMethod(accessor).Invoke(null, null);
+
+        static JObject Entry(string code)
+        {
+            var entry = new JObject();
+            entry[S("StringAt607")] = code;
+            entry[S("StringAt606")] = code;
+            return entry;
+        }
+
+        static TerminalSession Loaded()
+        {
+            var session = new TerminalSession();
+            var data = new JObject();
+            data[S("CachedText1165")] = new JArray(Entry("TLKM"), Entry("Bbca"));
+            data[S("CachedText1167")] = new JArray();
+            data[S("CachedText1168")] = new JArray(Entry("TLKM"), Entry("Bbca"));
+            session.LoadFromJson(data);
+            return session;
+        }
+
+        static string[] Codes(System.Collections.Generic.IEnumerable<JObject> list) =>
+            list.Select(e => (string)e[S("StringAt606")]).ToArray();
+
+        [Fact]
+        public void MasterDataIsSearchedByCodeAndByName()
+        {
+            var session = Loaded();
+            Assert.Equal(new[] { "TLKM" }, Codes(session.FindByKind("LK", 0)));
+            Assert.Equal(new[] { "Bbca" }, Codes(session.FindByKind("BB", 0)));   // by the upper-cased name
+            Assert.Equal(new[] { "TLKM" }, Codes(session.FindSecondary("KM")));
+            Assert.Equal(2, session.getMasterData(12).Count);
+        }
+
+        [Fact]
+        public void RecentItemsKeepTheLastUseLast()
+        {
+            var session = Loaded();
+            session.TouchRecentPrimary("TLKM");
+            session.TouchRecentPrimary("Bbca");
+            session.TouchRecentPrimary("TLKM");
+            session.TouchRecentPrimary("NONE");
+            Assert.Equal(new[] { "Bbca", "TLKM" }, Codes(session.GetRecentPrimary()));
+        }
+
+        [Fact]
+        public void PreferencesAreReadBackByANewSession()
+        {
+            var session = new TerminalSession();
+            session.SetThemeName("night");
+            session.SetValue("seen", new JObject { ["a"] = "1" });
+            var next = new TerminalSession();
+            Assert.Equal("night", next.GetThemeName());
+            Assert.Equal("1", (string)((JObject)next.GetValue("seen"))["a"]);
+            next.RemoveValue("seen");
+            Assert.Null(new TerminalSession().GetValue("seen"));
+        }
+
+        [Fact]
+        public void RequestPayloadIsAddressedToTheSessionServersWithAnEmptyBody()
+        {
+            var session = new TerminalSession();
+            var request = session.BuildRequestPayload("T1", false);
+            Assert.Equal(session.BuildJoinedCodes(), request.GetAddress());
+            Assert.Empty((JObject)request.GetJson()[S("StringAt639")]);   // the head shares the body's blank key
+        }
+    }
+}
