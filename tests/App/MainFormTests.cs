@@ -43,10 +43,18 @@ namespace Tests.App
 
         public MainFormTests()
         {
+            foreach (MethodInfo accessor in Table.GetMethods(BindingFlags.Public | BindingFlags.Static).Where(m => m.GetParameters().Length == 0))
+            {
+                accessor.Invoke(null, null);
+            }
             string[] cache = Cache;
             for (int i = 0; i < cache.Length; i++)
             {
-                cache[i] = (i >= 1201 && i <= 1225 ? "p" : "t") + i;
+                // entries the table itself gives as empty stay empty (those below 446 and from 892 to 1316)
+                if (!(cache[i] == "" && (i < 446 || (i >= 892 && i <= 1316))))
+                {
+                    cache[i] = (i >= 1201 && i <= 1225 ? "p" : "t") + i;
+                }
             }
             cache[956] = "p";
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;

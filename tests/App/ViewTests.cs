@@ -19,7 +19,7 @@ namespace Tests.App
         const string Screen = @"<MPELinearLayout xmlns:mpe='urn:mpe' mpe:orientation='vertical' mpe:layout_width='match_parent' mpe:layout_height='match_parent' mpe:width='300' mpe:height='400' mpe:title='Orders'>
   <MPETextView mpe:id='title' mpe:text='Orders' mpe:background='#FF0000' mpe:layout_width='match_parent' mpe:layout_height='30'/>
   <MPELinearLayout mpe:layout_width='match_parent' mpe:layout_height='40'>
-    <MPEButton mpe:id='buy' mpe:text='Buy' mpe:background='#0000FF' mpe:layout_width='0' mpe:layout_height='match_parent' mpe:layout_weight='1'/>
+    <MPEButton mpe:id='buy' mpe:text='Buy' mpe:onClick='tap' mpe:background='#0000FF' mpe:layout_width='0' mpe:layout_height='match_parent' mpe:layout_weight='1'/>
     <MPEButton mpe:id='sell' mpe:text='Sell' mpe:layout_width='0' mpe:layout_height='match_parent' mpe:layout_weight='1'/>
   </MPELinearLayout>
   <MPEComboBox mpe:id='board' mpe:layout_width='match_parent' mpe:layout_height='24'/>
@@ -34,6 +34,12 @@ namespace Tests.App
         readonly Form form = new Form { ClientSize = new Size(300, 400) };
         readonly IDStockViewRoot root = new IDStockViewRoot();
         readonly Parsed parsed = new Parsed();
+
+        // The running-trade view takes its colours from the theme.
+        class Themed : AppContext
+        {
+            public Themed(string dir) { ResourceRoot = dir; resources["text"] = "#000000"; }
+        }
 
         class Parsed : MPEViewRoot.OnLayoutParseListener
         {
@@ -57,8 +63,9 @@ namespace Tests.App
             File.WriteAllText(Path.Combine(dir, "layout", "row.xml"), Row);
             File.WriteAllText(Path.Combine(dir, "layout", MPEComboBox.ITEM_LAYOUT + ".xml"), Row);
 
-            // As LayoutScreenForm does: context, parse listener, content, then onto the form.
-            root.setMPEContext(new AppContext { ResourceRoot = dir });
+            // As LayoutScreenForm does: context, script engine, parse listener, content, then onto the form.
+            root.setMPEContext(new Themed(dir));
+            root.activateJSEngine();
             root.setOnLayoutParseListener(parsed);
             root.setContent("screen");
             root.Size = parsed.size;
@@ -123,6 +130,7 @@ namespace Tests.App
         [Fact]
         public void ClickReachesTheViewUnderThePointer()
         {
+            root.executeScript("var tapped = ''; function tap(id) { tapped = id; }");
             var clicks = new Clicks();
             root.findViewById("buy").setOnClickListener(clicks);
             root.findViewById("sell").setOnClickListener(clicks);
@@ -132,6 +140,7 @@ namespace Tests.App
             Assert.Equal("sell", clicks.clicked);
             Click(root, new Point(20, 50));
             Assert.Equal("buy", clicks.clicked);
+            Assert.Equal("buy", root.ExecuteCommand("tapped"));
             clicks.clicked = null;
             Click(root, new Point(20, 10));
             Assert.Null(clicks.clicked);
@@ -144,22 +153,16 @@ namespace Tests.App
             var items = new JArray();
             foreach (var text in new[] { "RG", "NG", "TN" })
                 items.Add(new JObject { ["textview"] = new JObject { ["text"] = text } });
-            Console.WriteLine("DBG0 " + root.Controls.Count);
             combo.setItemsWithoutSelection(items);
             combo.applyDropdownList();
             Paint().Dispose();
-            Console.WriteLine("DBG1 " + root.Controls.Count);
-            var bv = (Control)typeof(MPEComboBox).GetField("borderView", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(combo);
-            Console.WriteLine("DBG2 " + bv.Parent + " " + string.Join(",", root.Controls.Cast<Control>().Select(c => c.GetType().Name)));
-            root.ControlRemoved += (s, e) => Console.WriteLine("DBGR " + e.Control + Environment.StackTrace);
             Click(root, new Point(100, 80));
-            Console.WriteLine("DBG3 " + root.Controls.Count + " " + (bv.Parent == root) + " " + root.Controls.Contains(bv) + " " + root.IsDisposed);
-            Console.WriteLine("DBG " + string.Join(",", root.Controls.Cast<Control>().Select(c => c.GetType().Name + c.Bounds)) + " z=" + string.Join(",", ((System.Collections.Generic.List<MPEView>)typeof(MPEViewRoot).GetField("zOrder", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(root)).Select(v => v.get_id())));
             var dropdown = root.Controls.OfType<MPEComboBox.BorderView>().Single();
             Assert.Equal(new Point(0, 93), dropdown.Location);
             var list = dropdown.getDropdownList();
             Assert.Equal(3, list.getCount());
 
+            // Painting registers the rows for hit testing, as on screen.
             using (var bmp = new Bitmap(list.Width, list.Height))
                 list.DrawToBitmap(bmp, list.ClientRectangle);
             Click(list, new Point(10, list.get(1).position + 5));

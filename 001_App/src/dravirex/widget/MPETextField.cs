@@ -53,8 +53,8 @@ namespace dravirex.widget {
         }
 
         public new void set_text(string text) {
-            textBox.Text = text;
             base.set_text(text);
+            textBox.Text = text;
         }
 
         public void set_password(bool password) {

@@ -1,14 +1,16 @@
 /*
- * The view root of a layout screen (Screens.LayoutScreenForm): the IDStockViewRoot that holds the
- * screen's layout, plus what the screen asks of it beyond the shared view root: the close prompt, the
- * result a child screen hands back, pushed messages for the layout's script, the quick-menu refresh
- * and the login information.
+ * The view root of a layout screen (Screens.LayoutScreenForm): an IDStockViewRoot that also gives the
+ * screen the close prompt its layout asks for (mpe:closeAlert, mpe:closeMessage on the layout's root
+ * element) and hands the layout's script what reaches the screen: the result a child screen returns,
+ * transactions pushed to the screen and the quick-menu refresh. Each goes to the script function of the
+ * member's name; a layout whose script lacks the function ignores it.
  */
-using System;
-using System.Collections.Generic;
 using App.Controls2;
+using App.Strings;
 using idstockcore.widget;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Screens;
 
 namespace MotionTrade.com.mncsecurities.widget
 {
@@ -19,24 +21,52 @@ namespace MotionTrade.com.mncsecurities.widget
             void setFontSize(SOLNORIAViewRoot b, float size);
         }
 
-        public bool closeAlert = false;
-        public string closeMessage;
+        /// <summary>
+        /// Whether closing the screen asks first (mpe:closeAlert="true").
+        /// </summary>
+        public bool closeAlert
+        {
+            get { return "true".Equals(GetRootAttribute("closeAlert")); }
+        }
+
+        /// <summary>
+        /// The question asked before closing (mpe:closeMessage).
+        /// </summary>
+        public string closeMessage
+        {
+            get { return GetRootAttribute("closeMessage"); }
+        }
+
+        private string GetRootAttribute(string name)
+        {
+            return layoutDocument != null ? AttributeReader.GetAttribute(layoutDocument.DocumentElement.Attributes, "mpe", name) : null;
+        }
 
         public void OnResult(JObject result)
         {
+            executeScript("OnResult(" + JsonConvert.SerializeObject(result) + ")");
         }
 
         public void onTransactionReceived(ClientBase client, IMessage message)
         {
+            executeScript("onTransactionReceived(" + JsonConvert.SerializeObject(((JsonMessage)message).GetJson()) + ")");
         }
 
         public void updateQuickMenu()
         {
+            executeScript("updateQuickMenu()");
         }
 
+        /// <summary>
+        /// The account the session logs in with, under the keys of the login request.
+        /// </summary>
         public JObject getLoginInfo()
         {
-            return null;
+            TerminalSession session = (TerminalSession)getMPEContext();
+            JObject info = new JObject();
+            info[StringTable.GetString351()] = session.GetAccountCode();
+            info[StringTable.StringAt590()] = session.GetAccountLabel();
+            return info;
         }
     }
 }

@@ -4,7 +4,6 @@
  * whose future flag matches the pass, and widens its range with maximum and minimum; the
  * calculator keeps the range of its own values over the visible items as well.
  */
-using System;
 using System.Collections.Generic;
 
 using Newtonsoft.Json.Linq;

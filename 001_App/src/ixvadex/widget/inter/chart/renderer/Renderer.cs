@@ -1,6 +1,6 @@
 /*
  * Draws one series of a layout. A renderer reads its items' values of itemType, or, when it has a
- * calculator, the calculator's values. setBoundary gives it the visible items and the plot area
+ * calculator, the calculator's values. setBoundary is told the visible items and the plot area
  * even when the layout is hidden; draw paints them; drawStatus writes the status text (the
  * series' label from the "status" property) and returns its width.
  */
@@ -21,13 +21,6 @@ namespace ixvadex.widget.inter.chart.renderer
         public Price.Type itemType = Price.Type.Close;
         public float thickness = 1;
         public string status = "";
-
-        protected List<Item> items;
-        protected int cursor;
-        protected int count;
-        protected double highest;
-        protected double lowest;
-        protected RectangleF bounds;
 
         public Calculator calculator
         {
@@ -62,14 +55,11 @@ namespace ixvadex.widget.inter.chart.renderer
             if (properties["status"] != null) status = (string)properties["status"];
         }
 
+        /// <summary>
+        /// A renderer that draws straight from its items needs nothing before drawing.
+        /// </summary>
         public virtual void setBoundary(List<Item> items, int cursor, int count, double highest, double lowest, float x, float y, float w, float h)
         {
-            this.items = items;
-            this.cursor = cursor;
-            this.count = count;
-            this.highest = highest;
-            this.lowest = lowest;
-            this.bounds = new RectangleF(x, y, w, h);
         }
 
         public abstract void draw(Graphics graphics, List<Item> items, int cursor, int count, double highest, double lowest, float x, float y, float w, float h);
