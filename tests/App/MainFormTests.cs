@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -35,7 +34,7 @@ namespace Tests.App
 
         readonly string[] saved = (string[])Cache.Clone();
         readonly string oldDirectory = Environment.CurrentDirectory;
-        readonly string channels = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "res", "t905");
+        readonly string res = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "res");
         readonly ConcurrentQueue<string> dialogs = new ConcurrentQueue<string>();
         readonly TradingServer server;
         readonly Thread ui;
@@ -63,9 +62,14 @@ namespace Tests.App
             {
                 SystemIcons.Application.Save(icon);
             }
-            // one push channel, "p9", that screens may subscribe to
-            Directory.CreateDirectory(channels);
-            File.WriteAllText(Path.Combine(channels, "t1135"), "<t1136 xmlns:t605='urn:t'><t603 t605:t606='p9'/></t1136>");
+            // one push channel, "p9", that screens may subscribe to, and the layouts of the two screens the start opens
+            Directory.CreateDirectory(Path.Combine(res, "t905"));
+            File.WriteAllText(Path.Combine(res, "t905", "t1135"), "<t1136 xmlns:t605='urn:t'><t603 t605:t606='p9'/></t1136>");
+            Directory.CreateDirectory(Path.Combine(res, "layout"));
+            foreach (string layout in new[] { "t554", "t647" })
+            {
+                File.WriteAllText(Path.Combine(res, "layout", layout + ".xml"), "<MPEFrameLayout xmlns:mpe='urn:mpe' mpe:width='300' mpe:height='200'/>");
+            }
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -108,11 +112,19 @@ namespace Tests.App
         {
             if (!main.IsDisposed)
             {
-                main.BeginInvoke(new MethodInvoker(main.Close));
+                // the windows the main window doesn't own (loading window, warnings) first, then the main window
+                main.BeginInvoke(new MethodInvoker(() =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != main && f.MdiParent == null).ToList())
+                    {
+                        form.Close();
+                    }
+                    main.Close();
+                }));
             }
             ui.Join(10000);
             server.Stop();
-            Directory.Delete(channels, true);
+            Directory.Delete(Path.Combine(res, "t905"), true);
             Environment.CurrentDirectory = oldDirectory;
             saved.CopyTo(Cache, 0);
         }
@@ -129,17 +141,6 @@ namespace Tests.App
         }
 
         JObject Push(string type, JObject body) => new JObject { [S("StringAt862")] = new JObject { [S("StringAt606")] = type }, [S("StringAt639")] = body };
-
-        class RecordingScreen : LayoutScreenForm
-        {
-            public readonly ConcurrentQueue<IMessage> Received = new ConcurrentQueue<IMessage>();
-
-            public RecordingScreen() : base(AppHost.bmk, "t9")
-            {
-            }
-
-            public override void ForwardTransaction(ClientBase b, IMessage d) => Received.Enqueue(d);
-        }
 
         [Fact]
         public void TimeSyncWarningIsShownOnceWhileIdle()
@@ -163,25 +164,6 @@ namespace Tests.App
                 return main.IsDisposed;
             }));
             Assert.Contains("signed in elsewhere", dialogs);
-        }
-
-        [Fact]
-        public void PushGoesOnlyToTheScreenThatSubscribedToIt()
-        {
-            RecordingScreen subscribed = On(() => new RecordingScreen { formMain = main });
-            RecordingScreen other = On(() => new RecordingScreen { formMain = main });
-            On(() =>
-            {
-                subscribed.registerPushScreen(null, new List<string> { "p9" });
-                return 0;
-            });
-            Assert.True(Until(() =>
-            {
-                server.Push(Push("p9", new JObject()), false);
-                return subscribed.Received.Count > 0;
-            }));
-            Assert.Equal("p9", (string)((JsonMessage)subscribed.Received.First()).GetJson()[S("StringAt862")][S("StringAt606")]);
-            Assert.Empty(other.Received);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace App.Controls2
         public static MainForm bmm;
 
         /// <summary>
-        /// The session whose value TerminalSession writes into each log line.
+        /// The session whose account code each audit log line carries.
         /// </summary>
         public static TerminalSession bmk;
 

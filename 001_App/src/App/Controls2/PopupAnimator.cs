@@ -1,7 +1,7 @@
 /*
- * Shows a window at the bottom right of the primary screen's working area. With Slide it starts
- * beside that spot, on the side opposite the direction, and moves in steps of 10 ms until it
- * reaches it.
+ * Shows a popup window at the bottom right of the primary screen's working area. With Slide and
+ * Left (the only ones the program uses) it starts just right of that spot and slides left to it in
+ * steps of 40 pixels every 10 ms.
  */
 using System;
 using System.Drawing;
@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace App.Controls2
 {
-    public class PopupAnimator
+    public static class PopupAnimator
     {
         public enum AnimationMethod
         {
@@ -21,18 +21,7 @@ namespace App.Controls2
             Left
         }
 
-        private readonly Form form;
-        private readonly AnimationMethod method;
-        private readonly AnimationDirection direction;
-
-        public PopupAnimator(Form form, AnimationMethod method, AnimationDirection direction)
-        {
-            this.form = form;
-            this.method = method;
-            this.direction = direction;
-        }
-
-        public void Show()
+        public static void Show(Form form, AnimationMethod method, AnimationDirection direction)
         {
             Rectangle area = Screen.PrimaryScreen.WorkingArea;
             Point target = new Point(area.Right - form.Width - 10, area.Bottom - form.Height - 10);
@@ -42,12 +31,12 @@ namespace App.Controls2
             timer.Interval = 10;
             timer.Tick += (s, e) =>
             {
-                int x = Math.Max(target.X, form.Left - 40);
-                form.Location = new Point(x, target.Y);
-                if (x == target.X || form.IsDisposed)
+                if (form.IsDisposed || form.Left <= target.X)
                 {
                     timer.Dispose();
+                    return;
                 }
+                form.Left = Math.Max(target.X, form.Left - 40);
             };
             timer.Start();
         }

@@ -21,7 +21,8 @@ namespace App.Controls2
 
         private readonly int action;
         private readonly string link;
-        private readonly PopupAnimator animator;
+        private readonly PopupAnimator.AnimationMethod method;
+        private readonly PopupAnimator.AnimationDirection direction;
         private readonly Timer lifeTimer;
 
         public IPopupListener Listener;
@@ -55,22 +56,26 @@ namespace App.Controls2
             StartPosition = FormStartPosition.Manual;
             TopMost = true;
             Click += OnPopupClick;
-            animator = new PopupAnimator(this, method, direction);
+            this.method = method;
+            this.direction = direction;
             lifeTimer = new Timer();
             lifeTimer.Interval = Math.Max(1, seconds) * 1000;
             lifeTimer.Tick += (s, e) => Close();
         }
 
+        /// <summary>
+        /// The four named light themes give light toasts, any other theme dark ones.
+        /// </summary>
         public static void ApplyTheme(string themeName)
         {
-            bool dark = string.IsNullOrEmpty(themeName) || !(themeName.Equals(App.Strings.StringTable.GetString7()) || themeName.Equals(App.Strings.StringTable.GetString8()) || themeName.Equals(App.Strings.StringTable.GetString9()) || themeName.Equals(App.Strings.StringTable.GetString10()));
+            bool dark = !(App.Strings.StringTable.GetString7().Equals(themeName) || App.Strings.StringTable.GetString8().Equals(themeName) || App.Strings.StringTable.GetString9().Equals(themeName) || App.Strings.StringTable.GetString10().Equals(themeName));
             backColor = dark ? Color.FromArgb(44, 44, 44) : Color.FromArgb(231, 231, 231);
             foreColor = dark ? Color.White : Color.Black;
         }
 
         public void Popup()
         {
-            animator.Show();
+            PopupAnimator.Show(this, method, direction);
             lifeTimer.Start();
         }
 

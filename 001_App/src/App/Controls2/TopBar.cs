@@ -63,6 +63,8 @@ namespace App.Controls2
 
         public TopBar()
         {
+            // the size the children below are placed and anchored in
+            Size = new Size(1276, 113);
             lblVersion = NewLabel(new Rectangle(5, 5, 400, 20), AnchorStyles.Top | AnchorStyles.Left);
             lblText = NewLabel(new Rectangle(410, 5, 400, 20), AnchorStyles.Top | AnchorStyles.Left);
             btnOpen = NewButton(null, new Rectangle(820, 3, 150, 24), AnchorStyles.Top | AnchorStyles.Right, null);
@@ -92,7 +94,6 @@ namespace App.Controls2
             TabPanel.Bounds = new Rectangle(22, 86, 1232, 25);
             TabPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             Controls.Add(TabPanel);
-            Size = new Size(1276, 113);
         }
 
         private Label NewLabel(Rectangle bounds, AnchorStyles anchor)

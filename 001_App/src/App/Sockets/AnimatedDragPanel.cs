@@ -234,7 +234,7 @@ namespace App.Sockets
                     this.drakeRaccoon.BeginTabDrag(this.plugin, e);
                 }
                 // This also runs on the move that started the drag, so the main form gets
-                // BeginWindowDrag immediately followed by DragWindow.
+                // BeginTabDrag immediately followed by MoveTabDrag.
                 if (this.dragging)
                 {
                     // 마우스 위치를 메인 폼에 전달한다.
@@ -310,7 +310,7 @@ namespace App.Sockets
 
         /// <summary>
         /// Lets the main form force or cancel the drag state; clearing it mid-press makes the next
-        /// move recheck the threshold and possibly call BeginWindowDrag again.
+        /// move recheck the threshold and possibly call BeginTabDrag again.
         /// </summary>
         public void SetDragging(bool start)
         {

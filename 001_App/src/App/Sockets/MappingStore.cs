@@ -992,15 +992,9 @@ namespace App.Sockets
             {
                 s = s + str + StringTable.StringAt595();
             }
-            try
-            {
-                if (!System.IO.Directory.Exists(StringTable.StringAt627()))
-                    System.IO.Directory.CreateDirectory(StringTable.StringAt627());
-                System.IO.File.WriteAllText(StringTable.dyi(), s);
-            }
-            catch (Exception)
-            {
-            }
+            if (!System.IO.Directory.Exists(StringTable.StringAt627()))
+                System.IO.Directory.CreateDirectory(StringTable.StringAt627());
+            System.IO.File.WriteAllText(StringTable.dyi(), s);
         }
 
         /// <summary>
@@ -1039,15 +1033,9 @@ namespace App.Sockets
             {
                 s = s + str + StringTable.StringAt595();
             }
-            try
-            {
-                if (!System.IO.Directory.Exists(StringTable.StringAt627()))
-                    System.IO.Directory.CreateDirectory(StringTable.StringAt627());
-                System.IO.File.WriteAllText(StringTable.dyj(), s);
-            }
-            catch (Exception)
-            {
-            }
+            if (!System.IO.Directory.Exists(StringTable.StringAt627()))
+                System.IO.Directory.CreateDirectory(StringTable.StringAt627());
+            System.IO.File.WriteAllText(StringTable.dyj(), s);
         }
         #endregion
         #region 制度信用銘柄名称のヒストリを取得
@@ -1087,15 +1075,9 @@ namespace App.Sockets
             {
                 s = s + str + StringTable.StringAt595();
             }
-            try
-            {
-                if (!System.IO.Directory.Exists(StringTable.StringAt627()))
-                    System.IO.Directory.CreateDirectory(StringTable.StringAt627());
-                System.IO.File.WriteAllText(StringTable.dyk(), s);
-            }
-            catch (Exception)
-            {
-            }
+            if (!System.IO.Directory.Exists(StringTable.StringAt627()))
+                System.IO.Directory.CreateDirectory(StringTable.StringAt627());
+            System.IO.File.WriteAllText(StringTable.dyk(), s);
         }
         #endregion
         /***********************************************************

@@ -45,10 +45,6 @@ namespace dravirex.widget {
             base.dispose(disposing);
         }
 
-        public InternalListView getListView() {
-            return listView;
-        }
-
         public void set_items(JArray items) {
             List<InternalListView.CellItem> rows = new List<InternalListView.CellItem>();
             foreach (JToken item in items) {

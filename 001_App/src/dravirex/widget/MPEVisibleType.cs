@@ -4,7 +4,5 @@ namespace dravirex.widget {
     /// </summary>
     public static class MPEVisibleType {
         public const int Visible = MPEView.VISIBLE;
-        public const int Invisible = MPEView.INVISIBLE;
-        public const int Gone = MPEView.GONE;
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Provides an editable stock-code combo box whose dropdown is filled from
- * MappingStore.FindSecondary and whose linked label, found by the nameTextView id, shows the
+ * EntryStoreBase.FindSecondary and whose linked label, found by the nameTextView id, shows the
  * chosen security's name. Typing rebuilds and attaches the dropdown, Enter picks the highlighted
  * or first match, a row click goes through set_selectIndex, and a separate history button lists
  * GetRecentSecondary entries newest first. Before each programmatic text change the code sets
@@ -88,7 +88,7 @@ namespace idstockcore.widget
             // 초기값 세팅
             this.loadItems("");
 
-            App.Sockets.MappingStore ctx = context as App.Sockets.MappingStore;
+            EntryStoreBase ctx = context as EntryStoreBase;
             if (ctx != null)
             {
                 List<JObject> historyList = ctx.GetRecentSecondary();
@@ -145,12 +145,12 @@ namespace idstockcore.widget
         /// Records the code in history first, then sets it without rebuilding the dropdown. The
         /// flag is set only when the text differs, because an unchanged text raises no TextChanged
         /// and a left-over flag would swallow the user's next edit. Unlike the other methods, this
-        /// one casts context directly, so a context that is not a MappingStore throws
+        /// one casts context directly, so a context that is not an EntryStoreBase throws
         /// InvalidCastException.
         /// </summary>
         public void set_textWithoutChangeEvent(String text)
         {
-            App.Sockets.MappingStore ctx = (App.Sockets.MappingStore)this.context;
+            EntryStoreBase ctx = (EntryStoreBase)this.context;
             ctx.TouchRecentSecondary(text);
 
             if (!text.Equals(this.textField.get_text()))
@@ -182,7 +182,7 @@ namespace idstockcore.widget
 
         /// <summary>
         /// Searches the uppercased text and shows the first match's name in the label; with no
-        /// match, no MappingStore context or any exception, the label is left unchanged. Example:
+        /// match, no EntryStoreBase context or any exception, the label is left unchanged. Example:
         /// typed "abc" is searched as "ABC".
         /// </summary>
         private void updateNameText()
@@ -192,7 +192,7 @@ namespace idstockcore.widget
                 String text = this.textField.get_text();
                 text = text.ToUpper();
 
-                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+                EntryStoreBase ctx = this.context as EntryStoreBase;
                 if (ctx != null)
                 {
                     List<JObject> secList = ctx.FindSecondary(text);
@@ -216,12 +216,12 @@ namespace idstockcore.widget
 
         /// <summary>
         /// Rebuilds the dropdown rows from FindSecondary(text), one makeItem row stored under the
-        /// "textview" key per match, without selecting any row; with no MappingStore context the
+        /// "textview" key per match, without selecting any row; with no EntryStoreBase context the
         /// list stays as it was.
         /// </summary>
         private void loadItems(String text)
         {
-            App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+            EntryStoreBase ctx = this.context as EntryStoreBase;
             if (ctx != null)
             {
                 List<JObject> secList = ctx.FindSecondary(text);
@@ -281,7 +281,7 @@ namespace idstockcore.widget
         {
             try
             {
-                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+                EntryStoreBase ctx = this.context as EntryStoreBase;
                 if (ctx != null)
                 {
                     List<JObject> historyList = ctx.GetRecentSecondary();
@@ -320,7 +320,7 @@ namespace idstockcore.widget
                 String input = this.textField.get_text();
                 input = input.ToUpper();
 
-                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+                EntryStoreBase ctx = this.context as EntryStoreBase;
                 if (ctx != null)
                 {
                     List<JObject> secList = ctx.FindSecondary(input);
@@ -445,7 +445,7 @@ namespace idstockcore.widget
             String text = this.textField.get_text();
             text = text.ToUpper();
 
-            App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+            EntryStoreBase ctx = this.context as EntryStoreBase;
             if (ctx != null)
             {
                 List<JObject> secList = ctx.FindSecondary(text);
@@ -480,12 +480,12 @@ namespace idstockcore.widget
         }
 
         /// <summary>
-        /// Returns true only when the context is a MappingStore, the text is non-empty and a
+        /// Returns true only when the context is an EntryStoreBase, the text is non-empty and a
         /// search on its uppercased form returns at least one entry.
         /// </summary>
         public Boolean get_isValidCode()
         {
-            App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+            EntryStoreBase ctx = this.context as EntryStoreBase;
             if (ctx != null)
             {
                 String text = this.textField.get_text();
@@ -589,7 +589,7 @@ namespace idstockcore.widget
             {
                 this.executeScript(this.onSelect + "(\"" + this.get_id() + "\")");
 
-                App.Sockets.MappingStore ctx = this.context as App.Sockets.MappingStore;
+                EntryStoreBase ctx = this.context as EntryStoreBase;
                 if (ctx != null)
                 {
                     // Records this.text, the inherited field that set_text just updated.

@@ -45,10 +45,6 @@ namespace ixvadex.widget {
             }
         }
 
-        public List<Layout> getLayouts() {
-            return layouts;
-        }
-
         public void set_alignment(string alignment) {
             this.alignment = (Alignment)Enum.Parse(typeof(Alignment), alignment, true);
             invalidate();
