@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using App.Controls2;
@@ -15,31 +16,18 @@ namespace Tests.App
 {
     public class ChartTests
     {
-        static List<Item> Closes(params double[] closes) => closes.Select(c => new Item { open = c, close = c }).ToList();
-
-        [Fact]
-        public void EnvelopeBandsAndRangeOfVisibleItems()
+        static Bitmap Paint(MPEChart chart)
         {
-            var envelope = new EnvelopeCalculator { period = 3, percent = 10 };
-            var bands = new Layout { renderer = new Line { calculator = envelope } };
-            var root = new Layout { renderer = new Line() };
-            root.addLayout(bands);
-
-            List<Item> items = Closes(20, 12, 11, 11, 14);
-            root.build(items);
-
-            Assert.True(double.IsNaN(items[1].valueForType(Price.Type.Close, envelope.middle.id)));
-            Assert.Equal(12, items[4].valueForType(Price.Type.Close, envelope.middle.id), 6);
-            Assert.Equal(13.2, items[4].valueForType(Price.Type.Close, envelope.upper.id), 6);
-            Assert.Equal(10.8, items[4].valueForType(Price.Type.Close, envelope.lower.id), 6);
-
-            // Last three items: closes 11..14 and bands 10.2..15.77, rounded outward to 10..16;
-            // the hidden 20 stays out.
-            root.calculateRange(items, 2, 3);
-            Assert.Equal(16, root.highest, 6);
-            Assert.Equal(10, root.lowest, 6);
-            Assert.Equal(16, bands.highest, 6);
+            var shot = new Bitmap(300, 200);
+            using (Graphics g = Graphics.FromImage(shot))
+            {
+                g.Clear(Color.White);
+                chart.onPaint(new PaintEventArgs(g, new Rectangle(0, 0, 300, 200)));
+            }
+            return shot;
         }
+
+        static JArray Items(params int[] closes) => new JArray(closes.Select(c => new JObject { ["open"] = c, ["close"] = c }));
 
         [Fact]
         public void ChartInLayoutDrawsBarsByRiseAndFallAndEnvelope()
@@ -50,14 +38,8 @@ namespace Tests.App
             chart.set_layouts(JArray.Parse(@"[{ 'valueEnabled': false,
                 'renderer': { 'type': 'Bar' },
                 'layouts': [ { 'renderer': { 'type': 'Envelope', 'period': 3, 'percent': 10, 'upperColor': 4278190335 } } ] }]"));
-            chart.set_items(new JArray(new[] { 10, 12, 11, 11, 14 }.Select(c => new JObject { ["open"] = c, ["close"] = c })));
-
-            var shot = new Bitmap(300, 200);
-            using (Graphics g = Graphics.FromImage(shot))
-            {
-                g.Clear(Color.White);
-                chart.onPaint(new PaintEventArgs(g, new Rectangle(0, 0, 300, 200)));
-            }
+            chart.set_items(Items(10, 12, 11, 11, 14));
+            Bitmap shot = Paint(chart);
 
             // Values on the left take 50 px, so each of the 5 items has a 50 px slot from x = 50;
             // 14 is at the top and the lower band's 9.9 at the bottom.
@@ -68,6 +50,21 @@ namespace Tests.App
             Assert.Equal(Color.White.ToArgb(), shot.GetPixel(110, 20).ToArgb());
             // The upper band runs from 12.47 (x 225) to 13.2 (x 275), between the bars at x 250.
             Assert.Contains(Enumerable.Range(50, 14), y => shot.GetPixel(250, y).ToArgb() == Color.Blue.ToArgb());
+
+            // The last three of 20, 12, 11, 11, 14: closes 11..14 and bands 10.2..15.77 (after the hidden 20), rounded
+            // outward to 10..16; the hidden 20 stays out.
+            chart.set_count(3);
+            chart.set_items(Items(20, 12, 11, 11, 14));
+            Paint(chart).Dispose();
+            Layout root = ((List<Layout>)typeof(MPEChart).GetField("layouts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart))[0];
+            var items = (List<Item>)typeof(MPEChart).GetField("items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart);
+            var envelope = (EnvelopeCalculator)root.layouts[0].renderer.calculator;
+            Assert.True(double.IsNaN(items[1].valueForType(Price.Type.Close, envelope.middle.id)));
+            Assert.Equal(12, items[4].valueForType(Price.Type.Close, envelope.middle.id), 6);
+            Assert.Equal(13.2, items[4].valueForType(Price.Type.Close, envelope.upper.id), 6);
+            Assert.Equal(10.8, items[4].valueForType(Price.Type.Close, envelope.lower.id), 6);
+            Assert.Equal(16, root.highest, 6);
+            Assert.Equal(10, root.lowest, 6);
         }
     }
 }

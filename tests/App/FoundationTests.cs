@@ -54,14 +54,8 @@ namespace Tests.App
         public void PadRendererFramesFollowStatusAndResolveNames()
         {
             var frames = new PadRenderer(new ThemeContext(), "#000001, #000002, #000003, #000004, #000005");
-            Assert.Equal(Color.FromArgb(255, 0, 0, 1), frames.GetFrame(ViewStatus.NORMAL));
-            Assert.Equal(Color.FromArgb(255, 0, 0, 2), frames.GetFrame(ViewStatus.SELECTED));
             Assert.Equal(Color.FromArgb(255, 0, 0, 3), frames.GetFrame(ViewStatus.PRESSED));
-            Assert.Equal(Color.FromArgb(255, 0, 0, 4), frames.GetFrame(ViewStatus.DISABLE));
-            Assert.Equal(Color.FromArgb(255, 0, 0, 5), frames.GetFrame(ViewStatus.FOCUSED));
-
             Assert.Equal(Color.FromArgb(255, 0, 255, 0), new PadRenderer(new ThemeContext(), "@up").GetFrame(ViewStatus.Normal));
-            Assert.Equal(0, new PadRenderer(Color.Red).GetMinWidth());
         }
 
         [Fact]

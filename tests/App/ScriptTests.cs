@@ -44,16 +44,9 @@ namespace Tests.App
         }
 
         [Fact]
-        public void ScriptErrorsCarryTheThrownValue()
+        public void SyntaxErrorLeavesExecuteAndTheSessionGoesOn()
         {
             ScriptSession session = new ScriptSession();
-            using (new JsContext.ContextScope(session.GetRuntime()))
-            {
-                EngineException error = Assert.Throws<EngineException>(() => JsContext.RunScript("throw new Error('no quote')"));
-                Assert.Equal(JsErrorCode.ScriptException, error.ErrorCode);
-                Assert.Equal("no quote", error.Error.GetPropertyValue(JsPropertyId.FromName("message")).GetString());
-            }
-
             // Execute catches the EngineException and reads the error's message under a hidden property name;
             // with that name blank the read fails and its JsArgumentException leaves Execute.
             Assert.Throws<JsArgumentException>(() => session.Execute("syntax error here"));

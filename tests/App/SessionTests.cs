@@ -3,15 +3,12 @@ using Newtonsoft.Json.Linq;
 using Screens;
 using App.Sockets;
 using Xunit;
+using static Tests.App.Helpers;
 
 namespace Tests.App
 {
     public class SessionTests
     {
-        // The keys the program reads its data under come from its (blank) string table.
-        static string S(string accessor) =>
-            (string)typeof(TerminalSession).Assembly.GetType("App.Strings.StringTable").GetMethod(accessor).Invoke(null, null);
-
         static JObject Entry(string code)
         {
             var entry = new JObject();
@@ -45,27 +42,35 @@ namespace Tests.App
         }
 
         [Fact]
-        public void RecentItemsKeepTheLastUseLast()
+        public void RecentItemsKeepTheLastUseLastAndAreReadBack()
         {
-            var session = Loaded();
-            session.TouchRecentPrimary("TLKM");
-            session.TouchRecentPrimary("Bbca");
-            session.TouchRecentPrimary("TLKM");
-            session.TouchRecentPrimary("NONE");
-            Assert.Equal(new[] { "Bbca", "TLKM" }, Codes(session.GetRecentPrimary()));
+            using (new MadeUpStrings())   // the history file's name and separator are hidden strings
+            {
+                Cache[595] = "|";   // the separator the history is read back with
+                var session = Loaded();
+                session.TouchRecentPrimary("TLKM");
+                session.TouchRecentPrimary("Bbca");
+                session.TouchRecentPrimary("TLKM");
+                session.TouchRecentPrimary("NONE");
+                Assert.Equal(new[] { "Bbca", "TLKM" }, Codes(session.GetRecentPrimary()));
+                Assert.Equal(new[] { "Bbca", "TLKM" }, Codes(Loaded().GetRecentPrimary()));
+            }
         }
 
         [Fact]
         public void PreferencesAreReadBackByANewSession()
         {
-            var session = new TerminalSession();
-            session.SetThemeName("night");
-            session.SetValue("seen", new JObject { ["a"] = "1" });
-            var next = new TerminalSession();
-            Assert.Equal("night", next.GetThemeName());
-            Assert.Equal("1", (string)((JObject)next.GetValue("seen"))["a"]);
-            next.RemoveValue("seen");
-            Assert.Null(new TerminalSession().GetValue("seen"));
+            using (new WorkingDirectory())   // the preferences file goes there
+            {
+                var session = new TerminalSession();
+                session.SetThemeName("night");
+                session.SetValue("seen", new JObject { ["a"] = "1" });
+                var next = new TerminalSession();
+                Assert.Equal("night", next.GetThemeName());
+                Assert.Equal("1", (string)((JObject)next.GetValue("seen"))["a"]);
+                next.RemoveValue("seen");
+                Assert.Null(new TerminalSession().GetValue("seen"));
+            }
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using dravirex.widget;
 using dravirex.widget.inter;
 using idstockcore.widget;
 using Xunit;
+using static Tests.App.Helpers;
 using AppContext = App.Controls2.AppContext;
 
 namespace Tests.App
@@ -71,23 +72,13 @@ namespace Tests.App
             root.Size = parsed.size;
             form.Controls.Add(root);
             form.Show();
-            Pump(() => root.findViewById("trades").Size.Height > 0);
+            Assert.True(Until(() => root.findViewById("trades").Size.Height > 0, pump: true));
         }
 
         public void Dispose()
         {
             form.Dispose();
             Directory.Delete(dir, true);
-        }
-
-        static void Pump(Func<bool> done)
-        {
-            for (int i = 0; i < 200 && !done(); i++)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            Assert.True(done());
         }
 
         static void Click(Control c, Point p)
@@ -166,7 +157,7 @@ namespace Tests.App
             using (var bmp = new Bitmap(list.Width, list.Height))
                 list.DrawToBitmap(bmp, list.ClientRectangle);
             Click(list, new Point(10, list.get(1).position + 5));
-            Assert.Equal("NG", combo.get_text());
+            Assert.True(Until(() => combo.get_text() == "NG", pump: true), combo.get_text());
             Assert.Null(dropdown.Parent);
         }
 
@@ -181,7 +172,7 @@ namespace Tests.App
             using (var bmp = Paint()) before = rowPixels(bmp);
 
             trades.set_items("0|1|093015|TLKM|0|3500|2|50|1.45|1200|D|YP|CC|F");
-            Pump(() => { using (var bmp = Paint()) return rowPixels(bmp) != before; });
+            Assert.True(Until(() => { using (var bmp = Paint()) return rowPixels(bmp) != before; }, pump: true));
         }
     }
 }

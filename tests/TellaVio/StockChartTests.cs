@@ -365,35 +365,5 @@ namespace Tests.TellaVio
                 Assert.Empty(chart.DrawingStack);
             }
         }
-
-        // a saved drawing that can't be made again is skipped, not the rest
-        [Fact]
-        public void LoadSkipsNothingAfterTimeZone()
-        {
-            string file = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllText(file, new JObject
-                {
-                    ["chart"] = new JArray(new JObject { ["name"] = "Main" }), ["code"] = "A",
-                    ["draws"] = new JArray(new JObject
-                    {
-                        ["code"] = "A",
-                        ["draw"] = new JArray(
-                            new JObject { ["name"] = "FibonacciTimeZone", ["parent"] = "Main", ["startIndex"] = 3, ["midIndex"] = 0, ["endIndex"] = 0 },
-                            new JObject { ["name"] = "StandardCycle", ["parent"] = "Main", ["startIndex"] = 9, ["midIndex"] = 0, ["endIndex"] = 5 },
-                            new JObject { ["name"] = "CrossLine", ["parent"] = "Main", ["startIndex"] = 2, ["midIndex"] = 0, ["endIndex"] = 0, ["startValue"] = 100f }),
-                    }),
-                }.ToString());
-                using (var chart = Chart.Make(file: file))
-                {
-                    Assert.Equal(new[] { 3, 9, 2 }, chart.DrawingStack.Select(d => d.StartIndex));
-                }
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
     }
 }

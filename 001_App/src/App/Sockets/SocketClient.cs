@@ -504,6 +504,12 @@ namespace App.Sockets
 						byte[] buffer = message.Encode();
 						int total = buffer.Length;
 						int done = 0;
+						// kept before sending: on a near server the reply can arrive before the send returns
+						string transactionId = message.GetTransactionId();
+						if (transactionId != null)
+						{
+							pending[transactionId] = message;
+						}
 						while (true)
 						{
 							int sent = socket.Send(buffer, done, total - done, SocketFlags.None);
@@ -518,11 +524,6 @@ namespace App.Sockets
 							}
 						}
 						message.MarkSent();
-						string transactionId = message.GetTransactionId();
-						if (transactionId != null)
-						{
-							pending[transactionId] = message;
-						}
 					}
 				}
 				catch (Exception ex)
