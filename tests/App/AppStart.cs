@@ -116,6 +116,7 @@ namespace Tests.App
     public class AppStart : IDisposable
     {
         public readonly ConcurrentQueue<string> Dialogs = new ConcurrentQueue<string>();
+        volatile bool disposed;
         readonly string res = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "res");
         readonly List<string> created = new List<string>();
         readonly MadeUpStrings strings = new MadeUpStrings();
@@ -168,6 +169,11 @@ namespace Tests.App
                     System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
                     answer.Tick += (s, e) =>
                     {
+                        if (disposed)
+                        {
+                            answer.Stop();   // the dialogs of later tests are theirs
+                            return;
+                        }
                         foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                         {
                             if (form is MessageDialog || form.GetType().Name == "MessageBoxForm")
@@ -206,6 +212,7 @@ namespace Tests.App
 
         public void Dispose()
         {
+            disposed = true;
             // The window stays open: under Mono, closing it with screens docked in it can hang in the X11 driver
             // (MdiClient.ChildFormClosed waits for an unmap that never comes) and block every later window.
             // the process would end with the window; here the session's connection is closed instead
