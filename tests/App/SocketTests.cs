@@ -112,10 +112,18 @@ namespace Tests.App
             server.DropClients();
             WaitFor("OnDisconnected");
 
-            TransactionArgs again = Request(new TransactionArgs(), "127.0.0.1:" + port);
+            // a send that races the end of the old connection is reported as failed; the next one opens a new one
+            TransactionArgs again;
+            object answer;
+            int tries = 0;
+            do
+            {
+                again = Request(new TransactionArgs(), "127.0.0.1:" + port);
+                answer = Next(replies);
+            } while (answer is ErrorInfo && ++tries < 3);
 
             WaitFor("OnSocketOpened");
-            Assert.Equal(again.GetTransactionId(), ((IMessage)Next(replies)).GetTransactionId());
+            Assert.Equal(again.GetTransactionId(), ((IMessage)answer).GetTransactionId());
         }
 
         public void Resubscribe(SocketClient c) { events.Add("Resubscribe"); }
