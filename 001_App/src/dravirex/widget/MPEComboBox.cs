@@ -88,10 +88,7 @@ namespace dravirex.widget {
 
         public override void dispose(bool disposing) {
             if (disposing) {
-                if (borderView.Parent != null) {
-                    borderView.Parent.Controls.Remove(borderView);
-                }
-                borderView.Dispose();
+                borderView.Dispose();   // also takes it off the root it is laid over
             }
             base.dispose(disposing);
         }

@@ -37,10 +37,7 @@ namespace dravirex.widget {
 
         public override void dispose(bool disposing) {
             if (disposing) {
-                if (listView.Parent != null) {
-                    listView.Parent.Controls.Remove(listView);
-                }
-                listView.Dispose();
+                listView.Dispose();   // also takes it off the root it is laid over
             }
             base.dispose(disposing);
         }

@@ -36,10 +36,7 @@ namespace dravirex.widget {
 
         public override void dispose(bool disposing) {
             if (disposing) {
-                if (textBox.Parent != null) {
-                    textBox.Parent.Controls.Remove(textBox);
-                }
-                textBox.Dispose();
+                textBox.Dispose();   // also takes it off the root it is laid over
             }
             base.dispose(disposing);
         }
