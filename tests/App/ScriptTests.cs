@@ -20,9 +20,6 @@ namespace Tests.App
             Assert.Equal(42.0, session.CallFunction("answer"));
             Assert.Equal("mpe", session.CallFunction("name"));
             Assert.Equal(JObject.Parse("{code: 'BBCA', price: 9.5, open: true}"), (JObject)session.CallFunction("quote"), JToken.EqualityComparer);
-            // CallFunction picks each argument's conversion by its CLR type name, and those names are hidden
-            // strings: with them blank no argument converts, the engine refuses the call and CallFunction returns null.
-            Assert.Null(session.CallFunction("answer", 1.0));
         }
 
         [Fact]
@@ -44,14 +41,17 @@ namespace Tests.App
         }
 
         [Fact]
-        public void SyntaxErrorLeavesExecuteAndTheSessionGoesOn()
+        public void SyntaxErrorStaysInExecuteAndTheSessionGoesOn()
         {
-            ScriptSession session = new ScriptSession();
-            // Execute catches the EngineException and reads the error's message under a hidden property name;
-            // with that name blank the read fails and its JsArgumentException leaves Execute.
-            Assert.Throws<JsArgumentException>(() => session.Execute("syntax error here"));
-            session.Execute("function after() { return 1; }");
-            Assert.Equal(1.0, session.CallFunction("after"));
+            using (new MadeUpStrings())
+            {
+                ScriptSession session = new ScriptSession();
+                // Execute reads the error's message under a hidden name; the errors here carry it under the made-up one
+                session.Execute("Object.defineProperty(Error.prototype, '" + Helpers.S("GetString48") + "', { get: function () { return this.message; } });");
+                session.Execute("syntax error here");
+                session.Execute("function after() { return 1; }");
+                Assert.Equal(1.0, session.CallFunction("after"));
+            }
         }
 
         static JsValue twice(JsValue callee, bool isConstructCall, JsValue[] arguments, ushort argumentCount, IntPtr callbackState)

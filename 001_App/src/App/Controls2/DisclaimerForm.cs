@@ -1,6 +1,7 @@
 /*
- * The disclaimer window a screen opens before showing recommendations; kind picks the disclaimer
- * (1 or 2). Its button closes it.
+ * The disclaimer window a screen opens before showing recommendations: a read-only text box for
+ * the disclaimer and a button that closes the window. The disclaimer texts are not in the tree, so
+ * the box stays empty and the kind the screens pass (1 or 2) picks nothing.
  */
 using System.Drawing;
 using System.Windows.Forms;
@@ -9,11 +10,8 @@ namespace App.Controls2
 {
     public class DisclaimerForm : Form
     {
-        public readonly int Kind;
-
         public DisclaimerForm(int kind)
         {
-            Kind = kind;
             TextBox txtDisclaimer = new TextBox();
             txtDisclaimer.Multiline = true;
             txtDisclaimer.ReadOnly = true;
