@@ -2,11 +2,13 @@
 // It listens on 127.0.0.1 at the given port and speaks the client's frames: a 6-byte header (byte 0: 1 when the
 // body is encrypted, bytes 1-4: body length as a big-endian int, byte 5: transaction id length), then the
 // transaction id and the JSON message, AES-encrypted with the connection's session key when byte 0 is 1.
-// Each request is answered with its own JSON under its transaction id. A request of the key-exchange type
-// (when the field names are given) is answered with a web key, its vector and a new session key for the connection.
+// Each request is kept in Requests and answered with its own JSON under its transaction id. A request of the
+// key-exchange type (when the field names are given) is answered with a web key, its vector and a new session key for
+// the connection.
 // Usage: TradingServer <port> [head body type keyExchangeType keyField vectorField sessionKeyField]
 // Each line typed on stdin is pushed as a JSON message to every connected client.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -25,6 +27,9 @@ namespace Stubs
         private readonly TcpListener listener;
         private readonly List<Connection> connections = new List<Connection>();
         private readonly string[] names;
+
+        /// <summary>Every request read, in the order read.</summary>
+        public readonly ConcurrentQueue<JObject> Requests = new ConcurrentQueue<JObject>();
 
         /// <summary>False: requests are read but left unanswered.</summary>
         public bool Answer = true;
@@ -122,6 +127,7 @@ namespace Stubs
                         payload = Cipher(c.SessionKey, payload, false);
                     }
                     JObject json = JObject.Parse(Encoding.UTF8.GetString(payload));
+                    Requests.Enqueue((JObject)json.DeepClone());
                     if (names != null && json[names[0]] is JObject head && names[3].Equals((string)head[names[2]]))
                     {
                         JObject reply = (JObject)json[names[1]];

@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using App.Controls2;
 using App.Sockets;
+using Newtonsoft.Json.Linq;
 using Screens;
 using Stubs;
 using Xunit;
@@ -111,8 +112,9 @@ namespace Tests.App
 
 
     // The program's start as AppHost.Main runs it, with made-up strings, against the stand-in trading server; the
-    // server group the session uses points at it. Files given to Write go under the build folder's res/ and are deleted
-    // again, as are the start's working directory and whatever it wrote there.
+    // server group the session uses points at it. It is given the account A1 "Ann" and a master data file holding the
+    // stock TLKM. Files given to Write go under the build folder's res/ and are deleted again, as are the start's
+    // working directory and whatever it wrote there.
     public class AppStart : IDisposable
     {
         public readonly ConcurrentQueue<string> Dialogs = new ConcurrentQueue<string>();
@@ -153,8 +155,12 @@ namespace Tests.App
                 setup.SetValue(S("GetString367"), "stand-in");
                 setup.SaveContent(S("GetString360"));
 
+                JObject stock = new JObject { [S("StringAt606")] = "TLKM", [S("StringAt607")] = "Telkom" };
+                JObject master = new JObject { [S("CachedText1165")] = new JArray(stock), [S("CachedText1167")] = new JArray(), [S("CachedText1168")] = new JArray() };
+                File.WriteAllText("master.json", master.ToString());
+
                 AppHost.bmm = null;
-                ui = new Thread(AppHost.Main);
+                ui = new Thread(() => AppHost.Main(new[] { "A1", "Ann", "master.json" }));
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.IsBackground = true;
                 ui.Start();

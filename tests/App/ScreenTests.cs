@@ -18,15 +18,18 @@ namespace Tests.App
     // layouts and script are the test's own.
     public class ScreenTests : IClassFixture<ScreenTests.Start>
     {
-        const string Script = @"var refreshes = 0;
+        // startup() sends a request of type t1 whose body is {asked: 'me'}
+        static string Script() => @"var refreshes = 0;
 function onTransactionReceived(m) { setLocalPreference('push', JSON.stringify(m)); }
-function updateQuickMenu() { refreshes++; setLocalPreference('refreshes', '' + refreshes); }";
+function updateQuickMenu() { refreshes++; setLocalPreference('refreshes', '' + refreshes); }
+function startup() { performTransaction(false, { " + S("StringAt862") + ": { " + S("StringAt606") + ": 't1' }, " + S("StringAt639") + ": { asked: 'me' } }); }";
 
         public class Start : AppStart
         {
             public Start() : base(start =>
             {
-                start.Write(Path.Combine("script", "s.js"), Script);
+                Cache[1486] = "startup()";   // the screens' startup script (StringTable.ecv), made up as a call of the script's function
+                start.Write(Path.Combine("script", "s.js"), Script());
                 foreach (string name in new[] { "quotes", "orders", S("CachedText1200") })   // the latter shows the quick menus
                 {
                     start.Write(Path.Combine("layout", name + ".xml"),
@@ -67,7 +70,15 @@ function updateQuickMenu() { refreshes++; setLocalPreference('refreshes', '' + r
         }
 
         [Fact]
-        public void PushReachesTheScriptOfTheScreenThatSubscribed()
+        public void StartLogsInWithTheGivenAccountAndLoadsTheMasterData()
+        {
+            Assert.True(Until(() => start.Server.Requests.Any(r => S("CachedText919").Equals((string)r[S("StringAt862")][S("StringAt606")])
+                && "A1".Equals((string)r[S("StringAt639")][S("GetString351")]) && "Ann".Equals((string)r[S("StringAt639")][S("StringAt590")]))));
+            Assert.Equal(new[] { "TLKM" }, AppHost.bmk.FindByKind("TEL", 0).Select(e => (string)e[S("StringAt606")]));
+        }
+
+        [Fact]
+        public void PushesAndRepliesReachTheScriptOfTheirOwnScreen()
         {
             LayoutScreenForm subscribed = Open("orders");
             LayoutScreenForm other = Open(S("CachedText1200"));
@@ -77,6 +88,10 @@ function updateQuickMenu() { refreshes++; setLocalPreference('refreshes', '' + r
             main.OnReceived(AppHost.bmk.GetSocket(), push);
             Assert.True(Until(() => subscribed.getLocalPreference("push", null) != null));
             Assert.Contains("\"p9\"", subscribed.getLocalPreference("push", null));
+            Assert.Null(other.getLocalPreference("push", null));
+            // the screen's script sends a request; the reply comes back to that script alone
+            On(() => { subscribed.RunStartupScript(); return 0; });
+            Assert.True(Until(() => subscribed.getLocalPreference("push", null).Contains("asked")));
             Assert.Null(other.getLocalPreference("push", null));
         }
 

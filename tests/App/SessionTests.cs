@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Screens;
@@ -9,10 +10,10 @@ namespace Tests.App
 {
     public class SessionTests
     {
-        static JObject Entry(string code)
+        static JObject Entry(string code, string name)
         {
             var entry = new JObject();
-            entry[S("StringAt607")] = code;
+            entry[S("StringAt607")] = name;
             entry[S("StringAt606")] = code;
             return entry;
         }
@@ -21,9 +22,9 @@ namespace Tests.App
         {
             var session = new TerminalSession();
             var data = new JObject();
-            data[S("CachedText1165")] = new JArray(Entry("TLKM"), Entry("Bbca"));
+            data[S("CachedText1165")] = new JArray(Entry("TLKM", "Telkom"), Entry("BBCA", "Bank Central Asia"));
             data[S("CachedText1167")] = new JArray();
-            data[S("CachedText1168")] = new JArray(Entry("TLKM"), Entry("Bbca"));
+            data[S("CachedText1168")] = new JArray(Entry("TLKM", "Telkom"), Entry("BBCA", "Bank Central Asia"));
             session.LoadFromJson(data);
             return session;
         }
@@ -34,11 +35,14 @@ namespace Tests.App
         [Fact]
         public void MasterDataIsSearchedByCodeAndByName()
         {
-            var session = Loaded();
-            Assert.Equal(new[] { "TLKM" }, Codes(session.FindByKind("LK", 0)));
-            Assert.Equal(new[] { "Bbca" }, Codes(session.FindByKind("BB", 0)));   // by the upper-cased name
-            Assert.Equal(new[] { "TLKM" }, Codes(session.FindSecondary("KM")));
-            Assert.Equal(2, session.getMasterData(12).Count);
+            using (new MadeUpStrings())   // the code and name keys are hidden strings
+            {
+                var session = Loaded();
+                Assert.Equal(new[] { "TLKM" }, Codes(session.FindByKind("LK", 0)));
+                Assert.Equal(new[] { "BBCA" }, Codes(session.FindByKind("CENTRAL", 0)));   // by the upper-cased name
+                Assert.Equal(new[] { "TLKM" }, Codes(session.FindSecondary("KM")));
+                Assert.Equal(2, session.getMasterData(12).Count);
+            }
         }
 
         [Fact]
@@ -49,11 +53,11 @@ namespace Tests.App
                 Cache[595] = "|";   // the separator the history is read back with
                 var session = Loaded();
                 session.TouchRecentPrimary("TLKM");
-                session.TouchRecentPrimary("Bbca");
+                session.TouchRecentPrimary("BBCA");
                 session.TouchRecentPrimary("TLKM");
                 session.TouchRecentPrimary("NONE");
-                Assert.Equal(new[] { "Bbca", "TLKM" }, Codes(session.GetRecentPrimary()));
-                Assert.Equal(new[] { "Bbca", "TLKM" }, Codes(Loaded().GetRecentPrimary()));
+                Assert.Equal(new[] { "BBCA", "TLKM" }, Codes(session.GetRecentPrimary()));
+                Assert.Equal(new[] { "BBCA", "TLKM" }, Codes(Loaded().GetRecentPrimary()));
             }
         }
 
@@ -74,12 +78,18 @@ namespace Tests.App
         }
 
         [Fact]
-        public void RequestPayloadIsAddressedToTheSessionServersWithAnEmptyBody()
+        public void RequestPayloadIsAddressedToTheSessionServersWithItsHeadAndAnEmptyBody()
         {
-            var session = new TerminalSession();
-            var request = session.BuildRequestPayload("T1", false);
-            Assert.Equal(session.BuildJoinedCodes(), request.GetAddress());
-            Assert.Empty((JObject)request.GetJson()[S("StringAt639")]);   // the head shares the body's blank key
+            using (new MadeUpStrings())   // the head's and body's keys are hidden strings
+            {
+                var session = new TerminalSession();
+                var request = session.BuildRequestPayload("T1", false);
+                Assert.Equal(session.BuildJoinedCodes(), request.GetAddress());
+                var head = (JObject)request.GetJson()[S("StringAt862")];
+                Assert.Equal("T1", (string)head[S("StringAt606")]);
+                Assert.Equal(CultureInfo.CurrentCulture.Name, (string)head[S("GetString352")]);   // the machine's locale
+                Assert.Empty((JObject)request.GetJson()[S("StringAt639")]);
+            }
         }
     }
 }

@@ -24,6 +24,7 @@ namespace Tests.App
     <MPEButton mpe:id='sell' mpe:text='Sell' mpe:layout_width='0' mpe:layout_height='match_parent' mpe:layout_weight='1'/>
   </MPELinearLayout>
   <MPEComboBox mpe:id='board' mpe:layout_width='match_parent' mpe:layout_height='24'/>
+  <SOLNORIAPromoView mpe:id='promo' mpe:layout_width='match_parent' mpe:layout_height='30'/>
   <MPEListView mpe:id='orders' mpe:layout='row' mpe:layout_width='match_parent' mpe:layout_height='100'/>
   <IDStockRunningTrade mpe:id='trades' mpe:layout_width='match_parent' mpe:layout_height='0' mpe:layout_weight='1'/>
 </MPELinearLayout>";
@@ -63,6 +64,10 @@ namespace Tests.App
             File.WriteAllText(Path.Combine(dir, "layout", "screen.xml"), Screen);
             File.WriteAllText(Path.Combine(dir, "layout", "row.xml"), Row);
             File.WriteAllText(Path.Combine(dir, "layout", MPEComboBox.ITEM_LAYOUT + ".xml"), Row);
+            // the promo view's arrows, the placeholder images the program ships
+            Directory.CreateDirectory(Path.Combine(dir, "image"));
+            foreach (var image in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "res", "image")))
+                File.Copy(image, Path.Combine(dir, "image", Path.GetFileName(image)));
 
             // As LayoutScreenForm does: context, script engine, parse listener, content, then onto the form.
             root.setMPEContext(new Themed(dir));
@@ -106,10 +111,11 @@ namespace Tests.App
             Assert.Equal(new Rectangle(0, 30, 150, 40), Bounds(root.findViewById("buy")));
             Assert.Equal(new Rectangle(150, 30, 150, 40), Bounds(root.findViewById("sell")));
             Assert.Equal(new Rectangle(0, 70, 300, 24), Bounds(root.findViewById("board")));
-            Assert.Equal(new Rectangle(0, 94, 300, 100), Bounds(root.findViewById("orders")));
-            Assert.Equal(new Rectangle(0, 194, 300, 206), Bounds(root.findViewById("trades")));
-            // The list's rows are drawn by a native list laid over the root at the view's bounds.
-            Assert.Equal(new Rectangle(0, 94, 300, 100), root.Controls.OfType<InternalListView>().Single().Bounds);
+            Assert.Equal(new Rectangle(0, 124, 300, 100), Bounds(root.findViewById("orders")));
+            Assert.Equal(new Rectangle(0, 224, 300, 176), Bounds(root.findViewById("trades")));
+            // The list's rows and the promo's pictures are drawn by native controls laid over the root at the views' bounds.
+            Assert.Equal(new Rectangle(0, 124, 300, 100), root.Controls.OfType<InternalListView>().Single().Bounds);
+            Assert.Equal(new Rectangle(0, 94, 300, 30), root.Controls.OfType<com.dravano.widget.inter.internalBannerPictureBoxPictureBox>().Single().Bounds);
 
             using (var bmp = Paint())
             {
@@ -165,7 +171,7 @@ namespace Tests.App
         public void RunningTradeShowsRowsPushedToIt()
         {
             var trades = root.getRunning()["trades"];
-            Rectangle firstRow = new Rectangle(0, 194 + 20, 300, 20);
+            Rectangle firstRow = new Rectangle(0, 224 + 20, 300, 20);
             Func<Bitmap, string> rowPixels = bmp => string.Concat(Enumerable.Range(0, firstRow.Width).SelectMany(x =>
                 Enumerable.Range(0, firstRow.Height).Select(y => bmp.GetPixel(firstRow.X + x, firstRow.Y + y).ToArgb().ToString("x"))));
             string before;

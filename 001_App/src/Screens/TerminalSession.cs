@@ -66,6 +66,7 @@ namespace Screens
 
             init_cm_xml();
             RebuildSelection();
+            jn = System.Globalization.CultureInfo.CurrentCulture.Name;
         }
 
         public override void __n537257adfe56263f50e0da3d()

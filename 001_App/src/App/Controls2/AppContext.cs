@@ -101,7 +101,7 @@ namespace App.Controls2
         /// </summary>
         public virtual object __n21c067dc6baf8054608a6d16(string path)
         {
-            return loadFrame(AppDomain.CurrentDomain.BaseDirectory + path, path);
+            return loadFrame(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path), path);
         }
 
         public Color __n5b09f1760f9afd982528ff0e(string value)

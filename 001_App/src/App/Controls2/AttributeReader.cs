@@ -165,7 +165,7 @@ namespace App.Controls2
         /// </summary>
         public static Image getResizeImage(string path)
         {
-            Image image = LoadImage(AppDomain.CurrentDomain.BaseDirectory + path);
+            Image image = LoadImage(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
             float factor;
             using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
             {

@@ -105,7 +105,7 @@ namespace App.Controls2
         public static bool jk = false;
 
         /// <summary>
-        /// A value every request carries in its head; no code in the program sets it.
+        /// The locale every request carries in its head: the machine's culture name, set by the session.
         /// </summary>
         public string jn;
 

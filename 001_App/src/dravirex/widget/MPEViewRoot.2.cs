@@ -23,7 +23,7 @@ using App.Controls2;
 using App.Strings;
 
 namespace dravirex.widget {
-    public partial class MPEViewRoot {
+    public partial class MPEViewRoot : IRequestHandler {
         protected ScriptSession session;
         protected MPEJavaScript javaScript;
         /// <summary>
@@ -81,8 +81,9 @@ namespace dravirex.widget {
         }
 
         /// <summary>
-        /// Sends json (the whole request, head and body) to the session's servers; the main window
-        /// handles the response. Returns the request's transaction id.
+        /// Sends json (the whole request, head and body) to the session's servers; the root is the
+        /// request's handler, its reply goes to the script's onTransactionReceived. Returns the
+        /// request's transaction id.
         /// </summary>
         public string performTransaction(bool encrypted, JObject json) {
             return postTransaction(encrypted, json, false);
@@ -98,12 +99,40 @@ namespace dravirex.widget {
         private string postTransaction(bool encrypted, JObject json, bool silent) {
             TransactionArgs message = ((DataContext)context).jv(encrypted);
             message.qr(json);
-            message.SetHandler(AppHost.bmm);
+            message.SetHandler(this);
             if (silent) {
                 message.Acknowledge();
             }
             ((EntryStoreBase)context).GetSocket().Post(message);
             return message.GetTransactionId();
+        }
+
+        public void onStarted(ClientBase client) {
+        }
+
+        public void onEnded(ClientBase client) {
+        }
+
+        /// <summary>
+        /// A failed request is shown by the main window, as for its own requests.
+        /// </summary>
+        public void onExceptionThrown(ClientBase client, ErrorInfo e) {
+            AppHost.bmm?.onExceptionThrown(client, e);
+        }
+
+        /// <summary>
+        /// Hands a reply, or a transaction the screen forwards, to the script's onTransactionReceived,
+        /// on the UI thread.
+        /// </summary>
+        public void onTransactionReceived(ClientBase client, IMessage message) {
+            if (InvokeRequired) {
+                try {
+                    BeginInvoke(new Action(() => onTransactionReceived(client, message)));
+                } catch (Exception) {
+                }
+                return;
+            }
+            executeScript("onTransactionReceived(" + JsonConvert.SerializeObject(((JsonMessage)message).GetJson()) + ")");
         }
 
         public void alert(string message) {

@@ -1,9 +1,9 @@
 /*
  * The view root of a layout screen (Screens.LayoutScreenForm): an IDStockViewRoot that also gives the
  * screen the close prompt its layout asks for (mpe:closeAlert, mpe:closeMessage on the layout's root
- * element) and hands the layout's script what reaches the screen: the result a child screen returns,
- * transactions pushed to the screen and the quick-menu refresh. Each goes to the script function of the
- * member's name; a layout whose script lacks the function ignores it.
+ * element) and hands the layout's script what reaches the screen: the result a child screen returns
+ * and the quick-menu refresh (transactions, through MPEViewRoot.onTransactionReceived). Each goes to
+ * the script function of the member's name; a layout whose script lacks the function ignores it.
  */
 using App.Controls2;
 using App.Strings;
@@ -45,11 +45,6 @@ namespace MotionTrade.com.mncsecurities.widget
         public void OnResult(JObject result)
         {
             executeScript("OnResult(" + JsonConvert.SerializeObject(result) + ")");
-        }
-
-        public void onTransactionReceived(ClientBase client, IMessage message)
-        {
-            executeScript("onTransactionReceived(" + JsonConvert.SerializeObject(((JsonMessage)message).GetJson()) + ")");
         }
 
         public void updateQuickMenu()
