@@ -169,6 +169,11 @@ namespace Tests.App
                     throw new TimeoutException("the main window did not open");
                 }
                 Main = AppHost.bmm;
+                // the start's screens are activated in turn, the last one shown last; tests begin once it is
+                if (!Until(() => On(() => (Main.ActiveMdiChild as LayoutScreenForm)?.LayoutName == S("StringAt554"))))
+                {
+                    throw new TimeoutException("the start's screens did not open");
+                }
                 // answers the program's message dialogs with OK and its questions (closing the window) with Yes
                 On(() =>
                 {

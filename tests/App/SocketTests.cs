@@ -112,18 +112,11 @@ namespace Tests.App
             server.DropClients();
             WaitFor("OnDisconnected");
 
-            // a send that races the end of the old connection is reported as failed; the next one opens a new one
-            TransactionArgs again;
-            object answer;
-            int tries = 0;
-            do
-            {
-                again = Request(new TransactionArgs(), "127.0.0.1:" + port);
-                answer = Next(replies);
-            } while (answer is ErrorInfo && ++tries < 3);
+            // sent at once: the old connection's send loop must not take it
+            TransactionArgs again = Request(new TransactionArgs(), "127.0.0.1:" + port);
 
             WaitFor("OnSocketOpened");
-            Assert.Equal(again.GetTransactionId(), ((IMessage)answer).GetTransactionId());
+            Assert.Equal(again.GetTransactionId(), ((IMessage)Next(replies)).GetTransactionId());
         }
 
         public void Resubscribe(SocketClient c) { events.Add("Resubscribe"); }

@@ -490,7 +490,9 @@ namespace App.Sockets
 		private void SendLoop()
 		{
 			Console.WriteLine(StringTable.StringAt879());
-			while (socket != null)
+			// a loop sends on its own connection only: it ends once that one is closed, even if a new one is open by then
+			Socket own = socket;
+			while (socket != null && socket == own)
 			{
 				try
 				{
@@ -512,7 +514,7 @@ namespace App.Sockets
 						}
 						while (true)
 						{
-							int sent = socket.Send(buffer, done, total - done, SocketFlags.None);
+							int sent = own.Send(buffer, done, total - done, SocketFlags.None);
 							if (sent < 0)
 							{
 								throw new Exception(StringTable.StringAt871() + sent);
