@@ -1,11 +1,11 @@
 using System.Collections.Concurrent;
-using System.Net;
 using System.Net.Sockets;
 using App.Controls2;
 using App.Sockets;
 using Newtonsoft.Json.Linq;
 using Stubs;
 using Xunit;
+using static Tests.App.Helpers;
 
 namespace Tests.App
 {
@@ -29,15 +29,6 @@ namespace Tests.App
         {
             client.Reset();
             server.Stop();
-        }
-
-        private static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int p = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return p;
         }
 
         private TransactionArgs Request(TransactionArgs m, string address)
