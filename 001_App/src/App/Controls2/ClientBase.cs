@@ -21,7 +21,7 @@ namespace App.Controls2
         public IMessage CreateMessage(IMessage message, byte[] bytes)
         {
             Type protocol = Type.GetType(message.GetRoute() + GetTypeSuffix(message, bytes));
-            if (protocol != null && !typeof(IMessage).IsAssignableFrom(protocol))
+            if (protocol == null || !typeof(IMessage).IsAssignableFrom(protocol))
             {
                 return null;
             }
