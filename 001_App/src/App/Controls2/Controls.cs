@@ -431,27 +431,29 @@ namespace App.Controls2
         /// <returns>암호화 결과</returns>
         public byte[] Encrypt(byte[] input)
         {
-            var aes = new System.Security.Cryptography.RijndaelManaged();
+            using (var aes = new System.Security.Cryptography.RijndaelManaged())
+            {
+                aes.BlockSize = 128;
+                aes.KeySize = 128;
+                aes.Mode = System.Security.Cryptography.CipherMode.CBC;
+                aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
 
-            aes.BlockSize = 128;
-            aes.KeySize = 128;
-            aes.Mode = System.Security.Cryptography.CipherMode.CBC;
-            aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
+                byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
+                byte[] realKey = new byte[16];
+                Array.Copy(shaKey, realKey, Math.Min(shaKey.Length, 16));
 
-            byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
-            byte[] realKey = new byte[16];
-            Array.Copy(shaKey, realKey, 16);
+                byte[] realIv = new byte[16];
+                Array.Copy(iv, realIv, 16);
+                aes.Key = realKey;
+                aes.IV = realIv;
 
-            byte[] realIv = new byte[16];
-            Array.Copy(iv, realIv, 16);
-            aes.Key = realKey;
-            aes.IV = realIv;
+                using (var transform = aes.CreateEncryptor())
+                {
+                    var result = transform.TransformFinalBlock(input, 0, input.Length);
 
-            var transform = aes.CreateEncryptor();
-
-            var result = transform.TransformFinalBlock(input, 0, input.Length);
-
-            return result;
+                    return result;
+                }
+            }
         }
 
         /// <summary>
@@ -461,26 +463,29 @@ namespace App.Controls2
         /// <returns>복호화 결과</returns>
         public byte[] Decrypt(byte[] input)
         {
-            var aes = new System.Security.Cryptography.RijndaelManaged();
+            using (var aes = new System.Security.Cryptography.RijndaelManaged())
+            {
+                aes.BlockSize = 128;
+                aes.KeySize = 128;
+                aes.Mode = System.Security.Cryptography.CipherMode.CBC;
+                aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
 
-            aes.BlockSize = 128;
-            aes.KeySize = 128;
-            aes.Mode = System.Security.Cryptography.CipherMode.CBC;
-            aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
+                byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
+                byte[] realKey = new byte[16];
+                Array.Copy(shaKey, realKey, Math.Min(shaKey.Length, 16));
 
-            byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
-            byte[] realKey = new byte[16];
-            Array.Copy(shaKey, realKey, 16);
+                byte[] realIv = new byte[16];
+                Array.Copy(iv, realIv, 16);
+                aes.Key = realKey;
+                aes.IV = realIv;
 
-            byte[] realIv = new byte[16];
-            Array.Copy(iv, realIv, 16);
-            aes.Key = realKey;
-            aes.IV = realIv;
+                using (var transform = aes.CreateDecryptor())
+                {
+                    var result = transform.TransformFinalBlock(input, 0, input.Length);
 
-            var transform = aes.CreateDecryptor();
-            var result = transform.TransformFinalBlock(input, 0, input.Length);
-
-            return result;
+                    return result;
+                }
+            }
         }
 
         private static byte[] iv = new byte[16];
