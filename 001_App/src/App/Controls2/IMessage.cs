@@ -211,7 +211,7 @@ namespace App.Controls2
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id == null ? 0 : id.GetHashCode();
         }
 
 
