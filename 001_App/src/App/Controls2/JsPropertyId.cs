@@ -63,7 +63,7 @@ namespace App.Controls2
 
         public override int GetHashCode()
         {
-            return this._ptr.ToInt32();
+            return this._ptr.GetHashCode();
         }
 
         /// <summary>
