@@ -343,6 +343,11 @@ namespace App.Sockets
             {
                 myComponents.Dispose();
             }
+            if (disposing && (this.move != null))
+            {
+                this.move.Stop();
+                this.move.Dispose();
+            }
             base.Dispose(disposing);
         }
 
