@@ -105,16 +105,17 @@ namespace App.Sockets
             System.Net.HttpWebRequest wc = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(b + App.Strings.StringTable.StringAt861() + wsid);
             wc.ContentType = App.Strings.StringTable.GetString279();
             wc.Method = App.Strings.StringTable.GetString227();
-            if (e != null && e.Length > 0)
-            {
-                byte[] body = System.Text.Encoding.Default.GetBytes(e);
-                wc.ContentLength = body.Length;
-                System.IO.Stream requestStream = wc.GetRequestStream();
-                requestStream.Write(body, 0, body.Length);
-                requestStream.Close();
-            }
             try
             {
+                if (e != null && e.Length > 0)
+                {
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes(e);
+                    wc.ContentLength = body.Length;
+                    using (System.IO.Stream requestStream = wc.GetRequestStream())
+                    {
+                        requestStream.Write(body, 0, body.Length);
+                    }
+                }
                 System.Net.HttpWebResponse httpResponse = (System.Net.HttpWebResponse)wc.GetResponse();
                 using (System.IO.StreamReader streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
                 {
