@@ -516,6 +516,7 @@ namespace App.Sockets
 
         protected void ExitApplication() {
             ServerFacade.Stop();
+            isAppLogout = true;
             Close();
         }
 
@@ -712,7 +713,7 @@ namespace App.Sockets
 
         protected override void OnClosing(CancelEventArgs e) {
             e.Cancel = true;
-            if (MessageBox.Show(StringTable.CachedText1178(), StringTable.CachedText1179(), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
+            if (isAppLogout || MessageBox.Show(StringTable.CachedText1178(), StringTable.CachedText1179(), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
                 e.Cancel = false;
                 AppHost.StartupForm.Close();
                 // save windows' size and normal location.
@@ -786,7 +787,7 @@ namespace App.Sockets
                     m.Result = IntPtr.Zero;
                     return;
                 } else if (m.Msg == WM_NCHITTEST) {
-                    Point clientPos = new Point(m.LParam.ToInt32() & 0xffff, m.LParam.ToInt32() >> 16);
+                    Point clientPos = new Point((short)(m.LParam.ToInt32() & 0xffff), (short)(m.LParam.ToInt32() >> 16));
                     clientPos = this.PointToClient(clientPos);
                     if (isMaximized) {
                         if (clientPos.Y < paddingForm.Top) {
@@ -1101,7 +1102,9 @@ namespace App.Sockets
                 if (key.StartsWith(StringTable.CachedText1170())) {
                     listeners = secondaryListeners;
                     if (!listeners.ContainsKey(key)) {
-                        secondaryListeners[key] = new ConcurrentDictionary<string, Form>();
+                        lock (secondaryListeners) {
+                            secondaryListeners[key] = new ConcurrentDictionary<string, Form>();
+                        }
                         listeners = secondaryListeners;
                     }
                 } else if (key.StartsWith(StringTable.CachedText1171())) {
@@ -1523,10 +1526,11 @@ namespace App.Sockets
 
         private void FlushLatestOrders() {
             try {
-                ICollection<TransactionItem> items = latestOrders.Values;
-                latestOrders.Clear();
-                foreach (TransactionItem item in items) {
-                    generalQueue.Enqueue(item);
+                foreach (string key in latestOrders.Keys) {
+                    TransactionItem item;
+                    if (latestOrders.TryRemove(key, out item)) {
+                        generalQueue.Enqueue(item);
+                    }
                 }
             } catch (Exception) { }
         }
@@ -1554,10 +1558,11 @@ namespace App.Sockets
 
         private void FlushLatestTrades() {
             try {
-                ICollection<TransactionItem> items = latestTrades.Values;
-                latestTrades.Clear();
-                foreach (TransactionItem item in items) {
-                    generalQueue.Enqueue(item);
+                foreach (string key in latestTrades.Keys) {
+                    TransactionItem item;
+                    if (latestTrades.TryRemove(key, out item)) {
+                        generalQueue.Enqueue(item);
+                    }
                 }
             } catch (Exception) { }
         }
@@ -1645,8 +1650,10 @@ namespace App.Sockets
                 foreach (KeyValuePair<string, ConcurrentDictionary<string, Form>> pair in primaryListeners) {
                     merged.Add(pair.Key, pair.Value);
                 }
-                foreach (KeyValuePair<string, ConcurrentDictionary<string, Form>> pair in secondaryListeners) {
-                    merged.Add(pair.Key, pair.Value);
+                lock (secondaryListeners) {
+                    foreach (KeyValuePair<string, ConcurrentDictionary<string, Form>> pair in secondaryListeners) {
+                        merged.Add(pair.Key, pair.Value);
+                    }
                 }
                 if (merged.ContainsKey(key)) {
                     ConcurrentDictionary<string, Form> forms = merged[key];
@@ -1685,8 +1692,13 @@ namespace App.Sockets
                 } else if (!key.StartsWith(StringTable.CachedText1209())) {
                     listeners = otherListeners;
                 }
-                if (listeners != null && listeners.ContainsKey(key)) {
-                    ConcurrentDictionary<string, Form> forms = listeners[key];
+                ConcurrentDictionary<string, Form> forms = null;
+                if (listeners != null) {
+                    lock (secondaryListeners) {
+                        listeners.TryGetValue(key, out forms);
+                    }
+                }
+                if (forms != null) {
                     foreach (KeyValuePair<string, Form> pair in forms) {
                         Form form = pair.Value;
                         if (form is LayoutScreenForm) {
