@@ -104,6 +104,7 @@ namespace App.Sockets
                 }
             }
             //ヒストリー記録
+            this.recentPrimary.Clear();
             try
             {
                 string historyText = System.IO.File.ReadAllText(StringTable.dyi());
@@ -136,6 +137,7 @@ namespace App.Sockets
                 }
             }
             //ヒストリー記録
+            this.recentTertiary.Clear();
             try
             {
                 string historyText = System.IO.File.ReadAllText(StringTable.dyj());
@@ -172,6 +174,7 @@ namespace App.Sockets
                 }
             }
             //ヒストリー記録
+            this.recentSecondary.Clear();
             try
             {
                 string historyText = System.IO.File.ReadAllText(StringTable.dyk());
@@ -561,7 +564,8 @@ namespace App.Sockets
                             }
                         }
                     }
-                    else
+                    else if ((null == kv.Value[StringTable.dyl()] || kv.Value[StringTable.dyl()].ToString().ToUpper().Trim() == StringTable.dym())
+                        && (null == kv.Value[StringTable.dyo()] || kv.Value[StringTable.dyo()].ToString().ToUpper().Trim() == StringTable.dym()))
                     {
                         if (null != sKey && 0 < sKey.Length)
                         {
