@@ -54,6 +54,7 @@ namespace App.Sockets
             base.OnResize(e);
 
 
+            if (g != null) g.Dispose();
             g = CreateGraphics();
             point_lastX_y.Clear();
             point_X_Y.Clear();
@@ -188,6 +189,7 @@ namespace App.Sockets
                 else
                 {
 
+                    if (temp != null) temp.Dispose();
                     temp = new Bitmap(self.Size.Width, self.Size.Height);
                     for (int i = 0; i < point_lastX_y.Count; i++)
                     {
