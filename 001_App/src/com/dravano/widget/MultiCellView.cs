@@ -47,7 +47,11 @@ public class MultiCellView : MPEButton, MPEView.OnClickListener {
 			if(borderView != null && borderView.Parent != null){
 				borderView.Parent.Controls.Remove(borderView);
 			}
+			if(borderView != null){
+				borderView.Dispose();
+			}
 		}
+		base.dispose(disposing);
 	}
 	
 	
@@ -158,7 +162,7 @@ public class MultiCellView : MPEButton, MPEView.OnClickListener {
 		
 		/// <summary>
 		/// Set once the pointer has rested over the grid, so leaving closes the popup only after a
-		/// hover; this class does not clear it.
+		/// hover; resetColRow clears it for each opening.
 		/// </summary>
 		protected bool hover = false;
 		public BorderView(MultiCellView parent){
@@ -174,7 +178,7 @@ public class MultiCellView : MPEButton, MPEView.OnClickListener {
 			base.OnPaint(e); // don't forget to call the base implementation
 			System.Drawing.Graphics g = e.Graphics;
 			
-			g.DrawRectangle(borderPen, new System.Drawing.Rectangle(0, 0, this.Size.Width, this.Size.Height));
+			g.DrawRectangle(borderPen, new System.Drawing.Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
 			// Cells inside the selected block (column below col and row below row) are filled with
 			// the selection colour and the rest with grey, and every cell gets a border.
 			for(int i=0;i<maxRow;i++){
@@ -246,6 +250,7 @@ public class MultiCellView : MPEButton, MPEView.OnClickListener {
 		public void resetColRow(){
 			col = 1;
 			row = 1;
+			hover = false;
 		}
 		
 		public void setColRow(int col, int row){
