@@ -422,8 +422,8 @@ public class SOLNORIAAccountComboBox : MPEComboBox{
 	
 	/// <summary>
 	/// Applies the tag of the cell at index field by field, and a missing or unparsable field keeps
-	/// the previous value. A tag of "A1|NAME|0.1|0.2|" sets the text, name and fees, but the empty
-	/// last field fails int.Parse, so accType is kept. An out-of-range index changes none of them,
+	/// the previous value. A tag of "A1|NAME|0.1|0.2|" sets the text, name and fees, and the empty
+	/// last field sets accType to 0. An out-of-range index changes none of them,
 	/// yet the dropdown still closes and onSelect still runs.
 	/// </summary>
 	public override void set_selectIndex(int index){
@@ -462,7 +462,7 @@ public class SOLNORIAAccountComboBox : MPEComboBox{
 					
 					if(!(tagValueArray.Length < 5)){
 						try{
-							this.accType = int.Parse(tagValueArray[4], System.Globalization.CultureInfo.InvariantCulture);
+							this.accType = tagValueArray[4].Length == 0 ? 0 : int.Parse(tagValueArray[4], System.Globalization.CultureInfo.InvariantCulture);
 						}catch(Exception){}
 					}
 				}
