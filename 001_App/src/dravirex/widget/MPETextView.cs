@@ -212,6 +212,7 @@ namespace dravirex.widget {
                                 {
                                     fSiz = 1;
                                 }
+                                if (font != null && font != globalFont) font.Dispose();
                                 font = new Font(globalFont.FontFamily, fSiz, globalFont.Style, GraphicsUnit.Point);
                             }
                             if (textSize < 3f) {
