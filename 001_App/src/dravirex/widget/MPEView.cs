@@ -671,6 +671,7 @@ namespace dravirex.widget {
                 }
             }
             pressed = false;
+            applyViewStatus();
         }
 
         /// <summary>
@@ -983,8 +984,8 @@ namespace dravirex.widget {
             if ((this.left != left) || (this.right != right) || (this.top != top) || (this.bottom != bottom)) {
                 changed = true;
 
-                int oldWidth = right - left;
-                int oldHeight = bottom - top;
+                int oldWidth = this.right - this.left;
+                int oldHeight = this.bottom - this.top;
 
                 this.left = left;
                 this.right = right;
@@ -1434,8 +1435,12 @@ namespace dravirex.widget {
             public virtual void setScale(float scale) {
                 this.scale = scale;
 
-                set_layout_width(this.widthString);
-                set_layout_height(this.heightString);
+                if (this.widthString != null) {
+                    set_layout_width(this.widthString);
+                }
+                if (this.heightString != null) {
+                    set_layout_height(this.heightString);
+                }
             }
         }
 
@@ -1578,6 +1583,9 @@ namespace dravirex.widget {
             LayoutParams lp = generateDefaultLayoutParams();
             lp.width = width;
             lp.height = height;
+            LayoutParams text = new LayoutParams(width, height, scale);
+            lp.widthString = text.widthString;
+            lp.heightString = text.heightString;
             addView(child, lp);
         }
 
@@ -1717,6 +1725,11 @@ namespace dravirex.widget {
             this.padding.Bottom = AttributeReader.ToPixels(scale, this.paddingDP.W);
 
             this.minSize = new Size(AttributeReader.ToPixels(scale, this.minSizeDP.Width), AttributeReader.ToPixels(scale, this.minSizeDP.Height));
+
+            this.backgroundPatch.Left = AttributeReader.ToPixels(scale, this.backgroundPatchDP.X);
+            this.backgroundPatch.Top = AttributeReader.ToPixels(scale, this.backgroundPatchDP.Y);
+            this.backgroundPatch.Right = AttributeReader.ToPixels(scale, this.backgroundPatchDP.Z);
+            this.backgroundPatch.Bottom = AttributeReader.ToPixels(scale, this.backgroundPatchDP.W);
 
             LayoutParams lp = getLayoutParams();
 
@@ -2564,6 +2577,7 @@ namespace dravirex.widget {
             } else {
                 background.LoadFrames(context, backgroundString);
             }
+            applyBackground();
 
             borderColor = context.GetColor(borderColorString);
             borderPen.Color = borderColor;
