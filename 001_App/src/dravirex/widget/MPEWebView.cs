@@ -2,12 +2,13 @@
  * Shows a web page inside a layout view by wrapping an embedded browser control. The constructor
  * applies url, script and html settings from markup, and initialize creates the browser with drop,
  * context menu and shortcuts turned off. onLayout attaches the browser to the root delegate and
- * fits it to the padded area. URL and HTML loads each start a new thread, while script calls run
+ * fits it to the padded area. URL loads start a new thread, while HTML loads and script calls run
  * on the caller's thread.
  */
 using System;
 using System.Drawing;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 
 using App.Controls2;
@@ -65,9 +66,9 @@ namespace dravirex.widget
         {
             if (disposing)
             {
-                // The browser is disposed only when it exists and has a parent, which onLayout
-                // gives it through addOriginalView.
-                if (!ReferenceEquals(webBrowser, null) && !ReferenceEquals(webBrowser.Parent, null))
+                // The browser is disposed whenever it exists, whether or not onLayout gave it a
+                // parent through addOriginalView.
+                if (!ReferenceEquals(webBrowser, null))
                 {
                     webBrowser.Dispose();
                 }
@@ -112,7 +113,19 @@ namespace dravirex.widget
 
         public void set_script(string data)
         {
-            webBrowser.Document.InvokeScript("setData", new object[] { data });
+            if (webBrowser.Document != null)
+            {
+                webBrowser.Document.InvokeScript("setData", new object[] { data });
+                return;
+            }
+
+            WebBrowserDocumentCompletedEventHandler handler = null;
+            handler = (sender, e) =>
+            {
+                webBrowser.DocumentCompleted -= handler;
+                webBrowser.Document.InvokeScript("setData", new object[] { data });
+            };
+            webBrowser.DocumentCompleted += handler;
         }
 
         public string get_url()
@@ -136,9 +149,8 @@ namespace dravirex.widget
 
         public void set_html(string html)
         {
-            // Same pattern as set_url: a new thread per call, with failures ignored in setHtml.
-            Thread thr = new Thread(new ThreadStart(() => setHtml(html)));
-            thr.Start();
+            // Runs on the caller's thread, with failures ignored in setHtml.
+            setHtml(html);
         }
 
         public void setHtml(string html) {
