@@ -626,7 +626,7 @@ namespace dravirex.widget.inter
                         }
                         // Returns true when a textFlash property was applied; that result drives
                         // the Invalidate(true) at the end.
-                        shouldLayout = updateViewsWithAttribute(v, att);
+                        shouldLayout |= updateViewsWithAttribute(v, att);
                     }
                 }
 
@@ -741,7 +741,7 @@ namespace dravirex.widget.inter
                             {
                                 att = (JObject)pair.Value;
                             }
-                            shouldLayout = updateViewsWithAttribute(v, att);
+                            shouldLayout |= updateViewsWithAttribute(v, att);
                         }
                     }
 
