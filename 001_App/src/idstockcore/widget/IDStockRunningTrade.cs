@@ -437,6 +437,11 @@ namespace idstockcore.widget {
             x += widthBuy;
             g.DrawString("S", font, textBrush, new RectangleF(x, y, widthSell, heightCell), centerFormat);
             for (int i = 0;i < maxCell;i++) {
+                // Odd slots also get the alternate brushOddCell fill, which stops one pixel short
+                // of the border line.
+                if (i % 2 == 1) {
+                    g.FillRectangle(brushOddCell, 0, heightCell * (i + 1), Size.Width, heightCell - 1);
+                }
                 if (items.ContainsKey(i)) {
                     string[] row = items[i];
                     if (row.Length > 0) {
@@ -538,11 +543,6 @@ namespace idstockcore.widget {
                 // A bottom border is drawn for every slot, blank ones included, so the grid spans
                 // the full height.
                 g.DrawLine(borderCellPen, 0, heightCell * (i + 2) - 1, Size.Width - 1, heightCell * (i + 2) - 1);
-                // Odd slots also get the alternate brushOddCell fill, which stops one pixel short
-                // of the border line.
-                if (i % 2 == 1) {
-                    g.FillRectangle(brushOddCell, 0, heightCell * (i + 1), Size.Width, heightCell - 1);
-                }
             }
             // Body separators go from the first data row to the bottom of slot maxCell - 1. Unlike
             // the header, they also split buy and sell into their type and broker parts.
@@ -608,10 +608,10 @@ namespace idstockcore.widget {
                 addItem(row);
                 
 
-                // With drawEvery 3 and 7 rows, repaints come after rows 0, 3 and 6. The check
+                // With drawEvery 3 and 7 rows, repaints come after rows 2 and 5. The check
                 // after the loop adds one more, because 7 % 3 is not 0.
                 if (drawEvery != 0) {
-                    if (rootViewDelegate != null && i % drawEvery == 0) {
+                    if (rootViewDelegate != null && (i + 1) % drawEvery == 0) {
                         drawRow();
                     }
                 }
