@@ -309,7 +309,8 @@ namespace idstockcore.widget
         }
 
         /// <summary>
-        /// Enter searches the uppercased text, takes the highlighted dropdown row as an index into
+        /// Enter picks the highlighted row of an open dropdown through set_selectIndex; otherwise it
+        /// searches the uppercased text, takes the highlighted dropdown row as an index into
         /// those results, updates the text and the label, and fires onSelect. It then closes the
         /// dropdown and refocuses the box.
         /// </summary>
@@ -321,7 +322,12 @@ namespace idstockcore.widget
                 input = input.ToUpper();
 
                 EntryStoreBase ctx = this.context as EntryStoreBase;
-                if (ctx != null)
+                int picked = this.borderView.getSelectedIndex();
+                if (borderView.Parent != null && picked >= 0 && picked < borderView.getDropdownList().getList().Count)
+                {
+                    this.set_selectIndex(picked);
+                }
+                else if (ctx != null)
                 {
                     List<JObject> secList = ctx.FindSecondary(input);
 
@@ -553,8 +559,9 @@ namespace idstockcore.widget
                         // A name that contains '|' splits into more pieces; only the first two are
                         // used.
                         String[] tagi = tag.Split('|');
-                        if (tagi.Length >= 1)
+                        if (tagi.Length >= 1 && !tagi[0].Equals(this.textField.get_text()))
                         {
+                            this.noApplyTextChangeEvent = true;
                             this.set_text(tagi[0]);
                         }
 
