@@ -942,6 +942,7 @@ public class MPEStockCodeComboBox : MPEComboBox {
                     } else
                     {
                         stocks2 = actx.FindByKind("", Constants.Code0);
+                        if (isActiveOnly) stocks2 = filterActiveOnly(stocks2);
                         if (stocks2.Count > 0)
                         {
                             sText = (String)stocks2[0]["code"];
