@@ -564,7 +564,7 @@ namespace ixvadex.widget.inter.chart
 
             int end = cursor + count;
             if (end > items.Count)
-                end = items.Count - cursor;
+                end = items.Count;
 
             for (int i = cursor; i < end; ++i)
             {
@@ -834,6 +834,7 @@ namespace ixvadex.widget.inter.chart
 
                 _valueLinePen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
                 _valueLinePen.Color = property.valueLineColor;
+                _valueLinePen.Width = property.valueLineThickness;
 
                 foreach (double d in _values)
                 {
@@ -975,6 +976,7 @@ namespace ixvadex.widget.inter.chart
             StringFormat format = new StringFormat();
             _valueLinePen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
             _valueLinePen.Color = property.valueLineColor;
+            _valueLinePen.Width = property.valueLineThickness;
 
             // LEFT moves the text 5 px toward the plot and right-aligns it, with the tick at the
             // right edge; RIGHT left-aligns it 5 px in, with the tick at the left edge.
@@ -1067,6 +1069,8 @@ namespace ixvadex.widget.inter.chart
                     graphics.DrawString(baseValue.ToString(formatter, CultureInfo.InvariantCulture), _valueFont, _brush, rect, format);
                 }
             }
+
+            format.Dispose();
 
 
         }
