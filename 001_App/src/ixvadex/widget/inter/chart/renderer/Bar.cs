@@ -78,7 +78,7 @@ namespace ixvadex.widget.inter.chart.renderer
         public override void draw(Graphics graphics, List<Item> items, int cursor, int count, double highest, double lowest, float x, float y, float w, float h)
         {
             previousFillColor = steadyFillColor;
-            previousStrokeColor = steadyFillColor;
+            previousStrokeColor = steadyStrokeColor;
 
             this.highest = highest;
             this.lowest = lowest;
