@@ -546,9 +546,9 @@ namespace TellaVio.Component
                 sumplusdm /= lineX;
                 summinusdm /= lineX;
 
-                float plusdi = sumplusdm / sumtr * 100;
-                float minusdi = summinusdm / sumtr * 100;
-                float X = Math.Abs((plusdi - minusdi) / (plusdi + minusdi)) * 100;
+                float plusdi = sumtr == 0 ? 0 : sumplusdm / sumtr * 100;
+                float minusdi = sumtr == 0 ? 0 : summinusdm / sumtr * 100;
+                float X = (plusdi + minusdi) == 0 ? 0 : Math.Abs((plusdi - minusdi) / (plusdi + minusdi)) * 100;
 
 
                 JObject candle = new JObject();
@@ -589,8 +589,8 @@ namespace TellaVio.Component
                 if (index >= 0 && index < items.Count)
                 {
                     JObject candle = items[index];
-                    int ls = width - size * (i + 1);
-                    if (ls < width && ls + size > parent.PaddingLeft)
+                    int ls = vw - size * (i + 1);
+                    if (ls < width && ls + size > 0)
                     {
                         if (candle["LINE"] != null && showLine)
                         {
