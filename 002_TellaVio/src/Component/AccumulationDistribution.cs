@@ -96,7 +96,7 @@ namespace TellaVio.Component
             val = val / 1000f;
             prefix = "K";
           }
-          string drawText = (unit < 1) ? val.ToString("#,##0.000", CultureInfo.InvariantCulture) : val.ToString("#,##0", CultureInfo.InvariantCulture) + prefix;
+          string drawText = ((unit < 1) ? val.ToString("#,##0.000", CultureInfo.InvariantCulture) : val.ToString("#,##0", CultureInfo.InvariantCulture)) + prefix;
 
           float unitlTop = (max - (float)value) / range * height + top;
           SizeF sizeText = e.Graphics.MeasureString(drawText, parent.FontUse);
@@ -355,6 +355,7 @@ namespace TellaVio.Component
       {
         OnApplyLineSetting(dialog);
       }
+      dialog.Dispose();
     }
 
     private void OnShowSignalSetting()
@@ -382,6 +383,7 @@ namespace TellaVio.Component
       {
         OnApplyLineSetting(dialog);
       }
+      dialog.Dispose();
     }
 
     public void OnApplyLineSetting(LineSettingDialog dialog)
@@ -445,7 +447,7 @@ namespace TellaVio.Component
         float low = (float)nItem["low"];
         float last = (float)nItem["last"];
         float vol = (float)nItem["vol"];
-        float val = 0;
+        float val = prev;
         float range = high - low;
         if (range != 0)
         {
