@@ -36,6 +36,11 @@ namespace TellaVio.Component
                 penLine.Dispose();
                 penLine = null;
             }
+            if (disposing && brushLine != null)
+            {
+                brushLine.Dispose();
+                brushLine = null;
+            }
             base.Dispose(disposing);
         }
 
@@ -273,29 +278,29 @@ namespace TellaVio.Component
         {
             this.items.Clear();
 
-            float sum = 0;
-            float sum2 = 0;
+            double sum = 0;
+            double sum2 = 0;
             for(int i = 0; i < items.Count; i ++)
             {
                 float v = GetValue(items[i]);
                 sum += v;
-                sum2 += v * v;
+                sum2 += (double)v * v;
 
                 if (i >= countLine1)
                 {
                     float v1 =   GetValue(items[i - countLine1]);
                     sum -= v1;
-                    sum2 -= v1 * v1;
+                    sum2 -= (double)v1 * v1;
                 
                 }
                 if (i >= countLine1 - 1)
                 {
-                    float ave = sum / countLine1;
-                    float stdev = (float)Math.Sqrt((sum2 + countLine1 * (ave * ave) - 2 * ave * sum) / (float) countLine1);
+                    double ave = sum / countLine1;
+                    double stdev = Math.Sqrt(Math.Max(0.0, (sum2 + countLine1 * (ave * ave) - 2 * ave * sum) / (double) countLine1));
 
                     JObject newItem = new JObject();
 
-                    newItem["LINE"] = 100 * (ave + countLine2 * stdev - (ave - countLine2 * stdev)) / ave;
+                    newItem["LINE"] = (float)(100 * (ave + countLine2 * stdev - (ave - countLine2 * stdev)) / ave);
 
                     this.items.Add(newItem);
 
