@@ -356,6 +356,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         void OnShowSignalSetting()
@@ -378,6 +379,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)
