@@ -281,7 +281,7 @@ namespace TellaVio.Component
             min = float.MaxValue;
             max = float.MinValue;
             bool same = false;
-            for (int i = start; i < end; i++)
+            for (int i = start; i <= end && i >= 0; i++)
             {
                 JObject item = items[i];
                 if (item[key] != null)
@@ -636,8 +636,11 @@ namespace TellaVio.Component
                 h = 1;
             }
             g.FillEllipse(brush, x, y, w, h);
-            Font a = new Font(FontFamily.GenericSansSerif, w/2, FontStyle.Regular);
-            g.DrawString(ca, a, new System.Drawing.SolidBrush(fontColor),x+5,y+3);
+            using (Font a = new Font(FontFamily.GenericSansSerif, w/2, FontStyle.Regular))
+            using (System.Drawing.SolidBrush fontBrush = new System.Drawing.SolidBrush(fontColor))
+            {
+                g.DrawString(ca, a, fontBrush, x+5, y+3);
+            }
         }
     }
 }
