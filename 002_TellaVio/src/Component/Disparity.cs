@@ -123,7 +123,7 @@ namespace TellaVio.Component
                 SizeF size = e.Graphics.MeasureString(Unit, parent.FontUse);
                 e.Graphics.DrawString(Unit, parent.FontUse, parent.TextBrush, x - (small ? 4 : 8) - size.Width, y - size.Height / 2 + 1);
                 e.Graphics.DrawLine(parent.PenLine, x - 6, y, x, y);
-                if (units == 100)
+                if (Math.Abs(units - 100) < this.unit / 2)
                 {
                     e.Graphics.DrawLine(parent.PenZeroLine, x, y, width + x + parent.PaddingFuture, y);
                 }
@@ -343,6 +343,11 @@ namespace TellaVio.Component
             size = graphics.MeasureString("x", parent.FontUse);
             float sizeX = size.Width + 1;
             size = graphics.MeasureString("Disparity SMA", parent.FontUse);
+            if (y + (int)size.Width > this.Size.Width - parent.PaddingRight)
+            {
+                y = parent.PaddingLeft + 5;
+                x += parent.FontUse.Height + 3;
+            }
             y += (int)(size.Width + 5);
 
             if (showSMA1)
