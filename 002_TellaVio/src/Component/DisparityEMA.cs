@@ -414,6 +414,12 @@ namespace TellaVio.Component
 
             SizeF sz = g.MeasureString("Disparity EMA", parent.FontUse);
 
+            if (offsetX + (int)sz.Width > Size.Width - parent.PaddingRight)
+            {
+                offsetX = parent.PaddingLeft + 5;
+                y += parent.FontUse.Height + 3;
+            }
+
             offsetX += (int)(sz.Width + 5);
 
             if (showEMA1)
@@ -568,6 +574,8 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dialog.getData());
             }
+
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
