@@ -40,6 +40,12 @@ namespace TellaVio.Component
                 penLine = null;
             }
 
+            if (disposing && brushLine != null)
+            {
+                brushLine.Dispose();
+                brushLine = null;
+            }
+
             base.Dispose(disposing);
         }
 
