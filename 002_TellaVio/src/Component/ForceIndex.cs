@@ -575,7 +575,7 @@ namespace TellaVio.Component
                     unit = multi;
                     unit /= divide;
 
-                    float dd = Math.Abs(dif * 0.05f);
+                    float dd = Math.Abs((max - min) * 0.05f);
                     max += dd;
                     min -= dd;
                     unitMax = (float)Math.Floor(max / unit) * unit;
