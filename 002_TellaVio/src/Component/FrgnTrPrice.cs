@@ -158,8 +158,8 @@ namespace TellaVio.Component
                     {
                         if ((float)item["val"] < 0)
                         {
-                            FillRect(e.Graphics, new SolidBrush(Color.Red), x + 1, (max - v) / gap * height + localPaddingTop, w - 2, (v - centerLast) / gap * height);
-                            DrawRect(e.Graphics, new Pen(Color.Red), x + 1, (max - v) / gap * height + localPaddingTop, w - 3, (v - centerLast) / gap * height - 1);
+                            FillRect(e.Graphics, Brushes.Red, x + 1, (max - v) / gap * height + localPaddingTop, w - 2, (v - centerLast) / gap * height);
+                            DrawRect(e.Graphics, Pens.Red, x + 1, (max - v) / gap * height + localPaddingTop, w - 3, (v - centerLast) / gap * height - 1);
                         }
                         else
                         {
@@ -171,8 +171,8 @@ namespace TellaVio.Component
                     {
                         if ((float)item["val"] < 0)
                         {
-                            FillRect(e.Graphics, new SolidBrush(Color.Red), x + 1, (max - centerLast) / gap * height + localPaddingTop, w - 2, (centerLast - v) / gap * height);
-                            DrawRect(e.Graphics, new Pen(Color.Red), x + 1, (max - centerLast) / gap * height + localPaddingTop, w - 3, (centerLast - v) / gap * height - 1);
+                            FillRect(e.Graphics, Brushes.Red, x + 1, (max - centerLast) / gap * height + localPaddingTop, w - 2, (centerLast - v) / gap * height);
+                            DrawRect(e.Graphics, Pens.Red, x + 1, (max - centerLast) / gap * height + localPaddingTop, w - 3, (centerLast - v) / gap * height - 1);
                         }
                         else
                         {
@@ -389,7 +389,7 @@ namespace TellaVio.Component
             LineSettingDialog dlg = new LineSettingDialog();
             dlg.Tag = 1;
             dlg.Delegate = this;
-            dlg.DefaultColor = Color.RoyalBlue;
+            dlg.DefaultColor = Color.Magenta;
             dlg.DefaultType = DashStyle.Solid;
             dlg.DefaultTickness = 1;
             dlg.DefaultFill = Color.Black;
@@ -454,7 +454,7 @@ namespace TellaVio.Component
 
             foreach (JObject item in items)
             {
-                max = Math.Max(max, (float)item["val"]);
+                max = Math.Max(max, Math.Abs((float)item["val"]));
                 lastMax = Math.Max(lastMax, (float)item["last"]);
                 lastMin = Math.Min(lastMin, (float)item["last"]);
                 centerLast = (lastMax + lastMin) / 2;
@@ -598,7 +598,7 @@ namespace TellaVio.Component
                 unit = right;
                 unit /= left;
 
-                float gap = Math.Abs(val * 0.05f);
+                float gap = Math.Abs((max - min) * 0.05f);
 
                 max += gap;
                 min -= gap;
