@@ -782,7 +782,7 @@ namespace TellaVio.Component
                 unit = scale;
                 unit /= initial;
 
-                float padding = Math.Abs(range * 0.05f);
+                float padding = Math.Abs((max - min) * 0.05f);
 
                 max += padding;
                 min -= padding;
