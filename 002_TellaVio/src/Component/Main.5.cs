@@ -68,6 +68,7 @@ namespace TellaVio.Component
             {
                 OnApplyCandleStickSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowBarSetting()
