@@ -256,6 +256,22 @@ namespace TellaVio.Component {
         textDown.Dispose();
         textDown = null;
       }
+      if (disposing && brushYellow != null) {
+        brushYellow.Dispose();
+        brushYellow = null;
+      }
+      if (disposing && brushGreen != null) {
+        brushGreen.Dispose();
+        brushGreen = null;
+      }
+      if (disposing && penYellow != null) {
+        penYellow.Dispose();
+        penYellow = null;
+      }
+      if (disposing && penGreen != null) {
+        penGreen.Dispose();
+        penGreen = null;
+      }
 
       if (disposing && brushCloseLine != null) {
         brushCloseLine.Dispose();
