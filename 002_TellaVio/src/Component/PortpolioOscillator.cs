@@ -234,6 +234,7 @@ namespace TellaVio.Component
             {
                 OnApplyBarSetting(dlgBarSetting);
             }
+            dlgBarSetting.Dispose();
         }
 
         public void OnApplyBarSetting(BarSettingDialog dialog)
@@ -373,7 +374,7 @@ namespace TellaVio.Component
                 unit = tmpScale;
                 unit /= scale;
 
-                float tmpGap = Math.Abs(range * 0.05f);
+                float tmpGap = Math.Abs(range * unit * 0.05f);
                 max += tmpGap;
                 min -= tmpGap;
 
