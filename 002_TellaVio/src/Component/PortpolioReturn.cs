@@ -90,8 +90,7 @@ namespace TellaVio.Component
                 float valueDisplay = value;
                 string prefix = "";
                 // Large magnitudes are shortened, for example 2,500,000 becomes 2,500 with "K"
-                // appended. The suffix is appended only in the integer branch, that is, when unit
-                // is at least 1.
+                // appended. The suffix is appended whatever the number format is.
                 if (Math.Abs(valueDisplay) >= 1000000000000)
                 {
                     valueDisplay = valueDisplay / 1000000000.0f;
@@ -107,7 +106,7 @@ namespace TellaVio.Component
                     valueDisplay = valueDisplay / 1000.0f;
                     prefix = "K";
                 }
-                string textValue = unit < 1 ? valueDisplay.ToString("#,##0.000", System.Globalization.CultureInfo.InvariantCulture) : valueDisplay.ToString("#,##0", System.Globalization.CultureInfo.InvariantCulture) + prefix;
+                string textValue = (unit < 1 ? valueDisplay.ToString("#,##0.000", System.Globalization.CultureInfo.InvariantCulture) : valueDisplay.ToString("#,##0", System.Globalization.CultureInfo.InvariantCulture)) + prefix;
 
                 // Maps a value to a pixel row. For example, with max 42, min -2, height 220 and
                 // top 10, the value 32 gives (42 - 32) / 44 * 220 + 10 = 60.
