@@ -318,6 +318,7 @@ namespace TellaVio.Component
 
             if (dialog.ShowDialog() == DialogResult.OK)
                 OnApplyLineSetting(dialog);
+            dialog.Dispose();
         }
 
         private void OnShowSignalSetting()
@@ -340,6 +341,7 @@ namespace TellaVio.Component
 
             if (dialog.ShowDialog() == DialogResult.OK)
                 OnApplyLineSetting(dialog);
+            dialog.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)
