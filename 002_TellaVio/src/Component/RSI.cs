@@ -322,7 +322,7 @@ namespace TellaVio.Component
             dialog.DefaultType = DashStyle.Solid;
             dialog.DefaultTickness = 1;
             dialog.DefaultFill = Color.Black;
-            dialog.DefaultValue1 = 12;
+            dialog.DefaultValue1 = 14;
             dialog.Color = penLine.Color;
             dialog.Type = penLine.DashStyle;
             dialog.Tickness = (int)penLine.Width;
@@ -439,7 +439,7 @@ namespace TellaVio.Component
                 {
                     float avgGain = gain / countLine;
                     float avgLoss = loss / countLine;
-                    float rs = (avgLoss == 0) ? (avgGain) : (avgGain / avgLoss);
+                    float rs = (avgLoss == 0) ? ((avgGain == 0) ? (0) : (float.PositiveInfinity)) : (avgGain / avgLoss);
                     gain = avgGain * (countLine - 1);
                     loss = avgLoss * (countLine - 1);
                     JObject json = new JObject();
