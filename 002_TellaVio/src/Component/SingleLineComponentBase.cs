@@ -82,7 +82,7 @@ namespace TellaVio.Component
                     v /= 1000.0f;
                     postfix = "K";
                 }
-                string text = (unit < 1.0f ? v.ToString("#,##0.000",System.Globalization.CultureInfo.InvariantCulture) : v.ToString("#,##0",System.Globalization.CultureInfo.InvariantCulture) + postfix);
+                string text = (unit < 1.0f ? v.ToString("#,##0.000",System.Globalization.CultureInfo.InvariantCulture) + postfix : v.ToString("#,##0",System.Globalization.CultureInfo.InvariantCulture) + postfix);
 
                 float y = (max - value) / range * height + top;
 
@@ -187,7 +187,7 @@ namespace TellaVio.Component
             if (py >= 6 && py < 6 + parent.FontUse.Height)
             {
                 Graphics g = parent.CreateGraphics();
-                SizeF size = g.MeasureString("Line", parent.FontUse);
+                SizeF size = g.MeasureString(itemName, parent.FontUse);
 
                 if (px >= x && px < x + size.Width)
                 {
@@ -208,7 +208,8 @@ namespace TellaVio.Component
 
         private void OnShowLineSetting()
         {
-            LineSettingDialog dlg = new LineSettingDialog();
+            using (LineSettingDialog dlg = new LineSettingDialog())
+            {
             dlg.Delegate = this;
             dlg.DefaultColor = Color.RoyalBlue;
             dlg.DefaultType = System.Drawing.Drawing2D.DashStyle.Solid;
@@ -224,6 +225,7 @@ namespace TellaVio.Component
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 OnApplyLineSetting(dlg);
+            }
             }
         }
 
