@@ -160,7 +160,7 @@ namespace TellaVio.Component
         {
             int left = parent.PaddingLeft + 5;
             e.Graphics.DrawString("Stochastic Oscillator(" + countPK + "," + countPKSMA + "," + countPD + ")", parent.FontUse, brushHistogram, left, 6);
-            SizeF ssize = e.Graphics.MeasureString("STO Oscillator(" + countPK + "," + countPKSMA + "," + countPD + ")", parent.FontUse);
+            SizeF ssize = e.Graphics.MeasureString("Stochastic Oscillator(" + countPK + "," + countPKSMA + "," + countPD + ")", parent.FontUse);
             left += (int)(ssize.Width + 5);
 
             return left;
@@ -173,10 +173,10 @@ namespace TellaVio.Component
             int x = e.X - Location.X;
             int y = e.Y - Location.Y;
 
-            if (y >= 6 && y < parent.FontUse.Height)
+            if (y >= 6 && y < 6 + parent.FontUse.Height)
             {
                 Graphics g = parent.CreateGraphics();
-                SizeF ssize = g.MeasureString("STO Oscillator(" + countPK + "," + countPKSMA + "," + countPD + ")", parent.FontUse);
+                SizeF ssize = g.MeasureString("Stochastic Oscillator(" + countPK + "," + countPKSMA + "," + countPD + ")", parent.FontUse);
                 if (x >= left && x < left + ssize.Width)
                 {
                     OnShowHistogramSetting();
@@ -425,7 +425,7 @@ namespace TellaVio.Component
                 unit = unitnm / unitm;
 
                 //Calculate Max
-                float resid = Math.Abs(totald * 0.05f);
+                float resid = Math.Abs((maxd - mind) * 0.05f);
                 maxd += resid;
                 mind -= resid;
                 unitMax = (float)Math.Floor(maxd / unit) * unit;
