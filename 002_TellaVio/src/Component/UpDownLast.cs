@@ -79,7 +79,7 @@ namespace TellaVio.Component
                     }
 
                     string val = (this.UseFloatPoint) ?
-                        uValT.ToString("#,##0.00", CultureInfo.InvariantCulture) :
+                        uValT.ToString("#,##0.00", CultureInfo.InvariantCulture) + unit :
                         uValT.ToString("#,##0", CultureInfo.InvariantCulture) + unit;
                     float valY = (this.max - uVal) / unitRng * cHeight + cStartY;
                     
@@ -120,7 +120,7 @@ namespace TellaVio.Component
                 }
 
                 string valP = (this.UseFloatPoint) ?
-                        prv.ToString("#,##0.00", CultureInfo.InvariantCulture) :
+                        prv.ToString("#,##0.00", CultureInfo.InvariantCulture) + unitP :
                         prv.ToString("#,##0", CultureInfo.InvariantCulture) + unitP;
                 SizeF szP = e.Graphics.MeasureString(valP, parent.FontUse);
                 float valTY = (this.max - parent.Prev) / unitRng * cHeight + cStartY;
