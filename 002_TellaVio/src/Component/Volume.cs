@@ -186,8 +186,8 @@ namespace TellaVio.Component
 						if (x < left + w && x + candleWidth > left)
 						{
 							float vol = (float) item["vol"];
-							FillRect(e.Graphics, this.brushVolume, x + 1, ((max - vol) / divider * h + paddingTop), candleWidth - 2, ((max - min) / divider * h - 0));
-							DrawRect(e.Graphics, this.penVolume, x + 1, ((max - vol) / divider * h + paddingTop), candleWidth - 3, ((max - min) / divider * h - 0) - 1);
+							FillRect(e.Graphics, this.brushVolume, x + 1, ((max - vol) / divider * h + paddingTop), candleWidth - 2, ((vol - min) / divider * h - 0));
+							DrawRect(e.Graphics, this.penVolume, x + 1, ((max - vol) / divider * h + paddingTop), candleWidth - 3, ((vol - min) / divider * h - 0) - 1);
 						}
 
 						chartScroll++;
@@ -518,6 +518,7 @@ namespace TellaVio.Component
 			{
 				this.OnApplyConfigData(dialog.getData());
 			}
+			dialog.Dispose();
 		}
 
 		public void OnApplyConfigData(JArray data)
@@ -563,6 +564,7 @@ namespace TellaVio.Component
 			{
 				OnApplyBarSetting(dialog);
 			}
+			dialog.Dispose();
 		}
 
 		public void OnApplyBarSetting(BarSettingDialog dialog)
@@ -595,6 +597,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dialog);
 			}
+			dialog.Dispose();
 		}
 
 		private void OnShowSMA2Setting()
@@ -617,6 +620,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dialog);
 			}
+			dialog.Dispose();
 		}
 
 		private void OnShowSMA3Setting()
@@ -639,6 +643,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dialog);
 			}
+			dialog.Dispose();
 		}
 
 		private void OnShowSMA4Setting()
@@ -661,6 +666,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dialog);
 			}
+			dialog.Dispose();
 		}
 
 		private void OnShowSMA5Setting()
@@ -683,6 +689,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dialog);
 			}
+			dialog.Dispose();
 		}
 
 		public void OnApplyMovingAverageSetting(MovingAverageSettingDialog dialog)
@@ -1054,7 +1061,7 @@ namespace TellaVio.Component
 			{
 				start = Math.Min(this.parent.Items.Count - 1, start);
 				end = Math.Min(this.parent.Items.Count - 1, end);
-				for (int i = start; i < end; i++)
+				for (int i = start; i <= end && i >= 0; i++)
 				{
 					JObject row = this.parent.Items[i];
 					min = Math.Min(min, (float)row["vol"]);
@@ -1066,7 +1073,7 @@ namespace TellaVio.Component
 			{
 				start = Math.Min(this.items.Count - 1, start);
 				end = Math.Min(this.items.Count - 1, end);
-				for (int i = start; i < end; i++)
+				for (int i = start; i <= end && i >= 0; i++)
 				{
 					JObject row = this.items[i];
 					if (row[key] != null)
