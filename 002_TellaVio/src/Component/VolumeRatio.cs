@@ -397,6 +397,8 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+
+            dlg.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)
