@@ -866,6 +866,10 @@ namespace TellaVio.Component
                 }
 
                 int currentPos = 9 - (int)((prevForSalePrice - minForSale) / unitPrice);
+                if (currentPos < 0)
+                {
+                    currentPos = 0;
+                }
 
                 for (int i = 0; i < 10; i++)
                 {
