@@ -295,7 +295,7 @@ namespace TellaVio.Dialog.CustomControl
                 e.Graphics.DrawString(tColorInfo.Text,
                                       this.Font,
                                       tBrush, 
-                                      e.Bounds.X + tRectangle.X + tRectangle.Width + 2,
+                                      tRectangle.X + tRectangle.Width + 2,
                                       e.Bounds.Y + (e.Bounds.Height - this.Font.Height) / 2);
 
                 // The focus rectangle is skipped when the state carries NoFocusRect, meaning focus
