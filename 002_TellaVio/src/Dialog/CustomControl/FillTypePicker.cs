@@ -116,7 +116,7 @@ namespace TellaVio.Dialog.CustomControl
         public void AddStandardFillType()
         {
             this.Items.Clear();
-            this.Items.Add(new FillTypeInfo("Soild",    FillTypePicker.TYPE_SOLID));
+            this.Items.Add(new FillTypeInfo("Solid",    FillTypePicker.TYPE_SOLID));
             this.Items.Add(new FillTypeInfo("Hatched",  FillTypePicker.TYPE_HATCHED));
             this.Items.Add(new FillTypeInfo("Hollow",   FillTypePicker.TYPE_HOLLOW));
         }
@@ -183,7 +183,7 @@ namespace TellaVio.Dialog.CustomControl
                 e.Graphics.DrawString(tFillTypeInfo.Text,
                                       this.Font,
                                       tBrush, 
-                                      e.Bounds.X + tRectangle.X + tRectangle.Width + 2,
+                                      tRectangle.X + tRectangle.Width + 2,
                                       e.Bounds.Y + (e.Bounds.Height - this.Font.Height) / 2);
 
                 if (((e.State & DrawItemState.NoFocusRect) == 0))
