@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using System.Drawing;
@@ -100,15 +101,15 @@ namespace TellaVio.Drawing
             const int len = 9999;
             float gapX = fx - sx;
             float gapY = fy - sy;
-            if (gapX > gapY)
+            if (Math.Abs(gapX) > Math.Abs(gapY))
             {
                 gapY = (gapY / gapX) * len;
                 gapX = len;
             }
             else
             {
-                gapX = (gapX / gapY) * len;
-                gapY = len;
+                gapX = (gapX / Math.Abs(gapY)) * len;
+                gapY = Math.Sign(gapY) * len;
             }
             e.Graphics.DrawLine(Pen, sx, sy, sx + gapX, sy + gapY);
             e.Graphics.DrawLine(Pen, mx, my, mx + gapX, my + gapY);
@@ -121,15 +122,15 @@ namespace TellaVio.Drawing
             const int len = 9999;
             float gapX = fx - sx;
             float gapY = fy - sy;
-            if (gapX > gapY)
+            if (Math.Abs(gapX) > Math.Abs(gapY))
             {
                 gapY = (gapY / gapX) * len;
                 gapX = len;
             }
             else
             {
-                gapX = (gapX / gapY) * len;
-                gapY = len;
+                gapX = (gapX / Math.Abs(gapY)) * len;
+                gapY = Math.Sign(gapY) * len;
             }
 
             gp.AddPolygon(new PointF[] { new PointF(sx, sy - 3), new PointF(sx + gapX, sy + gapY - 3), new PointF(sx + gapX, sy + gapY + 3), new PointF(sx, sy + 3) });
