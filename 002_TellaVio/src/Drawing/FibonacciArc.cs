@@ -41,6 +41,7 @@ namespace TellaVio.Drawing
         {
             this.sx = startX + width - candleWidth * (startIndex + scroll + 1) + candleWidth / 2;
             this.ex = startX + width - candleWidth * (endIndex + scroll + 1) + candleWidth / 2;
+            if (div == 0) return;
             this.sy = (int)((max - this.startValue) / div * height + startY);
             this.ey = (int)((max - this.endValue) / div * height + startY);
 
@@ -74,7 +75,7 @@ namespace TellaVio.Drawing
             float fArc3 = (float)(divDis * 0.618F);
 
             System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
-            if (fArc1 > 0)
+            if (fArc1 * 2 > 3)
             {
                 if (sy > ey)
                 {
