@@ -35,7 +35,7 @@ namespace TellaVio.Drawing
                 int next = fibonacciNumber1 + fibonacciNumber2;
                 fibonacciNumber1 = fibonacciNumber2;
                 fibonacciNumber2 = next;
-                fibonacciNumber3 += fibonacciNumber2;
+                fibonacciNumber3 = fibonacciNumber1 + fibonacciNumber2;
             }
         }
 
@@ -59,7 +59,7 @@ namespace TellaVio.Drawing
                 int next = fibonacciNumber1 + fibonacciNumber2;
                 fibonacciNumber1 = fibonacciNumber2;
                 fibonacciNumber2 = next;
-                fibonacciNumber3 += fibonacciNumber2;
+                fibonacciNumber3 = fibonacciNumber1 + fibonacciNumber2;
             }
 
 
