@@ -139,8 +139,8 @@ namespace TellaVio.Drawing
             float val2 = parent.GetValue(this.midIndex, key);
             float val3 = parent.GetValue(this.endIndex, key);
 
-            float diff = Math.Abs(val2 - val1);
-            float div = diff == 0 ? 1 : diff;
+            float diff = val2 - val1;
+            float div = diff == 0 ? 1 : Math.Abs(diff);
 
             text += "Price #1\t" + val1.ToString("#,##0.000", CultureInfo.InvariantCulture) + "\n";
             text += "Price #2\t" + val2.ToString("#,##0.000", CultureInfo.InvariantCulture) + "\n";
