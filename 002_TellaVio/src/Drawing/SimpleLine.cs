@@ -61,8 +61,10 @@ namespace TellaVio.Drawing
         public override bool IsVisible(Point point)
         {
             GraphicsPath path = new GraphicsPath();
-            path.AddPolygon(new PointF[] { new PointF(sx - 3, sy - 3), new PointF(sx - 3, ey + 3), new PointF(ex + 3, ey + 3), new PointF(ex + 3, sy - 3) });
-            bool result = path.IsVisible(point);
+            path.AddLine(sx, sy, ex, ey);
+            Pen hitPen = new Pen(Color.Black, 6);
+            bool result = path.IsOutlineVisible(point, hitPen);
+            hitPen.Dispose();
             path.Dispose();
             return result;
         }
