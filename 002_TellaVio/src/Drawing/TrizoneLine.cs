@@ -77,7 +77,7 @@ namespace TellaVio.Drawing
 
         public override bool IsVisible(Point point)
         {
-            GraphicsPath path = new GraphicsPath();
+            GraphicsPath path = new GraphicsPath(FillMode.Winding);
 
             float gy = Math.Abs(ey - sy);
             float f1 = (gy / 3f);
