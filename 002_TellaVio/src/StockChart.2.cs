@@ -286,6 +286,7 @@ namespace TellaVio
             {
                 OnApplyColorSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyColorSetting(ColorSettingDialog dialog)
@@ -605,6 +606,7 @@ namespace TellaVio
                     Save();
                 }
             }
+            dialog.Dispose();
         }
         
         public void DrawSimpleLine()
