@@ -29,7 +29,7 @@ namespace TellaVio
                 int chartWidth = Size.Width - this.paddingLeft - this.paddingRight - paddingFuture;
                 int chartHeight = Size.Height - SCROLLBAR_HEIGHT - paddingTime;
 
-                e.Graphics.SetClip(new Rectangle(paddingLeft2, 0, paddingLeft2 + chartWidth, Size.Height));
+                e.Graphics.SetClip(new Rectangle(paddingLeft2, 0, chartWidth, Size.Height));
 
                 // draw separator and time
 
