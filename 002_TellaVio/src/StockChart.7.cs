@@ -566,6 +566,7 @@ namespace TellaVio
                                     drawingChart.AddDrawing(line);
                                     AddDrawingStack(line);
                                 }
+                                dlg.Dispose();
                             }
                             else if (data.Count == 1)
                             {
@@ -785,6 +786,7 @@ namespace TellaVio
                                             FixedPercentageDialog dlg = new FixedPercentageDialog();
                                             dlg.Status = line.GetStatus();
                                             dlg.ShowDialog();
+                                            dlg.Dispose();
                                             return;
                                         }
                                     }
