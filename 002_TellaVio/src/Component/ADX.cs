@@ -105,7 +105,7 @@ namespace TellaVio.Component
                     curp /= 1000;
                     add = "K";
                 }
-                string curstr = Unit < 1 ? curp.ToString("#,##0.000") : (curp.ToString("#,##0") + add);
+                string curstr = (Unit < 1 ? curp.ToString("#,##0.000") : curp.ToString("#,##0")) + add;
                 float y = (Max - cur) / gep * heightArea + top;
                 SizeF size = e.Graphics.MeasureString(curstr, parent.FontUse);
                 e.Graphics.DrawString(curstr, parent.FontUse, parent.TextBrush, left - (Small ? 4 : 8) - size.Width, y - size.Height / 2 + 1);

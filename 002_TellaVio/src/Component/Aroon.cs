@@ -81,8 +81,7 @@ namespace TellaVio.Component
                     xx /= (float)Math.Pow(10, 3.0);
                     zz = "K";
                 }
-                string text = (unit < 1 ? xx.ToString("#,##0.000", CultureInfo.InvariantCulture) :
-                               xx.ToString("#,##0", CultureInfo.InvariantCulture) + zz);
+                string text = (unit < 1 ? xx.ToString("#,##0.000", CultureInfo.InvariantCulture) : xx.ToString("#,##0", CultureInfo.InvariantCulture)) + zz;
                 float y = (max - val) / calMax * height + top;
                 SizeF sizeText = e.Graphics.MeasureString(text, parent.FontUse);
                 e.Graphics.DrawString(text, parent.FontUse, parent.TextBrush, left - (small ? 4 : 8) - sizeText.Width, y - sizeText.Height / 2 + 1);

@@ -78,7 +78,7 @@ namespace TellaVio.Component
                     curUnit /= 1000.0f;
                     str = "K";
                 }
-                string txt = this.unit < 1 ? curUnit.ToString("#,##0.000", CultureInfo.InvariantCulture) : curUnit.ToString("#,##0", CultureInfo.InvariantCulture) + str;
+                string txt = (this.unit < 1 ? curUnit.ToString("#,##0.000", CultureInfo.InvariantCulture) : curUnit.ToString("#,##0", CultureInfo.InvariantCulture)) + str;
 
                 float y = (max - unit) / range * h + paddingTop;
                 SizeF size = e.Graphics.MeasureString(txt, parent.FontUse);

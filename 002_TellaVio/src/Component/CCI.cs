@@ -99,7 +99,7 @@ namespace TellaVio.Component
                     valueExchange = "K";
                 }
 
-                string strValue = (unit < 1) ? valueUse.ToString("#,##0.000", CultureInfo.InvariantCulture) : valueUse.ToString("#,##0", CultureInfo.InvariantCulture) + valueExchange;
+                string strValue = ((unit < 1) ? valueUse.ToString("#,##0.000", CultureInfo.InvariantCulture) : valueUse.ToString("#,##0", CultureInfo.InvariantCulture)) + valueExchange;
                 float yPosition = ((max - value) / scope) * areaHeight + top;
 
                 SizeF textSize = e.Graphics.MeasureString(strValue, parent.FontUse);

@@ -117,7 +117,7 @@ namespace TellaVio.Component
 
                     uLabel = "K";
                 }
-                String Unit = (this.unit < 1) ? unit.ToString("#,##0.000", CultureInfo.InvariantCulture) : unit.ToString("#,##0", CultureInfo.InvariantCulture) + uLabel;
+                String Unit = ((this.unit < 1) ? unit.ToString("#,##0.000", CultureInfo.InvariantCulture) : unit.ToString("#,##0", CultureInfo.InvariantCulture)) + uLabel;
                 float y = 0;
                 y = (max - units) / count * chartHeight + chartTop;
                 SizeF size = e.Graphics.MeasureString(Unit, parent.FontUse);

@@ -146,7 +146,7 @@ namespace TellaVio.Component
                     u = "K";
                 }
 
-                string text = unit < 1 ? valueY.ToString("#,##0.000", CultureInfo.InvariantCulture) : valueY.ToString("#,##0", CultureInfo.InvariantCulture) + u;
+                string text = (unit < 1 ? valueY.ToString("#,##0.000", CultureInfo.InvariantCulture) : valueY.ToString("#,##0", CultureInfo.InvariantCulture)) + u;
 
                 var pos_y = (max - newUnit) / maxY * height + offsetY;
 

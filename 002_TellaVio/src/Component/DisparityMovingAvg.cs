@@ -83,7 +83,7 @@ namespace TellaVio.Component
                     amountUnitString = "K";
                 }
 
-                string text = (unit < 1) ? amountUnit.ToString("#,##0.000", CultureInfo.InvariantCulture) : amountUnit.ToString("#,##0", CultureInfo.InvariantCulture) + amountUnitString;
+                string text = ((unit < 1) ? amountUnit.ToString("#,##0.000", CultureInfo.InvariantCulture) : amountUnit.ToString("#,##0", CultureInfo.InvariantCulture)) + amountUnitString;
                 float y = (max - v) / range * height + top;
 
                 SizeF textSize = e.Graphics.MeasureString(text, parent.FontUse);

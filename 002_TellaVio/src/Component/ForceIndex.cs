@@ -106,7 +106,7 @@ namespace TellaVio.Component
                     multi = "K";
                 }
 
-                string str = unit < 1.0f ? vv.ToString("#,##0.000", CultureInfo.InvariantCulture) : vv.ToString("#,##0", CultureInfo.InvariantCulture) + multi;
+                string str = (unit < 1.0f ? vv.ToString("#,##0.000", CultureInfo.InvariantCulture) : vv.ToString("#,##0", CultureInfo.InvariantCulture)) + multi;
                 float po = (max - v) / minMax * height + paddingTop;
 
                 SizeF sz = e.Graphics.MeasureString(str, parent.FontUse);

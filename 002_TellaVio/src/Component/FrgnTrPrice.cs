@@ -95,7 +95,7 @@ namespace TellaVio.Component
                     text = "K";
                 }
 
-                String str = unit < 1 ? rv.ToString("#,##0.000", CultureInfo.InvariantCulture) : rv.ToString("#,##0", CultureInfo.InvariantCulture) + text;
+                String str = (unit < 1 ? rv.ToString("#,##0.000", CultureInfo.InvariantCulture) : rv.ToString("#,##0", CultureInfo.InvariantCulture)) + text;
 
                 float y = (max - value) / gap * height + localPaddingTop;
                 SizeF textSize = e.Graphics.MeasureString(str, parent.FontUse);

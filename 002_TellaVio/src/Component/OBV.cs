@@ -92,7 +92,7 @@ namespace TellaVio.Component
                     curp /= 1000;
                     add = "K";
                 }
-                string curstr = Unit < 1 ? curp.ToString("#,##0.000", CultureInfo.InvariantCulture) : (curp.ToString("#,##0", CultureInfo.InvariantCulture) + add);
+                string curstr = (Unit < 1 ? curp.ToString("#,##0.000", CultureInfo.InvariantCulture) : curp.ToString("#,##0", CultureInfo.InvariantCulture)) + add;
                 float y = (Max - cur) / gep * heightArea + top;
                 SizeF size = e.Graphics.MeasureString(curstr, parent.FontUse);
                 e.Graphics.DrawString(curstr, parent.FontUse, parent.TextBrush, left - (Small ? 4 : 8) - size.Width, y - size.Height / 2 + 1);

@@ -75,7 +75,7 @@ namespace TellaVio.Component
                     tmpUnit /= 1000f;
                     pref = "K";
                 }
-                string priceStr = unit < 1 ? tmpUnit.ToString("#,##0.000", CultureInfo.InvariantCulture) : tmpUnit.ToString("#,##0", CultureInfo.InvariantCulture) + pref;
+                string priceStr = (unit < 1 ? tmpUnit.ToString("#,##0.000", CultureInfo.InvariantCulture) : tmpUnit.ToString("#,##0", CultureInfo.InvariantCulture)) + pref;
 
                 float scaleY = (max - price) / scale * height + top;
                 SizeF sizef = e.Graphics.MeasureString(priceStr, parent.FontUse);

@@ -90,7 +90,7 @@ namespace TellaVio.Component
                     unitName = "K";
                 }
 
-                string unitDisp = unit < 1 ? udisp.ToString("#,##0.000", CultureInfo.InvariantCulture) : udisp.ToString("#,##0", CultureInfo.InvariantCulture) + unitName;
+                string unitDisp = (unit < 1 ? udisp.ToString("#,##0.000", CultureInfo.InvariantCulture) : udisp.ToString("#,##0", CultureInfo.InvariantCulture)) + unitName;
 
                 float y = (max - ut) / diff * height + top;
 

@@ -98,7 +98,7 @@ namespace TellaVio.Component
                     unitString = "K";
                 }
 
-                string t = unit < 1 ? cr.ToString("#,##0.000", CultureInfo.InvariantCulture) : cr.ToString("#,##0", CultureInfo.InvariantCulture) + unitString;
+                string t = (unit < 1 ? cr.ToString("#,##0.000", CultureInfo.InvariantCulture) : cr.ToString("#,##0", CultureInfo.InvariantCulture)) + unitString;
 
                 float y = (max - f) / range * height + top;
                 SizeF sizef = e.Graphics.MeasureString(t, parent.FontUse);

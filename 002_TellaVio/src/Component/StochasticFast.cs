@@ -113,7 +113,7 @@ namespace TellaVio.Component
                         target /= 1000;
                         unitName = "K";
                     }
-                    str = this.unit < 1 ? target.ToString("#,##0.000", CultureInfo.InvariantCulture) : target.ToString("#,##0", CultureInfo.InvariantCulture) + unitName;
+                    str = (this.unit < 1 ? target.ToString("#,##0.000", CultureInfo.InvariantCulture) : target.ToString("#,##0", CultureInfo.InvariantCulture)) + unitName;
 
                     y3 = (this.max - n) / scale * height + top;
                     size = e.Graphics.MeasureString(str, parent.FontUse);

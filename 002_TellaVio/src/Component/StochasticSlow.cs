@@ -89,7 +89,7 @@ namespace TellaVio.Component
                         p = "K";
                     }
 
-                    string u = unit < 1 ? temp.ToString("#,##0.000", CultureInfo.InvariantCulture) : (temp.ToString("#,##0", CultureInfo.InvariantCulture) + p);
+                    string u = (unit < 1 ? temp.ToString("#,##0.000", CultureInfo.InvariantCulture) : temp.ToString("#,##0", CultureInfo.InvariantCulture)) + p;
                     float h = (max - i) / range * h1 + t1;
                     SizeF s = e.Graphics.MeasureString(u, parent.FontUse);
                     e.Graphics.DrawString(u, parent.FontUse, parent.TextBrush, l1 - (small ? 4 : 8) - s.Width, h - s.Height / 2 + 1);

@@ -91,7 +91,7 @@ namespace TellaVio.Component
                     v /= 1000;
                     unit = "K";
                 }
-                string s = (this.unit < 1) ? v.ToString("#,##0.000", CultureInfo.InvariantCulture) : v.ToString("#,##0", CultureInfo.InvariantCulture) + unit;
+                string s = ((this.unit < 1) ? v.ToString("#,##0.000", CultureInfo.InvariantCulture) : v.ToString("#,##0", CultureInfo.InvariantCulture)) + unit;
                 float p = ((max - val) / diffminmax) * height + py;
                 SizeF size = e.Graphics.MeasureString(s, parent.FontUse);
                 e.Graphics.DrawString(s, parent.FontUse, parent.TextBrush, px - (small ? 4 : 8) - size.Width, p - size.Height / 2 + 1);

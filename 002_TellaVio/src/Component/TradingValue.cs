@@ -161,7 +161,7 @@ namespace TellaVio.Component
 					unitStr = "K";
 				}
 
-				string str = (unit < 1) ? value.ToString("#,##0.000", CultureInfo.InvariantCulture) : value.ToString("#,##0", CultureInfo.InvariantCulture) + unitStr;
+				string str = ((unit < 1) ? value.ToString("#,##0.000", CultureInfo.InvariantCulture) : value.ToString("#,##0", CultureInfo.InvariantCulture)) + unitStr;
 				float y2 = (max - k) / height * height2 + y;
 				SizeF sz = e.Graphics.MeasureString(str, this.parent.FontUse);
 

@@ -149,7 +149,7 @@ namespace TellaVio.Component
 					value = value / 1000;
 					suffix = " K";
 				}
-				string text = (this.unit < 1f ? value.ToString("#,##0.000", CultureInfo.InvariantCulture) : value.ToString("#,##0", CultureInfo.InvariantCulture) + suffix);
+				string text = (this.unit < 1f ? value.ToString("#,##0.000", CultureInfo.InvariantCulture) : value.ToString("#,##0", CultureInfo.InvariantCulture)) + suffix;
 				float y = (this.max - volume) / divider * h + paddingTop;
 
 				SizeF size = e.Graphics.MeasureString(text, parent.FontUse);

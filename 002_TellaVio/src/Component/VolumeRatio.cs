@@ -91,7 +91,7 @@ namespace TellaVio.Component
                     unit_max_temp_k = unit_max_temp_k / 1000.0f;
                     unit_max_temp_s = "K";
                 }
-                string unit_max_text = (unit < 1.0f ? unit_max_temp_k.ToString("#,##0.000", CultureInfo.InvariantCulture) : unit_max_temp_k.ToString("#,##0", CultureInfo.InvariantCulture) + unit_max_temp_s);
+                string unit_max_text = (unit < 1.0f ? unit_max_temp_k.ToString("#,##0.000", CultureInfo.InvariantCulture) : unit_max_temp_k.ToString("#,##0", CultureInfo.InvariantCulture)) + unit_max_temp_s;
                 float unit_top = (max - unit_max_temp) / unit_k * height + top;
 
                 SizeF sizeData = e.Graphics.MeasureString(unit_max_text, parent.FontUse);

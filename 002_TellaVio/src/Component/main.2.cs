@@ -49,7 +49,7 @@ namespace TellaVio.Component
                     useUnit = " K";
                 }
 
-                string title = unit < 1 ? useValue.ToString("#,##0.000", CultureInfo.InvariantCulture) : useValue.ToString("#,##0", CultureInfo.InvariantCulture) + useUnit;
+                string title = (unit < 1 ? useValue.ToString("#,##0.000", CultureInfo.InvariantCulture) : useValue.ToString("#,##0", CultureInfo.InvariantCulture)) + useUnit;
                 float y = (max - value) / diff * height + top;
 
                 SizeF titleSize = e.Graphics.MeasureString(title, parent.FontUse);
