@@ -1201,18 +1201,20 @@ namespace App.Sockets
             TerminalSession session = context;
             if (session.IsDefaultFlagOn()) {
                 Dictionary<string, ChannelGroup> groups = new Dictionary<string, ChannelGroup>();
-                foreach (string key in secondaryListeners.Keys) {
-                    if (secondaryListeners[key].Count > 0) {
-                        string[] words = key.Split('.');
-                        string requestKey = words[0];
-                        ChannelGroup group = null;
-                        if (groups.ContainsKey(requestKey)) {
-                            group = groups[requestKey];
-                        } else {
-                            group = new ChannelGroup(this);
-                            groups[requestKey] = group;
+                lock (secondaryListeners) {
+                    foreach (string key in secondaryListeners.Keys) {
+                        if (secondaryListeners[key].Count > 0) {
+                            string[] words = key.Split('.');
+                            string requestKey = words[0];
+                            ChannelGroup group = null;
+                            if (groups.ContainsKey(requestKey)) {
+                                group = groups[requestKey];
+                            } else {
+                                group = new ChannelGroup(this);
+                                groups[requestKey] = group;
+                            }
+                            group.Add(words);
                         }
-                        group.Add(words);
                     }
                 }
                 foreach (string key in primaryListeners.Keys) {
