@@ -119,7 +119,7 @@ namespace TellaVio.Drawing
 
         public override bool IsVisible(Point point)
         {
-            GraphicsPath gp = new GraphicsPath();
+            GraphicsPath gp = new GraphicsPath(FillMode.Winding);
             float diff = Math.Abs(this.end_y - this.start_y);
 
             float div_3 = diff / 4;
