@@ -95,7 +95,7 @@ namespace Tests.TellaVio
                 Assert.Equal(4f, main.GetValue(1, "SMA1"), 3);
                 main.GetMinMax(0, 6, "candle", out float min, out float max);
                 Assert.Equal(0f, min);
-                Assert.Equal(7f, max);
+                Assert.Equal(8f, max); // the range 0..6 holds the bar at 6, high 8
             }
         }
 

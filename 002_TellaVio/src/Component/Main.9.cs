@@ -406,7 +406,7 @@ namespace TellaVio.Component
             {
                 start = Math.Min(parent.Items.Count-1, start);
                 end = Math.Min(parent.Items.Count-1, end);
-                for (int i = start; i < end; ++i)
+                for (int i = start; i <= end && i >= 0; ++i)
                 {
                     JObject item = parent.Items[i];
                     min = Math.Min(min, (float)item["low"]);
@@ -418,7 +418,7 @@ namespace TellaVio.Component
             {
                 start = Math.Min(parent.Items.Count - 1, start);
                 end = Math.Min(parent.Items.Count - 1, end);
-                for (int j = start; j < end; ++j)
+                for (int j = start; j <= end && j >= 0; ++j)
                 {
                     JObject item = items[j];
                     for (int i = countNet; i <= countNet + lengthNet; i += durationNet)
@@ -438,7 +438,7 @@ namespace TellaVio.Component
             {
                 start = Math.Min(parent.Items.Count - 1, start);
                 end = Math.Min(parent.Items.Count - 1, end);
-                for (int i = start; i < end; ++i)
+                for (int i = start; i <= end && i >= 0; ++i)
                 {
                     JObject item = parent.Items[i];
                     min = Math.Min(min, (float)item["last"]);
@@ -452,7 +452,7 @@ namespace TellaVio.Component
                 end = Math.Min(icItems.Count - 1 - (countLS - countBL - 1), end);
                 start = start + countLS - countBL - 1;
                 end = end + countLS - countBL - 1;
-                for (int i = start; i < end; ++i)
+                for (int i = start; i <= end && i >= 0; ++i)
                 {
                     JObject item = icItems[i];
                     if(item[key] != null)
@@ -467,7 +467,7 @@ namespace TellaVio.Component
             {
                 start = Math.Min(items.Count - 1, start);
                 end = Math.Min(items.Count - 1, end);
-                for (int i = start; i < end; ++i)
+                for (int i = start; i <= end && i >= 0; ++i)
                 {
                     JObject item = items[i];
                     if(item[key] != null)

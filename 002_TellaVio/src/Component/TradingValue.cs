@@ -1252,7 +1252,7 @@ namespace TellaVio.Component
 				start = Math.Min(this.parent.Items.Count - 1, start);
 				end = Math.Min(this.parent.Items.Count - 1, end);
 
-				for (int i = start; i < end; i++)
+				for (int i = start; i <= end && i >= 0; i++)
 				{
 					JObject obj = this.parent.Items[i];
 
@@ -1266,7 +1266,7 @@ namespace TellaVio.Component
 				start = Math.Min(this.items.Count - 1, start);
 				end = Math.Min(this.items.Count - 1, end);
 
-				for (int i = start; i < end; i++)
+				for (int i = start; i <= end && i >= 0; i++)
 				{
 					JObject obj = this.items[i];
 
