@@ -646,7 +646,7 @@ namespace TellaVio.Component
             Unit = gepf;
             Unit /= gern;
 
-            float tempGep = Math.Abs(gep * 0.05f);
+            float tempGep = Math.Abs((tempMax - tempMin) * 0.05f);
             tempMax += tempGep;
             tempMin -= tempGep;
 

@@ -576,7 +576,7 @@ namespace TellaVio.Component
         unit = numer;
         unit /= denom;
 
-        float redun = Math.Abs(range * 0.05f);
+        float redun = Math.Abs((max - min) * 0.05f);
 
         max += redun;
         min -= redun;

@@ -409,7 +409,7 @@ namespace TellaVio.Component
                 this.unit = pow2;
                 this.unit /= pow;
 
-                float per = Math.Abs(range * 0.05f);
+                float per = Math.Abs((max - min) * 0.05f);
                 max += per;
                 min -= per;
 

@@ -596,7 +596,7 @@ namespace TellaVio.Component
 
                 unit = divide * 1.0f / multiply;
 
-                float subValue = Math.Abs(scope * 0.05f);
+                float subValue = Math.Abs((totalMax - totalMin) * 0.05f);
                 totalMax += subValue;
                 totalMin -= subValue;
 

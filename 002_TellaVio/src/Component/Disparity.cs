@@ -924,7 +924,7 @@ namespace TellaVio.Component
                 }
                 unit = temp2;
                 unit /= temp;
-                float gap = Math.Abs(diff * 0.05f);
+                float gap = Math.Abs((max - min) * 0.05f);
                 max += gap;
                 min -= gap;
 

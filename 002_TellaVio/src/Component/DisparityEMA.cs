@@ -1061,7 +1061,7 @@ namespace TellaVio.Component
                 unit = r2;
                 unit /= r1;
 
-                float temp = Math.Abs(delta * 0.05f);
+                float temp = Math.Abs((maxValue - minValue) * 0.05f);
                 maxValue += temp;
                 minValue -= temp;
 

@@ -418,7 +418,7 @@ namespace TellaVio.Component
                 this.unit = tmp2;
                 this.unit /= tmp1;
 
-                float interval = Math.Abs(d * 0.05f);
+                float interval = Math.Abs((max - min) * 0.05f);
                 max += interval;
                 min -= interval;
 

@@ -535,7 +535,7 @@ namespace TellaVio.Component
 
                 unit = digit2;
                 unit /= digit;
-                float plus = Math.Abs(diff * 0.05f);
+                float plus = Math.Abs((max - min) * 0.05f);
                 max += plus;
                 min -= plus;
 

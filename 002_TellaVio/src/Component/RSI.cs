@@ -556,7 +556,7 @@ namespace TellaVio.Component
                 unit = afterMulti;
                 unit = unit / beforeMulti;
 
-                float add = Math.Abs(range * 0.05f);
+                float add = Math.Abs((max - min) * 0.05f);
                 max += add;
                 min -= add;
 

@@ -564,7 +564,7 @@ namespace TellaVio.Component
                 unit = m2;
                 unit /= m1;
 
-                float spare = Math.Abs(diff * 0.05f);
+                float spare = Math.Abs((max - min) * 0.05f);
                 max += spare;
                 min -= spare;
 

@@ -332,7 +332,7 @@ namespace TellaVio.Component
                 unit = divi;
                 unit /= multi;
 
-                float margin = Math.Abs(range * 0.05f);
+                float margin = Math.Abs((max - min) * 0.05f);
 
                 max += margin;
                 min -= margin;

@@ -560,7 +560,7 @@ namespace TellaVio.Component
                 unit = constantb;
                 unit /= constanta;
 
-                float f = Math.Abs(diffminmax * 0.05f);
+                float f = Math.Abs((max - min) * 0.05f);
                 max = max + f;
                 min = min - f;
                 

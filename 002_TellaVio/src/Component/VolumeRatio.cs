@@ -583,7 +583,7 @@ namespace TellaVio.Component
                 unit = pow10_s;
                 unit /= pow10;
 
-                var margin = Math.Abs(unit_k * 0.05f);
+                var margin = Math.Abs((max - min) * 0.05f);
 
                 max += margin;
                 min -= margin;
