@@ -108,6 +108,12 @@ namespace Tests.TellaVio
                 ChartComponentBase rsi = chart.AddChart("RSI", "RSI");
                 Assert.Equal(new[] { "Main", "Volume", "RSI" }, Panes(chart));
                 Assert.Equal(50f, rsi.GetValue(0, "LINE"), 3);
+                rsi.GetMinMax(0, 0, "LINE", out float min, out float max); // a one-bar range holds that bar
+                Assert.Equal(50f, max, 3);
+            }
+            using (var chart = Chart.Make(c => c.initDefault(), Chart.Rows(Enumerable.Range(0, 15).Select(i => 114f - i).ToArray())))
+            {
+                Assert.Equal(100f, chart.AddChart("RSI", "RSI").GetValue(0, "LINE"), 3); // gains with no loss
             }
         }
 
@@ -253,6 +259,7 @@ namespace Tests.TellaVio
                 var line = Assert.IsType<FixedPercentage>(chart.DrawingStack.Single());
                 Assert.Equal(new[] { 12, 8, 4 }, new[] { line.StartIndex, line.MidIndex, line.EndIndex });
                 Assert.StartsWith("Price #1\t112.000\nPrice #2\t108.000\nPrice #3\t104.000\n", line.GetStatus());
+                Assert.Contains("\n33.33%\t109.333\n", line.GetStatus()); // a falling swing retraces upward
                 Assert.Contains(seen, f => f is FixedPercentageDialog);
             }
         }
