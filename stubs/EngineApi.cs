@@ -5,9 +5,7 @@
  * JsErrorCode that ThrowIfError turns into the wrapper's exceptions.
  * Names follow how the wrapper uses them: JsParseScript and JsRunScript both run the script,
  * JsCreateError makes a function from a C# callback, JsUIntToNumber makes an array of that length,
- * JsSetPrototypeOf and JsInstanceOf set and get an indexed element; adu and ady are the short names
- * ScriptSession uses for creating a runtime, creating a context, setting the current context and
- * getting the global object.
+ * JsSetPrototypeOf and JsInstanceOf set and get an indexed element.
  * Not done: no bytecode (serializing keeps the source text), handles live until released or until
  * their runtime is disposed, and finalize and allocation callbacks are kept but never called.
  */
@@ -296,10 +294,6 @@ namespace App.Controls2
             return JsErrorCode.NoError;
         }
 
-        public static JsErrorCode adu(ContextFlags flags, ContextHost host, out JsRuntime runtime)
-        {
-            return JsCreateRuntime(flags, host, out runtime);
-        }
 
         /// <summary>
         /// Creates a new context (a fresh Jint engine) in the runtime.
@@ -317,10 +311,6 @@ namespace App.Controls2
             return code;
         }
 
-        public static JsErrorCode adu(JsRuntime runtime, out JsContext context)
-        {
-            return JsGetRuntimeContext(runtime, out context);
-        }
 
         public static JsErrorCode JsDisposeRuntime(JsRuntime runtime)
         {
@@ -435,10 +425,6 @@ namespace App.Controls2
             return WithContext(context, target => current = target);
         }
 
-        public static JsErrorCode adu(JsContext context)
-        {
-            return JsSetCurrentContext(context);
-        }
 
         public static JsErrorCode JsGetRuntime(JsContext context, out JsRuntime runtime)
         {
@@ -610,10 +596,6 @@ namespace App.Controls2
             return Make(out value, () => CurrentEngine.Global);
         }
 
-        public static JsErrorCode ady(out JsValue value)
-        {
-            return JsGetGlobalObject(out value);
-        }
 
         public static JsErrorCode JsBoolToBoolean(bool value, out JsValue result)
         {

@@ -36,12 +36,12 @@ namespace App.Controls2
         {
             if (!runtime.IsValid)
             {
-                EngineApi.adu(default(ContextFlags), (ContextHost)null, out runtime);
+                EngineApi.JsCreateRuntime(default(ContextFlags), (ContextHost)null, out runtime);
             }
 
-            EngineApi.adu(runtime, out context);
+            EngineApi.JsGetRuntimeContext(runtime, out context);
 
-            EngineApi.adu(context);
+            EngineApi.JsSetCurrentContext(context);
         }
 
 
@@ -122,7 +122,7 @@ namespace App.Controls2
                 try
                 {
                     JsValue globalObject;
-                    EngineApi.ady(out globalObject);
+                    EngineApi.JsGetGlobalObject(out globalObject);
                     JsPropertyId functionId = JsPropertyId.FromName(functionName);
                     string propertyNames = globalObject.GetOwnPropertyNames().ToStringInstance().GetString();
                     JsValue function = globalObject.GetPropertyValue(functionId);
@@ -165,7 +165,7 @@ namespace App.Controls2
                 try
                 {
                     JsValue globalObject;
-                    EngineApi.ady(out globalObject);
+                    EngineApi.JsGetGlobalObject(out globalObject);
                     List<JsValue> callArguments = new List<JsValue>();
                     JsValue result;
 
@@ -460,7 +460,7 @@ namespace App.Controls2
         public void BindCallback(ExternalBuffer callback)
         {
             JsContext current = this.GetRuntime();
-            EngineApi.adu(current);
+            EngineApi.JsSetCurrentContext(current);
 
             try
             {
@@ -468,7 +468,7 @@ namespace App.Controls2
                 JsPropertyId functionId = JsPropertyId.FromName(methodName);
                 JsValue function = JsValue.CreateError(callback);
                 JsValue globalObject;
-                EngineApi.ady(out globalObject);
+                EngineApi.JsGetGlobalObject(out globalObject);
                 globalObject.SetProperty(functionId, function, true);
             }
             catch (EngineException ex)
