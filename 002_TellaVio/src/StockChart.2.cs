@@ -543,6 +543,7 @@ namespace TellaVio
                             }
                         }
                     }
+                    dialog.Dispose();
                     break;
                 }
             }

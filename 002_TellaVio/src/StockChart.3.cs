@@ -273,6 +273,7 @@ namespace TellaVio
                 VisibleSize = setSizeDialog.VisibleSize;
                 increaseBy = setSizeDialog.IncreaseBy;
             }
+            setSizeDialog.Dispose();
         }
         private void ButtonScaleReduce_Click(object sender, EventArgs e)
         {

@@ -315,6 +315,7 @@ namespace TellaVio
                                 FixedPercentageDialog dlg = new FixedPercentageDialog();
                                 dlg.Status = line.GetStatus();
                                 dlg.ShowDialog();
+                                dlg.Dispose();
 
                                 drawingChart = null;
                                 drawingGrep = null;
@@ -605,6 +606,7 @@ namespace TellaVio
                                     drawingChart.AddDrawing(line);
                                     AddDrawingStack(line);
                                 }
+                                dlg.Dispose();
                             }
                             else if (data.Count == 1)
                             {
@@ -643,6 +645,7 @@ namespace TellaVio
                                     drawingChart.AddDrawing(line);
                                     AddDrawingStack(line);
                                 }
+                                dlg.Dispose();
                             }
                             else if (data.Count == 1)
                             {
@@ -681,6 +684,7 @@ namespace TellaVio
                                     drawingChart.AddDrawing(line);
                                     AddDrawingStack(line);
                                 }
+                                dlg.Dispose();
                             }
                             else if (data.Count == 1)
                             {
@@ -787,8 +791,10 @@ namespace TellaVio
                                             dlg.Status = line.GetStatus();
                                             dlg.ShowDialog();
                                             dlg.Dispose();
+                                            selectDlg.Dispose();
                                             return;
                                         }
+                                        selectDlg.Dispose();
                                     }
                                     else if (data.Count == 1)
                                     {
@@ -809,6 +815,7 @@ namespace TellaVio
                                         FixedPercentageDialog dlg = new FixedPercentageDialog();
                                         dlg.Status = line.GetStatus();
                                         dlg.ShowDialog();
+                                        dlg.Dispose();
                                         return;
                                     }
                                 }

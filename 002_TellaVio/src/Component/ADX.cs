@@ -335,6 +335,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dlg.getData());
             }
+            dlg.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -373,6 +374,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         private void OnShowPlusSetting()
@@ -395,6 +397,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         private void OnShowMinusSetting()
@@ -417,6 +420,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

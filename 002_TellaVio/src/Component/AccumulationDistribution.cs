@@ -316,6 +316,7 @@ namespace TellaVio.Component
       {
         OnApplyConfigData(objectList.getData());
       }
+      objectList.Dispose();
     }
 
     public void OnApplyConfigData(JArray data)

@@ -244,6 +244,7 @@ namespace TellaVio.Component
             if (dialog.ShowDialog() == DialogResult.OK) {
                 OnApplyConfigData(dialog.getData());
             }
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -279,6 +280,7 @@ namespace TellaVio.Component
             if (dialog.ShowDialog() == DialogResult.OK) {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         void OnshowDOWNSetting()
@@ -298,6 +300,7 @@ namespace TellaVio.Component
             if (dialog.ShowDialog() == DialogResult.OK) {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

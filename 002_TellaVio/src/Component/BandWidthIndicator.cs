@@ -242,6 +242,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         public void OnApplyLineSetting(Dialog.LineSettingDialog dialog)

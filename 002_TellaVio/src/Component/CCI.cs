@@ -319,6 +319,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dialog.getData());
             }
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)

@@ -481,6 +481,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dialog.getData());
             }
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -524,6 +525,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA2Setting()
@@ -547,6 +549,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA3Setting()
@@ -570,6 +573,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA4Setting()
@@ -593,6 +597,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA5Setting()
@@ -616,6 +621,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyMovingAverageSetting(MovingAverageSettingDialog dialog)

@@ -621,6 +621,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA2Setting()
@@ -646,6 +647,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA3Setting()
@@ -671,6 +673,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA4Setting()
@@ -696,6 +699,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA5Setting()
@@ -721,6 +725,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyMovingAverageSetting(MovingAverageSettingDialog dialog)

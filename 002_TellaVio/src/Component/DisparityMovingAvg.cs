@@ -238,6 +238,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

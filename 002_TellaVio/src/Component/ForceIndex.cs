@@ -313,6 +313,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dlg.getData());
             }
+            dlg.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -355,6 +356,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         private void OnShowSignalSetting()
@@ -381,6 +383,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

@@ -336,6 +336,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dlg.getData());
             }
+            dlg.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -371,6 +372,7 @@ namespace TellaVio.Component
             {
                 OnApplyBarSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         public void OnApplyBarSetting(BarSettingDialog dialog)
@@ -403,6 +405,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

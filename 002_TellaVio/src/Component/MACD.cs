@@ -404,6 +404,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(d.getData());
             }
+            d.Dispose();
         }
 
         /// <summary>
@@ -468,6 +469,7 @@ namespace TellaVio.Component
             {
                 OnApplyBarSetting(d);
             }
+            d.Dispose();
         }
 
         /// <summary>
@@ -519,6 +521,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(d);
             }
+            d.Dispose();
         }
 
         /// <summary>
@@ -550,6 +553,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(d);
             }
+            d.Dispose();
         }
 
         /// <summary>

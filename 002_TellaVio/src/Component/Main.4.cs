@@ -756,6 +756,7 @@ namespace TellaVio.Component
             {
                 this.OnApplyConfigData(dialog.getData());
             }
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)

@@ -104,6 +104,7 @@ namespace TellaVio.Component
             {
                 OnApplyCandleStickSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyCandleStickSetting(CandleStickSettingDialog dialog)
@@ -205,6 +206,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)
@@ -294,6 +296,7 @@ namespace TellaVio.Component
             {
                 OnApplyBarSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyBarSetting(BarSettingDialog dialog)
@@ -335,6 +338,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA2Setting()
@@ -360,6 +364,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA3Setting()
@@ -385,6 +390,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA4Setting()
@@ -410,6 +416,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSMA5Setting()
@@ -435,6 +442,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA1Setting()
@@ -460,6 +468,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA2Setting()
@@ -485,6 +494,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA3Setting()
@@ -510,6 +520,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA4Setting()
@@ -535,6 +546,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowEMA5Setting()
@@ -560,6 +572,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowWMA1Setting()
@@ -585,6 +598,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowWMA2Setting()
@@ -610,6 +624,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowWMA3Setting()
@@ -635,6 +650,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowWMA4Setting()
@@ -660,6 +676,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowWMA5Setting()
@@ -685,6 +702,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowBBSetting()
@@ -712,6 +730,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowBBUpperSetting()
@@ -735,6 +754,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowBBLowerSetting()
@@ -758,6 +778,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowENVSetting()
@@ -785,6 +806,7 @@ namespace TellaVio.Component
             {
                 OnApplyMovingAverageSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowENVUpperSetting()
@@ -808,6 +830,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowENVLowerSetting()
@@ -831,6 +854,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowPSarSetting()
@@ -853,6 +877,7 @@ namespace TellaVio.Component
             {
                 OnApplyParabolicSARSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyParabolicSARSetting(ParabolicSARSettingDialog dialog)

@@ -39,6 +39,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		public void OnApplyMovingAverageSetting(MovingAverageSettingDialog dialog)
@@ -289,6 +290,7 @@ namespace TellaVio.Component
 			{
 				OnApplyIchimokuCloudSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		public void OnApplyIchimokuCloudSetting(IchimokuCloudSettingDialog dialog)
@@ -327,6 +329,7 @@ namespace TellaVio.Component
 			{
 				OnApplyLineSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		void OnShowICLaggingSetting()
@@ -347,6 +350,7 @@ namespace TellaVio.Component
 			{
 				OnApplyLineSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		void OnShowICLeadingASetting()
@@ -367,6 +371,7 @@ namespace TellaVio.Component
 			{
 				OnApplyLineSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		void OnShowICLeadingBSetting()
@@ -387,6 +392,7 @@ namespace TellaVio.Component
 			{
 				OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
 		#endregion
@@ -408,6 +414,7 @@ namespace TellaVio.Component
 			{
 				OnApplyForSaleSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		public void OnApplyForSaleSetting(ForSaleSettingDialog dialog)

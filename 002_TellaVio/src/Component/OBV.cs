@@ -279,6 +279,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dlg.getData());
             }
+            dlg.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -313,6 +314,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         private void OnShowSignalSetting()
@@ -335,6 +337,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dlg);
             }
+            dlg.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

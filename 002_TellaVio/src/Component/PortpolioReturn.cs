@@ -352,6 +352,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dialog.getData());
             }
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -403,6 +404,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSignalSetting()
@@ -425,6 +427,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         /// <summary>

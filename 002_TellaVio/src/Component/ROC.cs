@@ -281,6 +281,7 @@ namespace TellaVio.Component
 
             if (dialog.ShowDialog() == DialogResult.OK)
                 OnApplyConfigData(dialog.getData());
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)

@@ -296,6 +296,7 @@ namespace TellaVio.Component
             {
                 OnApplyConfigData(dialog.getData());
             }
+            dialog.Dispose();
         }
 
         public void OnApplyConfigData(JArray data)
@@ -333,6 +334,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         private void OnShowSignalSetting()
@@ -355,6 +357,7 @@ namespace TellaVio.Component
             {
                 OnApplyLineSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyLineSetting(LineSettingDialog dialog)

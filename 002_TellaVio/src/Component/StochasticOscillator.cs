@@ -222,6 +222,7 @@ namespace TellaVio.Component
             {
                 OnApplyBarSetting(dialog);
             }
+            dialog.Dispose();
         }
 
         public void OnApplyBarSetting(BarSettingDialog dialog)

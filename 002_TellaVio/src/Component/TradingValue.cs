@@ -585,6 +585,7 @@ namespace TellaVio.Component
 			{
 				OnApplyConfigData(dlg.getData());
 			}
+			dlg.Dispose();
 		}
 
 		public void OnApplyConfigData(JArray data)
@@ -637,6 +638,7 @@ namespace TellaVio.Component
 			{
 				OnApplyBarSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		public void OnApplyBarSetting(BarSettingDialog dialog)
@@ -675,6 +677,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		private void OnShowSMA2Setting()
@@ -702,6 +705,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		private void OnShowSMA3Setting()
@@ -729,6 +733,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		private void OnShowSMA4Setting()
@@ -756,6 +761,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		private void OnShowSMA5Setting()
@@ -783,6 +789,7 @@ namespace TellaVio.Component
 			{
 				OnApplyMovingAverageSetting(dlg);
 			}
+			dlg.Dispose();
 		}
 
 		public void OnApplyMovingAverageSetting(MovingAverageSettingDialog dialog)
