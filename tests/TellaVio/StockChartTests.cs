@@ -18,7 +18,7 @@ namespace Tests.TellaVio
     {
         static string[] Panes(StockChart chart) => chart.get_charts().Select(c => c.GetType().Name).ToArray();
 
-        // J1, J2: each kind builds its menu and, with nothing saved, its default panes
+        // each kind builds its menu and, with nothing saved, its default panes
         [Theory]
         [InlineData("default", 0, "Main,Volume")]
         [InlineData("daily", 4, "Main,Volume")]
@@ -43,7 +43,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J3: the rows are kept up to maxItemCount, and every pane works on the same rows
+        // the rows are kept up to maxItemCount, and every pane works on the same rows
         [Fact]
         public void SetTrimsRowsForChartAndPanes()
         {
@@ -57,7 +57,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J4: a new bar comes first and the averages follow it; an update replaces it
+        // a new bar comes first and the averages follow it; an update replaces it
         [Fact]
         public void NewAndUpdatedBarMoveTheAverage()
         {
@@ -72,7 +72,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J5: older history goes to the end
+        // older history goes to the end
         [Fact]
         public void OlderHistoryIsAppended()
         {
@@ -84,7 +84,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J6: candles with their moving averages; the candle range is low..high of the bars
+        // candles with their moving averages; the candle range is low..high of the bars
         [Fact]
         public void MainPaneAveragesAndRange()
         {
@@ -99,7 +99,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J7: an indicator pane is added and computes on the rows (RSI of equal gains and losses is 50)
+        // an indicator pane is added and computes on the rows (RSI of equal gains and losses is 50)
         [Fact]
         public void AddedRsiPaneComputes()
         {
@@ -117,7 +117,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J7: every entry of the indicator dialog makes a pane
+        // every entry of the indicator dialog makes a pane
         [Fact]
         public void EveryIndicatorOfTheDialogMakesAPane()
         {
@@ -132,7 +132,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J8: a pane is removed or replaced
+        // a pane is removed or replaced
         [Fact]
         public void PaneIsRemovedAndReplaced()
         {
@@ -145,7 +145,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J9: series hidden through the object list are no longer offered
+        // series hidden through the object list are no longer offered
         [Fact]
         public void HiddenSeriesLeaveTheObjectList()
         {
@@ -159,7 +159,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J10: a line dialog applied through its delegate changes the period; Default restores the defaults
+        // a line dialog applied through its delegate changes the period; Default restores the defaults
         [Fact]
         public void LineDialogAppliesAndRestoresDefaults()
         {
@@ -177,7 +177,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J11: the data window of a pane lists its values at the crosshair
+        // the data window of a pane lists its values at the crosshair
         [Fact]
         public void CrosshairDataListsPaneValues()
         {
@@ -195,7 +195,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J12: + shows fewer bars, - more
+        // + shows fewer bars, - more
         [Fact]
         public void ZoomButtonsChangeVisibleBars()
         {
@@ -210,7 +210,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J13: a trend line drawn by mouse spans the bars pressed and released on
+        // a trend line drawn by mouse spans the bars pressed and released on
         [Fact]
         public void TrendLineDrawnByMouse()
         {
@@ -223,7 +223,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J14: a drawing is dragged to other bars, the last one deleted, all cleared
+        // a drawing is dragged to other bars, the last one deleted, all cleared
         [Fact]
         public void DrawingsMoveDeleteAndClear()
         {
@@ -243,7 +243,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J15 (and S2): three clicks make a fixed-percentage drawing whose read-out shows the three closes
+        // three clicks make a fixed-percentage drawing whose read-out shows the three closes
         [Fact]
         public void FixedPercentageReadsOutThreeBars()
         {
@@ -264,7 +264,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J16, J17: colours, panes, periods, view size and drawings survive a save and a load
+        // colours, panes, periods, view size and drawings survive a save and a load
         [Fact]
         public void SettingsRoundTripThroughTheFile()
         {
@@ -299,7 +299,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // J18: a small chart uses the small font and gives the price pane three shares of the height
+        // a small chart uses the small font and gives the price pane three shares of the height
         [Fact]
         public void SmallSizeUsesSmallFontAndShares()
         {
@@ -313,7 +313,7 @@ namespace Tests.TellaVio
             }
         }
     
-        // S1: an Elliott wave takes three clicks, one point each
+        // an Elliott wave takes three clicks, one point each
         [Fact]
         public void ElliottWaveTakesThreePoints()
         {
@@ -329,7 +329,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // S3: the Net lines' range comes from the Net values, not an endless one
+        // the Net lines' range comes from the Net values, not an endless one
         [Fact]
         public void NetRangeComesFromNetValues()
         {
@@ -344,7 +344,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // S4: where the view shows all rows, it shows all of them, not the last batch
+        // where the view shows all rows, it shows all of them, not the last batch
         [Fact]
         public void WholeViewKindsShowAllRows()
         {
@@ -359,7 +359,7 @@ namespace Tests.TellaVio
             }
         }
 
-        // S9: a series-bound tool on a pane whose series are all hidden draws nothing instead of failing
+        // a series-bound tool on a pane whose series are all hidden draws nothing instead of failing
         [Fact]
         public void SeriesToolOnEmptyPaneDrawsNothing()
         {
