@@ -159,16 +159,16 @@ namespace Tests.App
                 JObject master = new JObject { [S("CachedText1165")] = new JArray(stock), [S("CachedText1167")] = new JArray(), [S("CachedText1168")] = new JArray() };
                 File.WriteAllText("master.json", master.ToString());
 
-                AppHost.bmm = null;
+                AppHost.MainWindow = null;
                 ui = new Thread(() => AppHost.Main(new[] { "A1", "Ann", "master.json" }));
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.IsBackground = true;
                 ui.Start();
-                if (!Until(() => AppHost.bmm != null && AppHost.bmm.IsHandleCreated))
+                if (!Until(() => AppHost.MainWindow != null && AppHost.MainWindow.IsHandleCreated))
                 {
                     throw new TimeoutException("the main window did not open");
                 }
-                Main = AppHost.bmm;
+                Main = AppHost.MainWindow;
                 // the start's screens are activated in turn, the last one shown last; tests begin once it is
                 if (!Until(() => On(() => (Main.ActiveMdiChild as LayoutScreenForm)?.LayoutName == S("StringAt554"))))
                 {
@@ -229,7 +229,7 @@ namespace Tests.App
             // the process would end with the window; here the session's connection is closed instead
             if (ui != null)
             {
-                AppHost.bmk?.GetSocket().Reset();
+                AppHost.AccountSession?.GetSocket().Reset();
             }
             Server?.Stop();
             foreach (string path in Enumerable.Reverse(created))

@@ -41,7 +41,7 @@ function startup() { performTransaction(false, { " + S("StringAt862") + ": { " +
         }
 
         readonly Start start;
-        readonly MainForm main = AppHost.bmm;
+        readonly MainForm main = AppHost.MainWindow;
 
         public ScreenTests(Start start)
         {
@@ -74,7 +74,7 @@ function startup() { performTransaction(false, { " + S("StringAt862") + ": { " +
         {
             Assert.True(Until(() => start.Server.Requests.Any(r => S("CachedText919").Equals((string)r[S("StringAt862")][S("StringAt606")])
                 && "A1".Equals((string)r[S("StringAt639")][S("GetString351")]) && "Ann".Equals((string)r[S("StringAt639")][S("StringAt590")]))));
-            Assert.Equal(new[] { "TLKM" }, AppHost.bmk.FindByKind("TEL", 0).Select(e => (string)e[S("StringAt606")]));
+            Assert.Equal(new[] { "TLKM" }, AppHost.AccountSession.FindByKind("TEL", 0).Select(e => (string)e[S("StringAt606")]));
         }
 
         [Fact]
@@ -84,8 +84,8 @@ function startup() { performTransaction(false, { " + S("StringAt862") + ": { " +
             LayoutScreenForm other = Open(S("CachedText1200"));
             On(() => { subscribed.registerPushScreen(null, new List<string> { "p9" }); return 0; });
             JsonMessage push = new JsonMessage();
-            push.qr(JObject.Parse("{'t862':{'t606':'p9'}}".Replace("t862", S("StringAt862")).Replace("t606", S("StringAt606"))));
-            main.OnReceived(AppHost.bmk.GetSocket(), push);
+            push.SetJson(JObject.Parse("{'t862':{'t606':'p9'}}".Replace("t862", S("StringAt862")).Replace("t606", S("StringAt606"))));
+            main.OnReceived(AppHost.AccountSession.GetSocket(), push);
             Assert.True(Until(() => subscribed.getLocalPreference("push", null) != null));
             Assert.Contains("\"p9\"", subscribed.getLocalPreference("push", null));
             Assert.Null(other.getLocalPreference("push", null));

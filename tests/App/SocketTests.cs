@@ -34,7 +34,7 @@ namespace Tests.App
         private TransactionArgs Request(TransactionArgs m, string address)
         {
             m.SetAddress(address);
-            m.qr(new JObject { ["head"] = new JObject { ["type"] = "quote" }, ["body"] = new JObject { ["code"] = "BBCA" } });
+            m.SetJson(new JObject { ["head"] = new JObject { ["type"] = "quote" }, ["body"] = new JObject { ["code"] = "BBCA" } });
             m.SetHandler(this);
             client.Post(m);
             return m;

@@ -203,28 +203,28 @@ namespace Screens
 
             if (session.GetThemeName().Equals(StringTable.GetString7()))
             {
-                this.titleBar.bfd(Color.FromArgb(0, 128, 10));
-                this.titleBar.bfe(Color.White);
+                this.titleBar.SetBackColor(Color.FromArgb(0, 128, 10));
+                this.titleBar.SetForeColor(Color.White);
             }
             else if (session.GetThemeName().Equals(StringTable.GetString8()))
             {
-                this.titleBar.bfd(Color.FromArgb(60, 80, 113));
-                this.titleBar.bfe(Color.White);
+                this.titleBar.SetBackColor(Color.FromArgb(60, 80, 113));
+                this.titleBar.SetForeColor(Color.White);
             }
             else if (session.GetThemeName().Equals(StringTable.GetString9()))
             {
-                this.titleBar.bfd(Color.FromArgb(217, 47, 44));
-                this.titleBar.bfe(Color.White);
+                this.titleBar.SetBackColor(Color.FromArgb(217, 47, 44));
+                this.titleBar.SetForeColor(Color.White);
             }
             else if (session.GetThemeName().Equals(StringTable.GetString10()))
             {
-                this.titleBar.bfd(Color.FromArgb(150, 150, 150));
-                this.titleBar.bfe(Color.White);
+                this.titleBar.SetBackColor(Color.FromArgb(150, 150, 150));
+                this.titleBar.SetForeColor(Color.White);
             }
             else
             {
-                this.titleBar.bfd(Color.FromArgb(46, 52, 66));
-                this.titleBar.bfe(Color.White);
+                this.titleBar.SetBackColor(Color.FromArgb(46, 52, 66));
+                this.titleBar.SetForeColor(Color.White);
             }
 
             if (((DataContext) session).GetValue(StringTable.CachedText1144()) != null)
@@ -325,8 +325,8 @@ namespace Screens
 
             if (viewRoot != null)
             {
-                contentWidth = AttributeReader.qb(viewRoot.getScale(), Size.Width - 4);
-                contentHeight = AttributeReader.qb(viewRoot.getScale(), Size.Height - 30 - 4);
+                contentWidth = AttributeReader.ToDesignUnits(viewRoot.getScale(), Size.Width - 4);
+                contentHeight = AttributeReader.ToDesignUnits(viewRoot.getScale(), Size.Height - 30 - 4);
             }
             if (loadStage == 2)
             {
@@ -352,13 +352,13 @@ namespace Screens
                 }
             }
 
-            baseWidth = AttributeReader.qb(viewRoot.getScale(), (float) e);
-            baseHeight = AttributeReader.qb(viewRoot.getScale(), (float) f);
+            baseWidth = AttributeReader.ToDesignUnits(viewRoot.getScale(), (float) e);
+            baseHeight = AttributeReader.ToDesignUnits(viewRoot.getScale(), (float) f);
 
             if (InitialSize.Width > 4 && InitialSize.Height > 30 + 4)
             {
-                contentWidth = AttributeReader.qb(viewRoot.getScale(), InitialSize.Width - 4);
-                contentHeight = AttributeReader.qb(viewRoot.getScale(), InitialSize.Height - 30 - 4);
+                contentWidth = AttributeReader.ToDesignUnits(viewRoot.getScale(), InitialSize.Width - 4);
+                contentHeight = AttributeReader.ToDesignUnits(viewRoot.getScale(), InitialSize.Height - 30 - 4);
             }
             else
             {
@@ -366,7 +366,7 @@ namespace Screens
                 contentHeight = baseHeight;
             }
 
-            mainForm = AppHost.bmm;
+            mainForm = AppHost.MainWindow;
 
             int workingAreaWidth = mainForm.GetClientWidth() - 5;
             int workingAreaHeight = mainForm.GetClientHeight() - 35;
@@ -386,14 +386,14 @@ namespace Screens
                 if (InitialSize.Width > 4 && InitialSize.Height > 30 + 4)
                 {
                     viewRoot.Size = new Size(InitialSize.Width - 4, InitialSize.Height - 30 - 4);
-                    contentWidth = AttributeReader.qb(viewRoot.getScale(), InitialSize.Width - 4);
-                    contentHeight = AttributeReader.qb(viewRoot.getScale(), InitialSize.Height - 30 - 4);
+                    contentWidth = AttributeReader.ToDesignUnits(viewRoot.getScale(), InitialSize.Width - 4);
+                    contentHeight = AttributeReader.ToDesignUnits(viewRoot.getScale(), InitialSize.Height - 30 - 4);
                 }
                 else
                 {
                     viewRoot.Size = new Size(e, f);
-                    contentWidth = AttributeReader.qb(viewRoot.getScale(), (float) e);
-                    contentHeight = AttributeReader.qb(viewRoot.getScale(), (float) f);
+                    contentWidth = AttributeReader.ToDesignUnits(viewRoot.getScale(), (float) e);
+                    contentHeight = AttributeReader.ToDesignUnits(viewRoot.getScale(), (float) f);
                 }
             }
 
@@ -408,7 +408,7 @@ namespace Screens
 
             if (repaint)
             {
-                titleBar.bfd();
+                titleBar.SetBackColor();
             }
 
             InitialSize = new Size();
@@ -846,7 +846,7 @@ namespace Screens
         public virtual void UpdateRunningTrades(ClientBase b, IMessage d)
         {
             TransactionArgs m = (TransactionArgs) d;
-            JObject o = m.qs();
+            JObject o = m.GetJson();
 
             JObject header = (JObject) o[StringTable.StringAt862()];
             JObject body = (JObject) o[StringTable.StringAt639()];
@@ -875,7 +875,7 @@ namespace Screens
                 if (d is TransactionArgs)
                 {
                     TransactionArgs e = (TransactionArgs) d;
-                    JObject header = e.qs();
+                    JObject header = e.GetJson();
 
                     JObject body = (JObject) header[StringTable.StringAt639()];
 
@@ -973,7 +973,7 @@ namespace Screens
                         body.Remove(StringTable.eaz());
                     }
 
-                    e.qr(header);
+                    e.SetJson(header);
 
                     viewRoot.onTransactionReceived(b, e);
                 }
@@ -991,7 +991,7 @@ namespace Screens
                 if (d is TransactionArgs)
                 {
                     TransactionArgs e = (TransactionArgs) d;
-                    JObject header = e.qs();
+                    JObject header = e.GetJson();
 
                     JObject body = (JObject) header[StringTable.StringAt639()];
 
@@ -1077,7 +1077,7 @@ namespace Screens
                         body.Remove(StringTable.eaz());
                     }
 
-                    e.qr(header);
+                    e.SetJson(header);
 
                     viewRoot.onTransactionReceived(b, e);
                 }
@@ -1095,7 +1095,7 @@ namespace Screens
                 if (d is TransactionArgs)
                 {
                     TransactionArgs e = (TransactionArgs) d;
-                    JObject header = e.qs();
+                    JObject header = e.GetJson();
 
                     JObject body = (JObject) header[StringTable.StringAt639()];
 
@@ -1147,7 +1147,7 @@ namespace Screens
                         body.Remove(StringTable.CachedText1271());
                     }
 
-                    e.qr(header);
+                    e.SetJson(header);
 
                     viewRoot.onTransactionReceived(b, e);
                 }
@@ -1165,7 +1165,7 @@ namespace Screens
                 if (d is TransactionArgs)
                 {
                     TransactionArgs e = (TransactionArgs) d;
-                    JObject header = e.qs();
+                    JObject header = e.GetJson();
 
                     JObject body = (JObject) header[StringTable.StringAt639()];
 
@@ -1222,7 +1222,7 @@ namespace Screens
                         body.Remove(StringTable.CachedText1271());
                     }
 
-                    e.qr(header);
+                    e.SetJson(header);
 
                     viewRoot.onTransactionReceived(b, e);
                 }
@@ -1241,7 +1241,7 @@ namespace Screens
                 if (d is TransactionArgs)
                 {
                     TransactionArgs e = (TransactionArgs) d;
-                    JObject header = e.qs();
+                    JObject header = e.GetJson();
 
                     JObject body = (JObject) header[StringTable.StringAt639()];
 
@@ -1340,7 +1340,7 @@ namespace Screens
                         body.Remove(StringTable.CachedText1271());
                     }
 
-                    e.qr(header);
+                    e.SetJson(header);
 
                     viewRoot.onTransactionReceived(b, e);
                 }
@@ -1358,7 +1358,7 @@ namespace Screens
                 if (d is TransactionArgs)
                 {
                     TransactionArgs e = (TransactionArgs) d;
-                    JObject header = e.qs();
+                    JObject header = e.GetJson();
 
                     JObject body = (JObject) header[StringTable.StringAt639()];
 
@@ -1396,7 +1396,7 @@ namespace Screens
                     body[StringTable.ebi()] = (BidBrokerLotQty / 100);
                     body[StringTable.ecu()] = DealQty;
 
-                    e.qr(header);
+                    e.SetJson(header);
 
                     viewRoot.onTransactionReceived(b, e);
                 }
@@ -1506,11 +1506,11 @@ namespace Screens
 
             viewRoot.setScale(scale);
 
-            int height = AttributeReader.qa(scale, baseWidth);
-            int linearLayoutHeight = AttributeReader.qa(scale, baseHeight);
+            int height = AttributeReader.ToPixels(scale, baseWidth);
+            int linearLayoutHeight = AttributeReader.ToPixels(scale, baseHeight);
 
-            int width = AttributeReader.qa(scale, contentWidth);
-            int layoutHeight = AttributeReader.qa(scale, contentHeight);
+            int width = AttributeReader.ToPixels(scale, contentWidth);
+            int layoutHeight = AttributeReader.ToPixels(scale, contentHeight);
 
             Size = new Size(width + 4, layoutHeight + 30 + 2);
             graphics.Dispose();

@@ -29,17 +29,17 @@ namespace Screens
 
         public void EnableQuietMode()
         {
-            DataContext.jk = true;
+            DataContext.quietMode = true;
         }
 
         public void DisableQuietMode()
         {
-            DataContext.jk = false;
+            DataContext.quietMode = false;
         }
 
         public bool IsQuietMode()
         {
-            return DataContext.jk;
+            return DataContext.quietMode;
         }
 
         private string accountCode;
@@ -66,7 +66,7 @@ namespace Screens
 
             init_cm_xml();
             RebuildSelection();
-            jn = System.Globalization.CultureInfo.CurrentCulture.Name;
+            locale = System.Globalization.CultureInfo.CurrentCulture.Name;
         }
 
         public override void __n537257adfe56263f50e0da3d()
@@ -406,7 +406,7 @@ namespace Screens
                     }
                 }
 
-                if (DataContext.jk)
+                if (DataContext.quietMode)
                 {
                     var cdsplit = cd.Split(':');
                     if (cdsplit.Length == 2)
@@ -454,11 +454,11 @@ namespace Screens
             req_1090[StringTable.CachedText986()] = __n2c40b6fe0743c77103277e46();
             req_1090[StringTable.GetString194()] = GetVersion();
             req_1090[StringTable.StringAt606()] = bi;
-            req_1090[StringTable.GetString352()] = jn;
+            req_1090[StringTable.GetString352()] = locale;
             args[StringTable.StringAt862()] = req_1090;
             args[StringTable.StringAt639()] = new JObject ();
 
-            ret.qr(args);
+            ret.SetJson(args);
 
             return ret;
         }
@@ -678,8 +678,8 @@ namespace Screens
         {
             if (StringTable.dzr().Equals(node.Name))
             {
-                var market = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
-                var cd = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
+                var market = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
+                var cd = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
 
                 if (StringTable.dzt().Equals(market))
                 {
@@ -708,8 +708,8 @@ namespace Screens
             }
             else if (StringTable.dzz().Equals(node.Name))
             {
-                var market = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
-                var nm = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
+                var market = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
+                var nm = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
 
                 if (StringTable.dzt().Equals(market))
                 {
@@ -738,8 +738,8 @@ namespace Screens
             }
             else if (StringTable.eaa().Equals(node.Name))
             {
-                var name = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.eab());
-                var hash = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.GetString194());
+                var name = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.eab());
+                var hash = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.GetString194());
 
                 fileHashes.Add(name, long.Parse(hash, System.Globalization.CultureInfo.InvariantCulture));
             }
@@ -847,8 +847,8 @@ namespace Screens
         {
             if (StringTable.dzr().Equals(node.Name))
             {
-                var market = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
-                var cd = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
+                var market = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
+                var cd = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
 
                 if (StringTable.dzt().Equals(market))
                 {
@@ -877,8 +877,8 @@ namespace Screens
             }
             else if (StringTable.dzz().Equals(node.Name))
             {
-                var market = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
-                var nm = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
+                var market = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.StringAt591());
+                var nm = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.dzs());
 
                 if (StringTable.dzt().Equals(market))
                 {
@@ -907,8 +907,8 @@ namespace Screens
             }
             else if (StringTable.eaa().Equals(node.Name))
             {
-                var name = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.eab());
-                var hash = AttributeReader.pz(node.Attributes, StringTable.StringAt605(), StringTable.GetString194());
+                var name = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.eab());
+                var hash = AttributeReader.GetAttribute(node.Attributes, StringTable.StringAt605(), StringTable.GetString194());
 
                 if (fileHashes.ContainsKey(name))
                 {
@@ -1312,9 +1312,9 @@ namespace Screens
             {
                 var fTlog = new StreamWriter(StringTable.GetString219(), true);
 
-                var f = string.Format(StringTable.eap(), DateTime.Now, AppHost.bmk.GetAccountCode(), recvdata);
+                var f = string.Format(StringTable.eap(), DateTime.Now, AppHost.AccountSession.GetAccountCode(), recvdata);
 
-                fTlog.WriteLine(UrlEncoder.bwe(f));
+                fTlog.WriteLine(UrlEncoder.encrypt(f));
                 fTlog.Flush();
                 fTlog.Close();
             }

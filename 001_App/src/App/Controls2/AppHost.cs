@@ -1,7 +1,7 @@
 /*
  * The program's start: App.exe [<account code> <account label> [<master data file>]].
  * Main creates the session and the main window, keeps them in the static fields the rest of the
- * program reads (StartupForm, bmm, bmk, AuditTrail), shows the main window, opens the first screens
+ * program reads (StartupForm, MainWindow, AccountSession, AuditTrail), shows the main window, opens the first screens
  * through RefreshSession and runs the message loop until it closes. Given an account, the session
  * logs in with it on its first connection; given a master data file (JSON), the session loads it
  * before the main window is made.
@@ -25,12 +25,12 @@ namespace App.Controls2
         /// <summary>
         /// The main window.
         /// </summary>
-        public static MainForm bmm;
+        public static MainForm MainWindow;
 
         /// <summary>
         /// The session whose account code each audit log line carries.
         /// </summary>
-        public static TerminalSession bmk;
+        public static TerminalSession AccountSession;
 
         /// <summary>
         /// The session that keeps the audit log.
@@ -41,7 +41,7 @@ namespace App.Controls2
         public static void Main(string[] args)
         {
             TerminalSession session = new TerminalSession();
-            bmk = session;
+            AccountSession = session;
             AuditTrail = session;
             if (args.Length >= 2)
             {
@@ -54,10 +54,10 @@ namespace App.Controls2
                 session.LoadFromJson(JObject.Parse(File.ReadAllText(args[2])));
             }
             StartupForm = new LauncherWindow();
-            bmm = new MainForm(session, false);
-            bmm.Show();
-            bmm.RefreshSession();
-            Application.Run(bmm);
+            MainWindow = new MainForm(session, false);
+            MainWindow.Show();
+            MainWindow.RefreshSession();
+            Application.Run(MainWindow);
         }
     }
 }

@@ -36,7 +36,6 @@ namespace App.Controls2
         }
 
         public static string getXMLAttribute(XmlAttributeCollection attrs, string ns, string name) { return GetAttribute(attrs, ns, name); }
-        public static string pz(XmlAttributeCollection attrs, string ns, string name) { return GetAttribute(attrs, ns, name); }
         public static string get_Attribute(XmlAttributeCollection attrs, string ns, string name) { return GetAttribute(attrs, ns, name); }
         public static string GetAttributeValue(XmlAttributeCollection attrs, string ns, string name) { return GetAttribute(attrs, ns, name); }
         public static string GetXmlAttributeStr(XmlAttributeCollection attrs, string ns, string name) { return GetAttribute(attrs, ns, name); }
@@ -49,14 +48,12 @@ namespace App.Controls2
             return (int)Math.Round(dp * scale, MidpointRounding.AwayFromZero);
         }
 
-        public static int qa(float scale, float dp) { return ToPixels(scale, dp); }
-        public static int pz(float scale, float dp) { return ToPixels(scale, dp); }
         public static int getDimensionPixelSize(float scale, float dp) { return ToPixels(scale, dp); }
 
         /// <summary>
         /// Pixels back to design units.
         /// </summary>
-        public static float qb(float scale, float px)
+        public static float ToDesignUnits(float scale, float px)
         {
             return px / scale;
         }
@@ -208,6 +205,5 @@ namespace App.Controls2
             return (long)(DateTime.UtcNow - epoch).TotalMilliseconds;
         }
 
-        public static long pz() { return CurrentMillis(); }
     }
 }

@@ -102,12 +102,12 @@ namespace App.Controls2
         /// <summary>
         /// Quiet mode: the session reaches its servers on the one fixed port (see BuildJoinedCodes).
         /// </summary>
-        public static bool jk = false;
+        public static bool quietMode = false;
 
         /// <summary>
         /// The locale every request carries in its head: the machine's culture name, set by the session.
         /// </summary>
-        public string jn;
+        public string locale;
 
         /// <summary>
         /// Reloads the preferences from their file.

@@ -60,7 +60,7 @@ namespace App.Controls2
         /// <summary>
         /// 이 메시지를 보냈고, 마지막으로 받아온 시간
         /// </summary>
-        protected long lastTouched = AttributeReader.pz();
+        protected long lastTouched = AttributeReader.CurrentMillis();
 
         protected bool acknowledged = false;
 
@@ -153,7 +153,7 @@ namespace App.Controls2
         /// </summary>
         public void MarkSent()
         {
-            lastTouched = AttributeReader.pz();
+            lastTouched = AttributeReader.CurrentMillis();
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace App.Controls2
         /// <returns>타임아웃 유무</returns>
         public bool IsTimedOut()
         {
-            return (lastTouched + timeoutMs) < AttributeReader.pz();
+            return (lastTouched + timeoutMs) < AttributeReader.CurrentMillis();
         }
 
         /// <summary>

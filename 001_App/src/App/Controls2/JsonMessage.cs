@@ -23,12 +23,7 @@ namespace App.Controls2
             return json;
         }
 
-        public JObject qs()
-        {
-            return GetJson();
-        }
-
-        public void qr(JObject json)
+        public void SetJson(JObject json)
         {
             this.json = json;
         }

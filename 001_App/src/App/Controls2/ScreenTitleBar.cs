@@ -84,7 +84,7 @@ namespace App.Controls2
         /// <summary>
         /// Sets the bar's background colour.
         /// </summary>
-        public void bfd(Color color)
+        public void SetBackColor(Color color)
         {
             BackColor = color;
             Invalidate(true);
@@ -93,15 +93,15 @@ namespace App.Controls2
         /// <summary>
         /// Repaints the bar and its children with the current colours.
         /// </summary>
-        public void bfd()
+        public void SetBackColor()
         {
-            bfd(BackColor);
+            SetBackColor(BackColor);
         }
 
         /// <summary>
         /// Sets the colour of the title and the button glyphs.
         /// </summary>
-        public void bfe(Color color)
+        public void SetForeColor(Color color)
         {
             foreach (Control c in Controls)
             {

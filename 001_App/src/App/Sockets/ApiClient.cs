@@ -7,7 +7,7 @@ namespace App.Sockets
     {
         public Newtonsoft.Json.Linq.JObject GetJson(string b, string d)
         {
-            String wsid = UrlEncoder.bwe(d.ToString());
+            String wsid = UrlEncoder.encrypt(d.ToString());
             System.Net.HttpWebRequest wc = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(b + wsid);
 
             //configure HttpWebRequest
@@ -68,7 +68,7 @@ namespace App.Sockets
 
         public Newtonsoft.Json.Linq.JObject TryGetJson(string b, string d)
         {
-            String wsid = UrlEncoder.bwe(d.ToString());
+            String wsid = UrlEncoder.encrypt(d.ToString());
             System.Net.HttpWebRequest wc = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(b + wsid);
 
             //configure HttpWebRequest
@@ -96,7 +96,7 @@ namespace App.Sockets
             String wsid;
             if (g)
             {
-                wsid = UrlEncoder.bwe(d.ToString());
+                wsid = UrlEncoder.encrypt(d.ToString());
             }
             else
             {

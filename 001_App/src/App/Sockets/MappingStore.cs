@@ -74,8 +74,8 @@ namespace App.Sockets
             {
                 throw new ArgumentException(StringTable.StringAt604() + root.Name);
             }
-            string mappedName = AttributeReader.pz(root.Attributes, StringTable.StringAt605(), StringTable.StringAt607());
-            string mappedCode = AttributeReader.pz(root.Attributes, StringTable.StringAt605(), StringTable.StringAt606());
+            string mappedName = AttributeReader.GetAttribute(root.Attributes, StringTable.StringAt605(), StringTable.StringAt607());
+            string mappedCode = AttributeReader.GetAttribute(root.Attributes, StringTable.StringAt605(), StringTable.StringAt606());
             if ((null != mappedName) && (null != mappedCode))
             {
                 this.nameByCode[mappedCode] = mappedName;

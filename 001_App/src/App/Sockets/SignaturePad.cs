@@ -175,7 +175,7 @@ namespace App.Sockets
             String message = fileName + StringTable.dxx();
             String funcJsCallBack = StringTable.dxy();
             String jsonBody = StringTable.dyb() + signatureId + StringTable.dyc() + fileName + StringTable.CachedText1001();
-            String Mscript = UrlEncoder.bwe(jsonBody);
+            String Mscript = UrlEncoder.encrypt(jsonBody);
             try
             {
 

@@ -9,14 +9,9 @@ namespace App.Sockets
     /// </summary>
     public static class UrlEncoder
     {
-        public static string bwe(string text)
-        {
-            return Uri.EscapeDataString(Convert.ToBase64String(PayloadEncoder.Encrypt(Encoding.UTF8.GetBytes(text))));
-        }
-
         public static string encrypt(string text)
         {
-            return bwe(text);
+            return Uri.EscapeDataString(Convert.ToBase64String(PayloadEncoder.Encrypt(Encoding.UTF8.GetBytes(text))));
         }
     }
 }

@@ -98,7 +98,7 @@ namespace dravirex.widget {
 
         private string postTransaction(bool encrypted, JObject json, bool silent) {
             TransactionArgs message = ((DataContext)context).jv(encrypted);
-            message.qr(json);
+            message.SetJson(json);
             message.SetHandler(this);
             if (silent) {
                 message.Acknowledge();
@@ -117,7 +117,7 @@ namespace dravirex.widget {
         /// A failed request is shown by the main window, as for its own requests.
         /// </summary>
         public void onExceptionThrown(ClientBase client, ErrorInfo e) {
-            AppHost.bmm?.onExceptionThrown(client, e);
+            AppHost.MainWindow?.onExceptionThrown(client, e);
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace dravirex.widget {
         }
 
         public string getLocale() {
-            return ((DataContext)context).jn;
+            return ((DataContext)context).locale;
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace dravirex.widget {
         /// The main window's dialog for setting a new password.
         /// </summary>
         public void showForgotPassword() {
-            AppHost.bmm.ShowLoginDialog();
+            AppHost.MainWindow.ShowLoginDialog();
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace dravirex.widget
         public MPEWebView(AppContext context, XmlAttributeCollection attrs, float scale)
             : base(context, attrs, scale)
         {
-            string url = AttributeReader.pz(attrs, "mpe", "url");
+            string url = AttributeReader.GetAttribute(attrs, "mpe", "url");
             // Each setting is applied only when its lookup returns non-null, in the order url,
             // script, html.
             if (url != null)
@@ -37,13 +37,13 @@ namespace dravirex.widget
                 set_url(url);
             }
 
-            string script = AttributeReader.pz(attrs, "mpe", "script");
+            string script = AttributeReader.GetAttribute(attrs, "mpe", "script");
             if (script != null)
             {
                 set_script(script);
             }
 
-            string html = AttributeReader.pz(attrs, "mpe", "html");
+            string html = AttributeReader.GetAttribute(attrs, "mpe", "html");
             if (html != null)
             {
                 set_html(html);

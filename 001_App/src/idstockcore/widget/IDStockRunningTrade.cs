@@ -101,7 +101,7 @@ namespace idstockcore.widget {
         /// "isRunningID" or "drawEvery" values are ignored and keep their defaults.
         /// </summary>
         public IDStockRunningTrade(AppContext context, XmlAttributeCollection attrs, float scale) : base(context, attrs, scale) {
-            String simpleString = AttributeReader.pz(attrs, "mpe", "simple");
+            String simpleString = AttributeReader.GetAttribute(attrs, "mpe", "simple");
             if (simpleString != null) {
                 try {
                     set_simple(bool.Parse(simpleString));
@@ -113,7 +113,7 @@ namespace idstockcore.widget {
             
             // set_isRunningID registers or unregisters with the root view right away; nothing
             // happens while rootViewDelegate is null.
-            string sIDRunningQueue = AttributeReader.pz(attrs, "mpe", "isRunningID");
+            string sIDRunningQueue = AttributeReader.GetAttribute(attrs, "mpe", "isRunningID");
             if (sIDRunningQueue != null) {
                 try {
                     set_isRunningID(bool.Parse(sIDRunningQueue));
@@ -121,7 +121,7 @@ namespace idstockcore.widget {
                 }
             }
 
-            string sDrawEvery = AttributeReader.pz(attrs, "mpe", "drawEvery");
+            string sDrawEvery = AttributeReader.GetAttribute(attrs, "mpe", "drawEvery");
             if (sDrawEvery != null) {
                 try {
                     set_drawEvery(sDrawEvery);
@@ -198,7 +198,7 @@ namespace idstockcore.widget {
             set_background("@cell_bg");
 
             if (context.GlobalFont == null)
-                this.font = context.__nabfbd10daf8965c8860b3582("calibri.ttf", AttributeReader.pz(scale, 12f), FontStyle.Regular);
+                this.font = context.__nabfbd10daf8965c8860b3582("calibri.ttf", AttributeReader.ToPixels(scale, 12f), FontStyle.Regular);
             else
                 this.font = context.GlobalFont;
 
@@ -211,17 +211,17 @@ namespace idstockcore.widget {
             textGreenBrush = new SolidBrush(context.__n5b09f1760f9afd982528ff0e("@text_up"));
             textRedBrush = new SolidBrush(context.__n5b09f1760f9afd982528ff0e("@text_down"));
             textYellowBrush = new SolidBrush(context.__n5b09f1760f9afd982528ff0e("@text_uc"));
-            heightCell = AttributeReader.qa(scale, 20f);
-            widthTime = AttributeReader.qa(scale, 65f);
-            widthCode = AttributeReader.qa(scale, 65f);
-            widthChangeFluct = AttributeReader.qa(scale, 20f);
-            widthBuy = AttributeReader.qa(scale, 50f);
-            widthBuyType = AttributeReader.qa(scale, 20f);
+            heightCell = AttributeReader.ToPixels(scale, 20f);
+            widthTime = AttributeReader.ToPixels(scale, 65f);
+            widthCode = AttributeReader.ToPixels(scale, 65f);
+            widthChangeFluct = AttributeReader.ToPixels(scale, 20f);
+            widthBuy = AttributeReader.ToPixels(scale, 50f);
+            widthBuyType = AttributeReader.ToPixels(scale, 20f);
             // The buy broker part gets whatever widthBuy leaves after the type part, so the two
             // parts always add up to widthBuy; the sell block works the same way.
             widthBuyBroker = widthBuy - widthBuyType;
-            widthSell = AttributeReader.qa(scale, 50f);
-            widthSellType = AttributeReader.qa(scale, 20f);
+            widthSell = AttributeReader.ToPixels(scale, 50f);
+            widthSellType = AttributeReader.ToPixels(scale, 20f);
             widthSellBroker = widthSell - widthSellType;
             leftFormat.Alignment = StringAlignment.Near;
             leftFormat.Trimming = StringTrimming.EllipsisCharacter;

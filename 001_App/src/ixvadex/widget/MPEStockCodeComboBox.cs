@@ -83,17 +83,17 @@ public class MPEStockCodeComboBox : MPEComboBox {
     /// </summary>
     public MPEStockCodeComboBox(AppContext context, XmlAttributeCollection attrs, float scale) : base(context, attrs, scale) {
         // set nameTextView
-        String dname = AttributeReader.pz(attrs, "mpe", "nameTextView");
+        String dname = AttributeReader.GetAttribute(attrs, "mpe", "nameTextView");
         if (dname != null) {
             set_nameTextView(dname);
         }
         // set historyButton
-        String hbutton = AttributeReader.pz(attrs, "mpe", "historyButton");
+        String hbutton = AttributeReader.GetAttribute(attrs, "mpe", "historyButton");
         if (hbutton != null) {
             set_historyButton(hbutton);
         }
         // set allow all
-        String allAll = AttributeReader.pz(attrs, "mpe", "allowAll");
+        String allAll = AttributeReader.GetAttribute(attrs, "mpe", "allowAll");
         if (allAll != null) {
             try {
                 set_allowAll(Boolean.Parse(allAll));
@@ -101,7 +101,7 @@ public class MPEStockCodeComboBox : MPEComboBox {
                 throw new ArgumentException("allowAll: " + allAll);
             }
         }
-        String sNoHistory = AttributeReader.pz(attrs, "mpe", "noHistory");
+        String sNoHistory = AttributeReader.GetAttribute(attrs, "mpe", "noHistory");
         if (sNoHistory != null) {
             try {
                 noHistory = Boolean.Parse(sNoHistory);
@@ -109,7 +109,7 @@ public class MPEStockCodeComboBox : MPEComboBox {
                 throw new ArgumentException("noHistory: " + sNoHistory);
             }
         }
-        String sissyariah = AttributeReader.pz(attrs, "mpe", "isSyariah");
+        String sissyariah = AttributeReader.GetAttribute(attrs, "mpe", "isSyariah");
         if (sissyariah != null)  {
             try {
                 isSyariah = Boolean.Parse(sissyariah);
@@ -119,7 +119,7 @@ public class MPEStockCodeComboBox : MPEComboBox {
 
         }
 
-        String sactiveOnly = AttributeReader.pz(attrs, "mpe", "activeOnly");
+        String sactiveOnly = AttributeReader.GetAttribute(attrs, "mpe", "activeOnly");
         if (sactiveOnly != null) {
             try {
                 isActiveOnly = Boolean.Parse(sactiveOnly);
