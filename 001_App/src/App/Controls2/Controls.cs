@@ -425,34 +425,39 @@ namespace App.Controls2
         }
 
         /// <summary>
+        /// AES-128 in CBC mode with PKCS7 padding, keyed with the first 16 UTF-8 bytes of the key
+        /// (zero-padded when shorter) and the first 16 bytes of the IV.
+        /// </summary>
+        private System.Security.Cryptography.RijndaelManaged CreateCipher()
+        {
+            var aes = new System.Security.Cryptography.RijndaelManaged();
+            aes.BlockSize = 128;
+            aes.KeySize = 128;
+            aes.Mode = System.Security.Cryptography.CipherMode.CBC;
+            aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
+
+            byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
+            byte[] realKey = new byte[16];
+            Array.Copy(shaKey, realKey, Math.Min(shaKey.Length, 16));
+
+            byte[] realIv = new byte[16];
+            Array.Copy(iv, realIv, 16);
+            aes.Key = realKey;
+            aes.IV = realIv;
+            return aes;
+        }
+
+        /// <summary>
         /// 암호화 실시
         /// </summary>
         /// <param name="input">byte input</param>
         /// <returns>암호화 결과</returns>
         public byte[] Encrypt(byte[] input)
         {
-            using (var aes = new System.Security.Cryptography.RijndaelManaged())
+            using (var aes = CreateCipher())
+            using (var transform = aes.CreateEncryptor())
             {
-                aes.BlockSize = 128;
-                aes.KeySize = 128;
-                aes.Mode = System.Security.Cryptography.CipherMode.CBC;
-                aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
-
-                byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
-                byte[] realKey = new byte[16];
-                Array.Copy(shaKey, realKey, Math.Min(shaKey.Length, 16));
-
-                byte[] realIv = new byte[16];
-                Array.Copy(iv, realIv, 16);
-                aes.Key = realKey;
-                aes.IV = realIv;
-
-                using (var transform = aes.CreateEncryptor())
-                {
-                    var result = transform.TransformFinalBlock(input, 0, input.Length);
-
-                    return result;
-                }
+                return transform.TransformFinalBlock(input, 0, input.Length);
             }
         }
 
@@ -463,28 +468,10 @@ namespace App.Controls2
         /// <returns>복호화 결과</returns>
         public byte[] Decrypt(byte[] input)
         {
-            using (var aes = new System.Security.Cryptography.RijndaelManaged())
+            using (var aes = CreateCipher())
+            using (var transform = aes.CreateDecryptor())
             {
-                aes.BlockSize = 128;
-                aes.KeySize = 128;
-                aes.Mode = System.Security.Cryptography.CipherMode.CBC;
-                aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
-
-                byte[] shaKey = System.Text.Encoding.UTF8.GetBytes(key);
-                byte[] realKey = new byte[16];
-                Array.Copy(shaKey, realKey, Math.Min(shaKey.Length, 16));
-
-                byte[] realIv = new byte[16];
-                Array.Copy(iv, realIv, 16);
-                aes.Key = realKey;
-                aes.IV = realIv;
-
-                using (var transform = aes.CreateDecryptor())
-                {
-                    var result = transform.TransformFinalBlock(input, 0, input.Length);
-
-                    return result;
-                }
+                return transform.TransformFinalBlock(input, 0, input.Length);
             }
         }
 
