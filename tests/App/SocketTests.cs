@@ -1,5 +1,8 @@
 using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using App.Controls2;
 using App.Sockets;
 using Newtonsoft.Json.Linq;
@@ -17,6 +20,7 @@ namespace Tests.App
         private readonly int port = FreePort();
         private readonly TradingServer server;
         private readonly SocketClient client = new SocketClient();
+        private System.Action whenReceived = () => { };
 
         public SocketTests()
         {
@@ -110,12 +114,66 @@ namespace Tests.App
             Assert.Equal(again.GetTransactionId(), ((IMessage)Next(replies)).GetTransactionId());
         }
 
+        [Fact]
+        public void ListenerThatLeavesWhileAMessageIsDispatchedKeepsTheConnection()
+        {
+            whenReceived = () => client.RemoveListener(this);
+            TransactionArgs request = Request(new TransactionArgs(), "127.0.0.1:" + port);
+
+            Assert.Same(request, Assert.IsType<TransactionArgs>(Next(replies)).GetParent());
+        }
+
+        [Fact]
+        public void IdleConnectionIsReportedAfterTheIdleTimeout()
+        {
+            client.SetIdleTimeout(5000);
+            Request(new TransactionArgs(), "127.0.0.1:" + port);
+            Next(replies);
+
+            WaitFor("OnSocketClosed");   // within Next's 15 s
+        }
+
+        // a reply whose transaction id is not pending is passed over; the connection stays
+        [Fact]
+        public void ReplyToNoPendingRequestIsPassedOver()
+        {
+            TcpListener fake = new TcpListener(IPAddress.Loopback, 0);
+            fake.Start();
+            new Thread(() =>
+            {
+                using (Socket s = fake.AcceptSocket())
+                {
+                    byte[] frame = Read(s, 6);
+                    frame = frame.Concat(Read(s, (frame[1] << 24) | (frame[2] << 16) | (frame[3] << 8) | frame[4])).ToArray();
+                    byte[] stray = (byte[])frame.Clone();
+                    for (int k = 6; k < 6 + frame[5]; k++)
+                    {
+                        stray[k] = (byte)'z';
+                    }
+                    s.Send(stray);
+                    s.Send(frame);   // the request's own frame echoed back is its reply
+                    Thread.Sleep(1000);
+                }
+                fake.Stop();
+            }) { IsBackground = true }.Start();
+            TransactionArgs request = Request(new TransactionArgs(), "127.0.0.1:" + ((IPEndPoint)fake.LocalEndpoint).Port);
+
+            Assert.Same(request, Assert.IsType<TransactionArgs>(Next(replies)).GetParent());
+        }
+
+        private static byte[] Read(Socket s, int count)
+        {
+            byte[] buffer = new byte[count];
+            for (int done = 0; done < count; done += s.Receive(buffer, done, count - done, SocketFlags.None)) { }
+            return buffer;
+        }
+
         public void Resubscribe(SocketClient c) { events.Add("Resubscribe"); }
         public void OnSocketOpened(SocketClient c, Socket s) { events.Add("OnSocketOpened"); }
         public void OnStatus(SocketClient c, string status) { events.Add("OnStatus " + status); }
         public void OnSocketClosed(SocketClient c, Socket s) { events.Add("OnSocketClosed"); }
         public void OnDisconnected(SocketClient c) { events.Add("OnDisconnected"); }
-        public void OnReceived(SocketClient c, IMessage m) { received.Add(m); }
+        public void OnReceived(SocketClient c, IMessage m) { received.Add(m); whenReceived(); }
         public void onStarted(ClientBase c) { events.Add("onStarted"); }
         public void onEnded(ClientBase c) { events.Add("onEnded"); }
         public void onExceptionThrown(ClientBase c, ErrorInfo e) { replies.Add(e); }

@@ -402,7 +402,7 @@ namespace App.Sockets
 				Thread.Sleep(5000);
 				if (pending.Count == 0)
 				{
-					idle += 1000;
+					idle += 5000;
 					if (idle < idleTimeout)
 					{
 						continue;
@@ -584,7 +584,7 @@ namespace App.Sockets
 								((TransactionArgs)responseMessage).SetProtocol(protocol);
 							}
 							responseMessage.Decode(data, offset, frameLength);
-							foreach (SocketClient.IConnectionListener item in listeners)
+							foreach (SocketClient.IConnectionListener item in listeners.ToList())
 							{
 								try
 								{
@@ -605,9 +605,8 @@ namespace App.Sockets
 							string transactionId = responseMessage.GetTransactionId();
 							if (transactionId != null)
 							{
-								requestMessage = pending[transactionId];
-								pending.TryRemove(transactionId, out var _);
-								responseHandler = requestMessage.GetHandler();
+								pending.TryRemove(transactionId, out requestMessage);
+								responseHandler = requestMessage?.GetHandler();
 								if (responseHandler != null && !responseMessage.IsSilent())
 								{
 									try
