@@ -8,6 +8,7 @@ using App.Controls2;
 using App.Sockets;
 using Newtonsoft.Json.Linq;
 using Screens;
+using dravirex.widget;
 using Xunit;
 using static Tests.App.Helpers;
 
@@ -30,7 +31,7 @@ function startup() { performTransaction(false, { " + S("StringAt862") + ": { " +
             {
                 Cache[1486] = "startup()";   // the screens' startup script (StringTable.ecv), made up as a call of the script's function
                 start.Write(Path.Combine("script", "s.js"), Script());
-                foreach (string name in new[] { "quotes", "orders", S("CachedText1200") })   // the latter shows the quick menus
+                foreach (string name in new[] { "quotes", "orders", "details", S("CachedText1200") })   // the latter shows the quick menus
                 {
                     start.Write(Path.Combine("layout", name + ".xml"),
                         "<MPEFrameLayout xmlns:mpe='urn:mpe' mpe:layout_width='match_parent' mpe:layout_height='match_parent' mpe:width='300' mpe:height='200' mpe:title='" + name + "' mpe:script='s.js'/>");
@@ -114,6 +115,66 @@ function startup() { performTransaction(false, { " + S("StringAt862") + ": { " +
             Assert.Equal("6", menus.getLocalPreference("refreshes", null));   // the quick-menu screen reloaded on each change
             string kept = (string)new TerminalSession().GetValue(S("CachedText1123"));
             Assert.Equal(new[] { "C", "B" }, JArray.Parse(kept).Select(m => (string)m["name"]).ToArray());
+        }
+
+        MPEViewRoot Root(LayoutScreenForm screen) => screen.Controls.OfType<MPEViewRoot>().First();
+
+        [Fact]
+        public void ClosingAScreenClosesItsSubScreens()
+        {
+            LayoutScreenForm opener = Open("quotes");
+            LayoutScreenForm[] subs = On(() =>
+            {
+                opener.showScreen(Root(opener), "details", true, false, false);
+                opener.showScreen(Root(opener), "details", true, false, false);
+                LayoutScreenForm[] opened = main.MdiChildren.OfType<LayoutScreenForm>().Where(s => s.ParentScreen == opener).ToArray();
+                opener.Close();
+                return opened;
+            });
+            Assert.Equal(2, subs.Length);
+            Assert.All(subs, s => Assert.True(s.IsDisposed));
+        }
+
+        [Fact]
+        public void LoweringTheScreenLimitClosesTheOldestScreens()
+        {
+            LayoutScreenForm[] screens = { Open("quotes"), Open("quotes"), Open("quotes") };
+            On(() => { screens[2].onMaxScreenChanged(null, "1"); return 0; });
+            Assert.Equal(new[] { true, true, false }, screens.Select(s => s.IsDisposed));
+        }
+
+        // where the screen slot is flagged maximized, the new or duplicated screen is maximized, not the one it came from
+        [Fact]
+        public void NewScreensOfAMaximizedSlotAreMaximized()
+        {
+            LayoutScreenForm opener = Open("quotes");
+            var maximized = (Dictionary<int, bool>)typeof(MainForm).GetField("screenCount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+            System.Drawing.Rectangle where = On(() => opener.Bounds);
+            LayoutScreenForm[] made = On(() =>
+            {
+                maximized[opener.ScreenNo] = true;
+                try
+                {
+                    opener.showScreen(Root(opener), "details", false, false, false);
+                    LayoutScreenForm opened = main.MdiChildren.OfType<LayoutScreenForm>().Last();
+                    opener.DuplicateScreen(null);
+                    return new[] { opened, main.MdiChildren.OfType<LayoutScreenForm>().Last() };
+                }
+                finally
+                {
+                    maximized[opener.ScreenNo] = false;
+                }
+            });
+            Assert.Equal(where, On(() => opener.Bounds));
+            Assert.All(made, s => Assert.Equal(new System.Drawing.Rectangle(System.Drawing.Point.Empty, s.Parent.ClientSize), On(() => s.Bounds)));
+        }
+
+        [Fact]
+        public void ScreenLocationIsWhereTheScreenShows()
+        {
+            LayoutScreenForm screen = Open("quotes");
+            On(() => screen.Location = new System.Drawing.Point(30, 20));
+            Assert.Equal(On(() => screen.PointToScreen(System.Drawing.Point.Empty)), On(() => screen.getScreenLocation()));
         }
 
         [Fact]

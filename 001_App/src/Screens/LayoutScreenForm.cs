@@ -705,7 +705,7 @@ namespace Screens
             {
                 if (formMain.screenCount[ScreenNo])
                 {
-                    Maximize();
+                    ema_var.Maximize();
                 }
             }
 
@@ -792,7 +792,7 @@ namespace Screens
                 }
 
                 List<Form> forms = formMain.dockableForms;
-                foreach (Form mForm in forms)
+                foreach (Form mForm in forms.ToArray())
                 {
                     if (mForm is LayoutScreenForm)
                     {
@@ -1537,7 +1537,7 @@ namespace Screens
             {
                 if (formMain.screenCount[ScreenNo])
                 {
-                    Maximize();
+                    ema.Maximize();
                 }
             }
 
@@ -1723,7 +1723,7 @@ namespace Screens
             }
             else
             {
-                return PointToScreen(Location);
+                return Parent.PointToScreen(Location);
             }
         }
 

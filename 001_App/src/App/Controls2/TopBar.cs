@@ -93,6 +93,7 @@ namespace App.Controls2
             TabPanel = new Panel();
             TabPanel.Bounds = new Rectangle(22, 86, 1232, 25);
             TabPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            TabPanel.AutoScroll = true;
             Controls.Add(TabPanel);
         }
 

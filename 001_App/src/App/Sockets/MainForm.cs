@@ -2835,7 +2835,7 @@ namespace App.Sockets
                     totalArray[y.ScreenNo]++;
                 }
             }
-            foreach (Form x in dockableForms) {
+            foreach (Form x in dockableForms.ToArray()) {
                 if (x is LayoutScreenForm) {
                     LayoutScreenForm y = (LayoutScreenForm)x;
                     if (!(counterArray[y.ScreenNo] < totalArray[y.ScreenNo] - countMin)) {
