@@ -20,6 +20,8 @@ namespace Tests.App
             Assert.Equal(42.0, session.CallFunction("answer"));
             Assert.Equal("mpe", session.CallFunction("name"));
             Assert.Equal(JObject.Parse("{code: 'BBCA', price: 9.5, open: true}"), (JObject)session.CallFunction("quote"), JToken.EqualityComparer);
+            session.Execute("function given(a) { return a === null ? 'none' : 'some'; }");
+            Assert.Equal("none", session.CallFunction("given", new object[] { null }));   // a null argument reaches the script as null
         }
 
         [Fact]

@@ -219,8 +219,8 @@ namespace App.Controls2
 
         public static JsValue ToScriptValue(object value)
         {
-            JsValue result = JsValue.Invalid;
-            string typeName = value.GetType().Name;
+            JsValue result = value == null ? JsValue.Null : JsValue.Invalid;
+            string typeName = value?.GetType().Name;
 
             if (typeName == StringTable.GetString49())
             {
