@@ -117,6 +117,32 @@ namespace Tests.TellaVio
             }
         }
 
+        // CCI(14): the typical price against its 14-bar average, in units of 0.015 mean deviations
+        [Fact]
+        public void CciComparesTheTypicalPriceWithItsAverage()
+        {
+            using (var chart = Chart.Make(c => c.initDefault(), Chart.Rows(Enumerable.Range(0, 15).Select(i => i == 0 ? 114f : 100f).ToArray())))
+            {
+                // average 101, mean deviation 26/14: (114 - 101) / (0.015 * 26 / 14)
+                Assert.Equal(466.667f, chart.AddChart("CCI", "CCI").GetValue(0, "LINE"), 2);
+            }
+        }
+
+        // the +DI period set in its line dialog is the one +DI is averaged over
+        [Fact]
+        public void AdxDirectionalLinesTakeTheirOwnPeriods()
+        {
+            // five rising bars after flat ones: +DM 1 on a true range of 2 each rising bar
+            using (var chart = Chart.Make(c => c.initDefault(), Chart.Rows(Enumerable.Range(0, 20).Select(i => 100f + Math.Max(0, 5 - i)).ToArray())))
+            {
+                var adx = (ADX)chart.AddChart("ADX", "ADX");
+                Assert.Equal(5f / 28 * 100, adx.GetValue(0, "PLUS"), 3);
+                Chart.Press(new LineSettingDialog { Tag = 2, Delegate = adx, Color = Color.Crimson, Value1 = 5 }, "Apply");
+                Assert.Equal(50f, adx.GetValue(0, "PLUS"), 3);
+                Assert.Equal(100f, adx.GetValue(0, "LINE"), 3);
+            }
+        }
+
         // every entry of the indicator dialog makes a pane
         [Fact]
         public void EveryIndicatorOfTheDialogMakesAPane()
@@ -192,6 +218,10 @@ namespace Tests.TellaVio
                 string text = chart.Pane<Main>().MakeCrossLineData(0);
                 Assert.Contains("Close\t1\n", text);
                 Assert.Contains("SMA5\t3.000\n", text);
+            }
+            using (var chart = Chart.Make(c => c.initFrgnTrPrice(), Chart.Rows(1500, 2)))
+            {
+                Assert.Contains("Net Value(M)\t1.500\n", chart.Pane<FrgnTrPrice>().MakeCrossLineData(0));   // 1000 * 1500 in millions
             }
         }
 

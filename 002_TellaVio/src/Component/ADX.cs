@@ -556,12 +556,26 @@ namespace TellaVio.Component
 
 
                 JObject candle = new JObject();
-                candle["PLUS"] = plusdi;
-                candle["MINUS"] = minusdi;
+                candle["PLUS"] = DirectionalIndex(plusdms, trs, countPolus);
+                candle["MINUS"] = DirectionalIndex(minusdms, trs, countMinus);
                 candle["LINE"] = X;
                 this.items.Insert(0, candle);
             }
         }
+
+        // +DI or -DI over the newest count bars: the summed directional movement against the summed true range
+        private static float DirectionalIndex(List<float> dms, List<float> trs, int count)
+        {
+            float sumdm = 0;
+            float sumtr = 0;
+            for (int j = 0; j < count && j < trs.Count; j++)
+            {
+                sumdm += dms[j];
+                sumtr += trs[j];
+            }
+            return sumtr == 0 ? 0 : sumdm / sumtr * 100;
+        }
+
         public override void AddFirst(List<JObject> items)
         {
         }

@@ -452,17 +452,27 @@ namespace TellaVio.Component
             {
                 if (i < items.Count - countLine)
                 {
-                    float last0 = (float)items[i]["last"];
-                    float last1 = (float)items[i + countLine]["last"];
+                    float mean = 0;
+                    for (int j = i; j < i + countLine; j++)
+                    {
+                        mean += TypicalPrice(items[j]);
+                    }
+                    mean /= countLine;
+                    float deviation = 0;
+                    for (int j = i; j < i + countLine; j++)
+                    {
+                        deviation += Math.Abs(TypicalPrice(items[j]) - mean);
+                    }
+                    deviation /= countLine;
 
                     JObject item = new JObject();
-                    if (last1 == 0)
+                    if (deviation == 0)
                     {
                         item["LINE"] = 0;
                     }
                     else
                     {
-                        item["LINE"] = ((last0 - last1) / last1) * 100;
+                        item["LINE"] = (TypicalPrice(items[i]) - mean) / (0.015f * deviation);
                     }
 
                     this.items.Insert(0, item);
@@ -484,6 +494,11 @@ namespace TellaVio.Component
                     preSignal = signal;
                 }
             }
+        }
+
+        static float TypicalPrice(JObject item)
+        {
+            return ((float)item["high"] + (float)item["low"] + (float)item["last"]) / 3;
         }
 
         static float GetValue(JObject item, JObject itemprev)

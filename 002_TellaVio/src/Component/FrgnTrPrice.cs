@@ -438,7 +438,7 @@ namespace TellaVio.Component
 
                 if (items[index]["HISTOGRAM"] != null && showHistogram)
                 {
-                    float v = (float)items[index]["val"] / 10000000;
+                    float v = (float)items[index]["val"] / 1000000;
                     ret += "Net Value(M)\t" + v.ToString("#,##0.000", CultureInfo.InvariantCulture) + "\n";
                 }
             }
